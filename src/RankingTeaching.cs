@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class RankingTeaching : MonoBehaviour 
+{
+	void Start () 
+	{
+	
+	}
+	
+	void Update () 
+	{
+	
+	}
+}
