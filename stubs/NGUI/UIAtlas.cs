@@ -1,0 +1,53 @@
+// Stand-in for NGUI 2.x's UIAtlas (the NGUI toolkit is not available here): a texture atlas, the
+// list of named sprites cut from its texture. A placeholder atlas has no sprites.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIAtlas : MonoBehaviour
+{
+	[System.Serializable]
+	public class Sprite
+	{
+		public string name = "Unity Bug";
+		public Rect outer = new Rect(0f, 0f, 1f, 1f);
+		public Rect inner = new Rect(0f, 0f, 1f, 1f);
+	}
+
+	[SerializeField] Material material;
+	[SerializeField] List<Sprite> sprites = new List<Sprite>();
+
+	/// <summary>
+	/// Material used by the atlas.
+	/// </summary>
+
+	public Material spriteMaterial { get { return material; } set { material = value; } }
+
+	/// <summary>
+	/// List of sprites within the atlas.
+	/// </summary>
+
+	public List<Sprite> spriteList { get { return sprites; } set { sprites = value; } }
+
+	/// <summary>
+	/// Texture used by the atlas.
+	/// </summary>
+
+	public Texture texture { get { return (material != null) ? material.mainTexture : null; } }
+
+	/// <summary>
+	/// Convenience function that retrieves a sprite by name.
+	/// </summary>
+
+	public Sprite GetSprite (string name)
+	{
+		if (!string.IsNullOrEmpty(name))
+		{
+			for (int i = 0, imax = sprites.Count; i < imax; ++i)
+			{
+				Sprite s = sprites[i];
+				if (s.name == name) return s;
+			}
+		}
+		return null;
+	}
+}

@@ -1,0 +1,12 @@
+// Stand-in for NGUI 2.x's UIDragObject (the NGUI toolkit is not available here): would move its
+// target while the object is dragged. There are no drags here, so it only keeps its target.
+using UnityEngine;
+
+public class UIDragObject : MonoBehaviour
+{
+	/// <summary>
+	/// Target object that will be dragged.
+	/// </summary>
+
+	public Transform target;
+}

@@ -1,0 +1,85 @@
+// Stand-in for NGUI 2.x's UIGrid (the NGUI toolkit is not available here): lays out its children
+// in cells of cellWidth by cellHeight, left to right and top to bottom (or top to bottom first when
+// vertical), maxPerLine to a line.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIGrid : MonoBehaviour
+{
+	public enum Arrangement
+	{
+		Horizontal,
+		Vertical,
+	}
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public int maxPerLine = 0;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+	public bool repositionNow = false;
+	public bool sorted = false;
+	public bool hideInactive = true;
+
+	bool mStarted = false;
+
+	void Start ()
+	{
+		mStarted = true;
+		Reposition();
+	}
+
+	void Update ()
+	{
+		if (repositionNow)
+		{
+			repositionNow = false;
+			Reposition();
+		}
+	}
+
+	static public int SortByName (Transform a, Transform b) { return string.Compare(a.name, b.name); }
+
+	/// <summary>
+	/// Recalculate the position of all elements within the grid, sorting them alphabetically if necessary.
+	/// Before the grid has started, the layout waits for its first frame.
+	/// </summary>
+
+	public void Reposition ()
+	{
+		if (!mStarted)
+		{
+			repositionNow = true;
+			return;
+		}
+
+		Transform myTrans = transform;
+		List<Transform> list = new List<Transform>();
+
+		for (int i = 0; i < myTrans.childCount; ++i)
+		{
+			Transform t = myTrans.GetChild(i);
+			if (!hideInactive || t.gameObject.activeInHierarchy) list.Add(t);
+		}
+		if (sorted) list.Sort(SortByName);
+
+		int x = 0;
+		int y = 0;
+
+		foreach (Transform t in list)
+		{
+			float depth = t.localPosition.z;
+			t.localPosition = (arrangement == Arrangement.Horizontal) ?
+				new Vector3(cellWidth * x, -cellHeight * y, depth) :
+				new Vector3(cellWidth * y, -cellHeight * x, depth);
+
+			if (++x >= maxPerLine && maxPerLine > 0)
+			{
+				x = 0;
+				++y;
+			}
+		}
+
+		UIDraggablePanel drag = NGUITools.FindInParents<UIDraggablePanel>(gameObject);
+		if (drag != null) drag.UpdateScrollbars(true);
+	}
+}
