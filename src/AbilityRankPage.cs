@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Game;
-using Game.UI;
 using GLib;
 
 /// <summary>

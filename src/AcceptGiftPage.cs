@@ -1,5 +1,4 @@
 using UnityEngine;
-using Spine;
 
 /// <summary>
 /// Page for collecting gifts that build up over time.

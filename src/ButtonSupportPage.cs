@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Extension;
 using System.Collections.Generic;
 
 public class ButtonSupportPage : UIPageManager.UIPage

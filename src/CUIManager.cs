@@ -292,7 +292,7 @@ public class CUIManager : CDaemon<CUIManager>
         m_okHander = null;
     }
 
-    public CUIMessageBox UIMessage(Transform parent, string text, GameObject goEventReceiver, string callWhenClose)
+    public CUIMessageBox UIMessage(Transform parent, string text, GameObject goEventReceiver = null, string callWhenClose = "")
     {
         return UIMessage(parent, text, string.Empty, goEventReceiver, callWhenClose, false);
     }

@@ -2,8 +2,6 @@ using System;
 using System.Timers;
 using UnityEngine;
 using GLib;
-using Network;
-using BestHTTP;
 using Timer = System.Timers.Timer;
 
 /// <summary>
@@ -16,6 +14,8 @@ public class WebMsg : IWebMsg
     {
         ActionUrl = actionURL;
     }
+
+    public static class EResult { public const ErrorCode Succeed = ErrorCode.None; }
 
     private string m_ActionURL;
     private ErrorCode m_ErrorCode;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using UnityEngine;
-using GameFramework;
 
 public class CommonData
 {
@@ -1042,6 +1041,7 @@ public class CommonData
         _MakeAssociation();
 
         _cachedDataLoaded = true;
+        Game.VirtualServerApp.Instance.Initialize();
         // runSCFun is skipped when Main has not been created.
         if (Main.Instance != null)
         {

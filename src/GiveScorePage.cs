@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Codeplex.Data;
 
 public class GiveScorePage : UIPageManager.UIPage
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using UMGameAnalyticsLibForAndroid;
 using Game;
 
 public partial class IdolCallPage : UIPageManager.UIPage
@@ -317,6 +316,27 @@ public partial class IdolCallPage : UIPageManager.UIPage
     }
 
     #region Tutorial
+    /// <summary>
+    /// First step after the tutorial's demo call: the same overlay and info box as step 2, whose
+    /// tap goes on to TutorialStep2.
+    /// </summary>
+    private void RunIdolCallTutorial()
+    {
+        GameObject nextPage = GameObject.Find("UI Root (2D)_2").transform.GetChild(0).GetChild(0).GetChild(0).gameObject;
+        var GoTutorial0 = Resources.Load("UI/Prefabs/Tutorial/IdolCallTutorial0") as GameObject;
+        GoTutorial1 = NGUITools.AddChild(nextPage, GoTutorial0);
+        GoTutorial1.transform.localPosition = new Vector3(0, 0, -500);
+        GoTutorial1.GetComponent<IdolCallTutorial1>().OnGoToNextStep = TutorialStep2;
+        var GoTeachingArrow = Resources.Load("UI/Prefabs/TeachingInfoBox") as GameObject;
+        GameObject arr = NGUITools.AddChild(GoTutorial1, GoTeachingArrow);
+        arr.GetComponent<TeachingInfoBox>().infoLabel.text = CommonData.Instance.uiContentTable.FindString(6669);
+        arr.transform.localPosition = new Vector3(0, -200, -50);
+        arr.AddComponent<BoxCollider>();
+        UIButtonMessage btnmsg = arr.AddComponent<UIButtonMessage>();
+        btnmsg.target = GoTutorial1;
+        btnmsg.functionName = "GoToNextStep";
+    }
+
     private void TutorialStep2()
     {
         GameObject.Destroy(GoTutorial1);

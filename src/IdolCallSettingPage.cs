@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Game;
-using Global;
 using MiniJSON;
 
 public class IdolCallSettingPage : UIPageManager.UIPage

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Game;
 using System;
-using LITJson;
-using Stage;
 
 /// <summary>
 /// Prediction popup. The player picks one or two gift items for selectIdolID. A double pick needs

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Game;
 using System.Collections.Generic;
 
 /// <summary>

@@ -211,7 +211,7 @@ public class MessageHandler
             // For a player the server does not know, only Account is set from m_ID, and the rest
             // of SelfData is left as it was.
             if (msg.m_Exists)
-                Game.GameApp.Instance.SelfData.SerializeFromJson(msg.m_Data);
+                Game.GameApp.Instance.SelfData.SerializeFromJson(msg.m_Data, msg.detail);
             else
                 Game.GameApp.Instance.SelfData.Account = msg.m_ID;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
 using GLib;
 
 // class for callback func

@@ -308,7 +308,7 @@ public class MyFavoriteIdolPage : UIPageManager.UIPage
         manager.CloseWaitingBox();
         // The cast comes before the error check, so a reply of another type throws here.
         Game.UnlockIdol tWebMsg = (Game.UnlockIdol)msg;
-        if (msg.ErrorCode == Game.ErrorCode.Success)
+        if (msg.ErrorCode == ErrorCode.Success)
         {
             Game.GameApp.Instance.SelfData.AddCard(System.Convert.ToInt32(Game.RewardType.IdolFragment).ToString(), -1);
 
@@ -343,7 +343,7 @@ public class MyFavoriteIdolPage : UIPageManager.UIPage
     void OnPayEnd(WebMsg msg)
     {
         Game.PurchaseProductMsg tWebMsg = (Game.PurchaseProductMsg)msg;
-        if (tWebMsg.ErrorCode == Game.ErrorCode.Success)
+        if (tWebMsg.ErrorCode == ErrorCode.Success)
         {
             Game.GameApp.Instance.SelfData.AddCard(System.Convert.ToInt32(Game.RewardType.IdolFragment).ToString(), 1);
             Game.GameApp.Instance.MsgHandler.Listener.OnUnlockIdol = OnIdolUnlockEnd;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using XObject.Core;
 using Game;
 
 public class OfflineStringLoader : MonoBehaviour {

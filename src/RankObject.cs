@@ -1,4 +1,5 @@
 using UnityEngine;
+using Game;
 
 public class RankObject : MonoBehaviour {
 	public int IdolId;

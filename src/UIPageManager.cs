@@ -781,7 +781,7 @@ public class UIPageManager : MonoBehaviour
     {
         foreach (int d in CommonData.Instance.boysDataTable.Data.Keys)
         {
-            Boys data = GameApp.Instance.SelfData.GetIdolCallDataByID(d);
+            IdolCallData data = GameApp.Instance.SelfData.GetIdolCallDataByID(d);
 
             if (data != null)
             {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Codeplex.Data;
 using System;
 
 public class VoteListBtn : MonoBehaviour {

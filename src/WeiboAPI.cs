@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using System.Text;
-using Facebook.MiniJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;

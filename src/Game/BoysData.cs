@@ -1,5 +1,4 @@
 using GLib;
-using Global;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,5 +1,4 @@
 using GLib;
-using Global;
 namespace Game
 {
     /// <summary>

@@ -414,7 +414,7 @@ namespace Game
 		/// </summary>
 		public enum Result
 		{
-			Succeed = 0,
+			Success = 0,
 			Wait,
 			Failed,
 			Already,

@@ -9,12 +9,6 @@ public class IgnoreTimeScale : MonoBehaviour
 	bool mTimeStarted = false;
 
 	/// <summary>
-	/// Equivalent of Time.deltaTime not affected by timeScale, provided that UpdateRealTimeDelta() was called in the Update().
-	/// </summary>
-
-	public float realTimeDelta { get { return mTimeDelta; } }
-
-	/// <summary>
 	/// Clear the started flag;
 	/// </summary>
 

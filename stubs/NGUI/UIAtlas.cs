@@ -29,12 +29,6 @@ public class UIAtlas : MonoBehaviour
 	public List<Sprite> spriteList { get { return sprites; } set { sprites = value; } }
 
 	/// <summary>
-	/// Texture used by the atlas.
-	/// </summary>
-
-	public Texture texture { get { return (material != null) ? material.mainTexture : null; } }
-
-	/// <summary>
 	/// Convenience function that retrieves a sprite by name.
 	/// </summary>
 

@@ -9,12 +9,6 @@ public class UICheckbox : MonoBehaviour
 	public delegate void OnStateChange (bool state);
 
 	/// <summary>
-	/// Current checkbox that sent a state change notification.
-	/// </summary>
-
-	public static UICheckbox current;
-
-	/// <summary>
 	/// Sprite that's visible when the 'isChecked' status is 'true'.
 	/// </summary>
 
@@ -110,8 +104,6 @@ public class UICheckbox : MonoBehaviour
 				TweenAlpha.Begin(checkSprite.gameObject, 0.15f, mChecked ? 1f : 0f);
 			}
 
-			current = this;
-
 			// Notify the delegate
 			if (onStateChange != null) onStateChange(mChecked);
 
@@ -120,7 +112,6 @@ public class UICheckbox : MonoBehaviour
 			{
 				eventReceiver.SendMessage(functionName, mChecked, SendMessageOptions.DontRequireReceiver);
 			}
-			current = null;
 		}
 	}
 }

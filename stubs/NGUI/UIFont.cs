@@ -20,7 +20,7 @@ public class UIFont : MonoBehaviour
 	/// Pixel size of the font, the scale a pixel-perfect label gets.
 	/// </summary>
 
-	public int size { get { return mSize; } set { mSize = value; } }
+	public int size { get { return mSize; } }
 
 	/// <summary>
 	/// Width of the text as printed, and its height (one per line), in font units.

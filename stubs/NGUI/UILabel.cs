@@ -27,7 +27,7 @@ public class UILabel : UIWidget
 	/// Set the font used by this label.
 	/// </summary>
 
-	public UIFont font { get { return mFont; } set { if (mFont != value) { mFont = value; mChanged = true; } } }
+	public UIFont font { get { return mFont; } set { mFont = value; } }
 
 	/// <summary>
 	/// Text that's being displayed by the label.
@@ -42,7 +42,7 @@ public class UILabel : UIWidget
 		set
 		{
 			if (value == null) value = "";
-			if (mText != value) { mText = value; mChanged = true; }
+			mText = value;
 		}
 	}
 
@@ -50,55 +50,49 @@ public class UILabel : UIWidget
 	/// Whether this label will support color encoding in the format of [RRGGBB] and new line in the form of a "\\n" string.
 	/// </summary>
 
-	public bool supportEncoding { get { return mEncoding; } set { if (mEncoding != value) { mEncoding = value; mChanged = true; } } }
+	public bool supportEncoding { get { return mEncoding; } set { mEncoding = value; } }
 
 	/// <summary>
 	/// Style used for symbols.
 	/// </summary>
 
-	public UIFont.SymbolStyle symbolStyle { get { return mSymbols; } set { if (mSymbols != value) { mSymbols = value; mChanged = true; } } }
+	public UIFont.SymbolStyle symbolStyle { get { return mSymbols; } set { mSymbols = value; } }
 
 	/// <summary>
 	/// Maximum width of the label in pixels (0 for no limit).
 	/// </summary>
 
-	public int lineWidth { get { return mMaxLineWidth; } set { if (mMaxLineWidth != value) { mMaxLineWidth = value; mChanged = true; } } }
+	public int lineWidth { get { return mMaxLineWidth; } set { mMaxLineWidth = value; } }
 
 	/// <summary>
 	/// Maximum height of the label in pixels (0 for no limit).
 	/// </summary>
 
-	public int lineHeight { get { return mMaxLineHeight; } set { if (mMaxLineHeight != value) { mMaxLineHeight = value; mChanged = true; } } }
-
-	/// <summary>
-	/// Whether the label may break its text into several lines.
-	/// </summary>
-
-	public bool multiLine { get { return mMaxLineCount != 1; } set { if ((mMaxLineCount != 1) != value) { mMaxLineCount = (value ? 0 : 1); mChanged = true; } } }
+	public int lineHeight { get { return mMaxLineHeight; } set { mMaxLineHeight = value; } }
 
 	/// <summary>
 	/// The maximum number of lines this label may show (0 for no limit).
 	/// </summary>
 
-	public int maxLineCount { get { return mMaxLineCount; } set { if (mMaxLineCount != value) { mMaxLineCount = Mathf.Max(value, 0); mChanged = true; } } }
+	public int maxLineCount { get { return mMaxLineCount; } set { mMaxLineCount = Mathf.Max(value, 0); } }
 
 	/// <summary>
 	/// What effect is used by the label.
 	/// </summary>
 
-	public Effect effectStyle { get { return mEffectStyle; } set { if (mEffectStyle != value) { mEffectStyle = value; mChanged = true; } } }
+	public Effect effectStyle { get { return mEffectStyle; } set { mEffectStyle = value; } }
 
 	/// <summary>
 	/// Color used by the effect, if it's enabled.
 	/// </summary>
 
-	public Color effectColor { get { return mEffectColor; } set { if (mEffectColor != value) { mEffectColor = value; mChanged = true; } } }
+	public Color effectColor { get { return mEffectColor; } set { mEffectColor = value; } }
 
 	/// <summary>
 	/// Effect distance in pixels.
 	/// </summary>
 
-	public Vector2 effectDistance { get { return mEffectDistance; } set { if (mEffectDistance != value) { mEffectDistance = value; mChanged = true; } } }
+	public Vector2 effectDistance { get { return mEffectDistance; } set { mEffectDistance = value; } }
 
 	/// <summary>
 	/// The text as printed: "\\n" turned into line breaks, and wrapped to the line width and count.

@@ -14,12 +14,6 @@ public class UISlider : MonoBehaviour
 	public delegate void OnValueChange (float val);
 
 	/// <summary>
-	/// Current slider that sent a state change notification.
-	/// </summary>
-
-	public static UISlider current;
-
-	/// <summary>
 	/// Object used for the foreground, scaled along the slider's direction by its value.
 	/// </summary>
 
@@ -124,14 +118,11 @@ public class UISlider : MonoBehaviour
 				}
 			}
 
-			current = this;
-
 			if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
 			{
 				eventReceiver.SendMessage(functionName, nextStep, SendMessageOptions.DontRequireReceiver);
 			}
 			if (onValueChange != null) onValueChange(nextStep);
-			current = null;
 		}
 	}
 }

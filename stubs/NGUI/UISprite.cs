@@ -22,25 +22,25 @@ public class UISprite : UIWidget
 	/// How the sprite is drawn.
 	/// </summary>
 
-	public Type type { get { return mType; } set { if (mType != value) { mType = value; mChanged = true; } } }
+	public Type type { get { return mType; } set { mType = value; } }
 
 	/// <summary>
 	/// Atlas used by this widget.
 	/// </summary>
 
-	public UIAtlas atlas { get { return mAtlas; } set { if (mAtlas != value) { mAtlas = value; mChanged = true; } } }
+	public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
 
 	/// <summary>
 	/// Sprite within the atlas used to draw this widget.
 	/// </summary>
 
-	public string spriteName { get { return mSpriteName; } set { if (mSpriteName != value) { mSpriteName = value; mChanged = true; } } }
+	public string spriteName { get { return mSpriteName; } set { mSpriteName = value; } }
 
 	/// <summary>
 	/// Amount of the sprite shown by a filled sprite, 0 to 1.
 	/// </summary>
 
-	public float fillAmount { get { return mFillAmount; } set { float val = Mathf.Clamp01(value); if (mFillAmount != val) { mFillAmount = val; mChanged = true; } } }
+	public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
 
 	/// <summary>
 	/// The atlas' entry for this sprite, null if the atlas has none of that name.

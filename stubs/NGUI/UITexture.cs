@@ -12,13 +12,13 @@ public class UITexture : UIWidget
 	/// UV rectangle used by the texture.
 	/// </summary>
 
-	public Rect uvRect { get { return mRect; } set { if (mRect != value) { mRect = value; mChanged = true; } } }
+	public Rect uvRect { get { return mRect; } set { mRect = value; } }
 
 	/// <summary>
 	/// Material used by the widget.
 	/// </summary>
 
-	public override Material material { get { return mMat; } set { if (mMat != value) { mMat = value; mChanged = true; } } }
+	public override Material material { get { return mMat; } set { mMat = value; } }
 
 	/// <summary>
 	/// Texture shown; when the widget has a material, the texture is its main texture too.
@@ -35,7 +35,6 @@ public class UITexture : UIWidget
 		{
 			mTexture = value;
 			if (mMat != null) mMat.mainTexture = value;
-			mChanged = true;
 		}
 	}
 

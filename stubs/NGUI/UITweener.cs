@@ -56,12 +56,6 @@ public abstract class UITweener : IgnoreTimeScale
 	public float duration = 1f;
 
 	/// <summary>
-	/// Used by buttons and tween sequences. Group of '0' means not in a sequence.
-	/// </summary>
-
-	public int tweenGroup = 0;
-
-	/// <summary>
 	/// Optional delegate to call when the tween finishes.
 	/// </summary>
 

@@ -22,14 +22,13 @@ public class UIWidget : MonoBehaviour
 	[SerializeField] protected Pivot mPivot = Pivot.Center;
 	[SerializeField] protected int mDepth = 0;
 
-	protected bool mChanged = true;
 	Transform mTrans;
 
 	/// <summary>
 	/// Color used by the widget.
 	/// </summary>
 
-	public Color color { get { return mColor; } set { if (mColor != value) { mColor = value; mChanged = true; } } }
+	public Color color { get { return mColor; } set { mColor = value; } }
 
 	/// <summary>
 	/// Widget's alpha, a shortcut to color.a.
@@ -41,7 +40,7 @@ public class UIWidget : MonoBehaviour
 	/// Depth controls the order in which widgets are drawn.
 	/// </summary>
 
-	public int depth { get { return mDepth; } set { if (mDepth != value) { mDepth = value; mChanged = true; } } }
+	public int depth { get { return mDepth; } set { mDepth = value; } }
 
 	/// <summary>
 	/// Where the widget's transform sits on its rectangle. Changing it keeps the rectangle where it
@@ -60,7 +59,6 @@ public class UIWidget : MonoBehaviour
 			{
 				Vector2 before = Vector2.Scale(pivotOffset, relativeSize);
 				mPivot = value;
-				mChanged = true;
 				Vector2 after = Vector2.Scale(pivotOffset, relativeSize);
 
 				Transform t = cachedTransform;
@@ -114,12 +112,6 @@ public class UIWidget : MonoBehaviour
 			return v;
 		}
 	}
-
-	/// <summary>
-	/// Tell the panel responsible for the widget that something has changed.
-	/// </summary>
-
-	public void MarkAsChanged () { mChanged = true; }
 
 	/// <summary>
 	/// Snap the widget's scale and position to whole pixels.

@@ -1,0 +1,327 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The typed commands: show, tap PATH, type PATH TEXT, back, wait SECONDS, quit. After each
+    /// command a few frames run, so that replies and short animations arrive.
+    /// A PATH is an object's name or the end of its a/b/c path. A button's wiring to its panel is
+    /// prefab data that nobody wrote, so a PATH may also end with the name of a method of one of
+    /// the object's scripts ("LoginPagePanel/OnFastBtnClick"): the tap then calls it, as the
+    /// button's UIButtonMessage would; show lists such methods of the panels.
+    /// </summary>
+    public class Commands
+    {
+        public const int FramesAfterCommand = 5;
+
+        static readonly string[] UIRoots = { "UI Root (2D)", "UI Root (2D)_2" };
+        static readonly HashSet<string> EngineMessages = new HashSet<string>
+        {
+            "Awake", "Start", "Update", "LateUpdate", "FixedUpdate", "OnEnable", "OnDisable", "OnDestroy",
+            "OnGUI", "OnApplicationPause", "OnApplicationQuit", "OnApplicationFocus", "OnValidate", "Reset",
+        };
+
+        readonly TextWriter m_Output;
+
+        public Commands(TextWriter output)
+        {
+            m_Output = output;
+        }
+
+        /// <summary>
+        /// Runs one command line; false once the command was quit.
+        /// </summary>
+        public bool Execute(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#"))
+                return true;
+            string[] parts = line.Split(new char[] { ' ' }, 2);
+            string arg = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+            try
+            {
+                switch (parts[0])
+                {
+                    case "show": m_Output.Write(Show()); return true;
+                    case "tap": Tap(arg); break;
+                    case "type":
+                        {
+                            string[] pathText = arg.Split(new char[] { ' ' }, 2);
+                            Type(pathText[0], pathText.Length > 1 ? pathText[1] : string.Empty);
+                            break;
+                        }
+                    case "back": Back(); break;
+                    case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); return true;
+                    case "quit": return false;
+                    default: m_Output.WriteLine("unknown command: " + parts[0]); return true;
+                }
+            }
+            catch (HostException e)
+            {
+                m_Output.WriteLine(e.Message);
+            }
+            Frames(FramesAfterCommand);
+            return true;
+        }
+
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+                Engine.Step(Engine.FrameTime);
+        }
+
+        public void Wait(float seconds)
+        {
+            Engine.Run(seconds);
+        }
+
+        /// <summary>
+        /// Presses the back key for one frame.
+        /// </summary>
+        public void Back()
+        {
+            Input.SimulateKeyDown(KeyCode.Escape);
+            Engine.Step(Engine.FrameTime);
+        }
+
+        /// <summary>
+        /// Sends what a touch sends: OnPress true, OnPress false, OnClick.
+        /// </summary>
+        public void Tap(string path)
+        {
+            GameObject go = FindOrNull(path);
+            if (go != null)
+            {
+                go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+                go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+                go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                return;
+            }
+            int slash = path.LastIndexOf('/');
+            if (slash > 0)
+            {
+                string method = path.Substring(slash + 1);
+                go = FindOrNull(path.Substring(0, slash));
+                if (go != null && Handlers(go).Contains(method))
+                {
+                    go.SendMessage(method, SendMessageOptions.RequireReceiver);
+                    return;
+                }
+            }
+            Find(path);
+        }
+
+        /// <summary>
+        /// Fills the input as typing would; its label shows the text. The game never asks an input
+        /// for a submit message, so none is sent.
+        /// </summary>
+        public void Type(string path, string text)
+        {
+            GameObject go = Find(path);
+            UIInput input = go.GetComponent<UIInput>();
+            if (input == null)
+                input = go.GetComponentInChildren<UIInput>();
+            if (input == null)
+                throw new HostException("no input at " + path);
+            input.text = text;
+        }
+
+        public GameObject Find(string path)
+        {
+            List<GameObject> matches = Matches(path);
+            if (matches.Count == 0)
+                throw new HostException("nothing at " + path);
+            foreach (GameObject go in matches)
+            {
+                if (go.activeInHierarchy)
+                    return go;
+            }
+            StringBuilder error = new StringBuilder("no active object at " + path + ":");
+            foreach (GameObject go in matches)
+                error.Append("\n  " + PathOf(go));
+            throw new HostException(error.ToString());
+        }
+
+        GameObject FindOrNull(string path)
+        {
+            foreach (GameObject go in Matches(path))
+            {
+                if (go.activeInHierarchy)
+                    return go;
+            }
+            return null;
+        }
+
+        List<GameObject> Matches(string path)
+        {
+            string suffix = "/" + path.Trim('/');
+            List<GameObject> matches = new List<GameObject>();
+            foreach (GameObject go in AllObjects())
+            {
+                if (("/" + PathOf(go)).EndsWith(suffix, StringComparison.Ordinal))
+                    matches.Add(go);
+            }
+            return matches;
+        }
+
+        /// <summary>
+        /// Every object of the scene, depth first, the UI roots first.
+        /// </summary>
+        static List<GameObject> AllObjects()
+        {
+            List<Transform> roots = new List<Transform>();
+            foreach (string name in UIRoots)
+            {
+                GameObject root = GameObject.Find(name);
+                if (root != null)
+                    roots.Add(root.transform);
+            }
+            foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
+            {
+                Transform t = (Transform)o;
+                if (t.parent == null && !roots.Contains(t))
+                    roots.Add(t);
+            }
+            List<GameObject> all = new List<GameObject>();
+            foreach (Transform root in roots)
+                Collect(root, all);
+            return all;
+        }
+
+        static void Collect(Transform t, List<GameObject> all)
+        {
+            all.Add(t.gameObject);
+            for (int i = 0; i < t.childCount; i++)
+                Collect(t.GetChild(i), all);
+        }
+
+        public static string PathOf(GameObject go)
+        {
+            string path = go.name;
+            for (Transform t = go.transform.parent; t != null; t = t.parent)
+                path = t.name + "/" + path;
+            return path;
+        }
+
+        /// <summary>
+        /// Every active object under the UI roots, indented, with its label text, sprite or
+        /// texture name and input text; "[tap]" marks what can be tapped, and the methods a
+        /// panel's buttons would call are listed under it.
+        /// </summary>
+        public string Show()
+        {
+            StringBuilder text = new StringBuilder();
+            foreach (string name in UIRoots)
+            {
+                GameObject root = GameObject.Find(name);
+                if (root != null)
+                    Show(root.transform, 0, text);
+            }
+            return text.ToString();
+        }
+
+        static void Show(Transform t, int depth, StringBuilder text)
+        {
+            GameObject go = t.gameObject;
+            if (!go.activeSelf)
+                return;
+            string indent = new string(' ', depth * 2);
+            text.Append(indent).Append(go.name);
+            UILabel label = go.GetComponent<UILabel>();
+            if (label != null)
+                text.Append("  label=\"").Append(label.text.Replace("\n", "\\n")).Append('"');
+            UISprite sprite = go.GetComponent<UISprite>();
+            if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
+                text.Append("  sprite=").Append(sprite.spriteName);
+            UITexture texture = go.GetComponent<UITexture>();
+            if (texture != null && texture.mainTexture != null)
+                text.Append("  texture=").Append(texture.mainTexture.name);
+            UIInput input = go.GetComponent<UIInput>();
+            if (input != null)
+                text.Append("  input=\"").Append(input.text).Append('"');
+            if (Tappable(go))
+                text.Append("  [tap]");
+            text.Append('\n');
+            List<string> handlers = PanelHandlers(go);
+            if (handlers.Count > 0)
+                text.Append(indent).Append("  ").Append(go.name).Append("/{").Append(string.Join(", ", handlers)).Append("}  [tap]\n");
+            for (int i = 0; i < t.childCount; i++)
+                Show(t.GetChild(i), depth + 1, text);
+        }
+
+        static bool Tappable(GameObject go)
+        {
+            if (go.GetComponent<Collider>() != null || go.GetComponent<UIButtonMessage>() != null
+                || go.GetComponent<UIEventListener>() != null || go.GetComponent<UICheckbox>() != null
+                || go.GetComponent<UIButton>() != null || go.GetComponent<UIImageButton>() != null)
+                return true;
+            foreach (Component c in go.GetComponents(typeof(MonoBehaviour)))
+            {
+                if (HasMethod(c.GetType(), "OnClick"))
+                    return true;
+            }
+            return false;
+        }
+
+        static bool HasMethod(Type type, string name)
+        {
+            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (m.Name == name && m.GetParameters().Length == 0)
+                        return true;
+                }
+            }
+            return false;
+        }
+
+        // The methods a button of the object's panel script could call.
+        static List<string> PanelHandlers(GameObject go)
+        {
+            List<string> names = new List<string>();
+            foreach (Component c in go.GetComponents(typeof(MonoBehaviour)))
+            {
+                if (c.GetType().Name.EndsWith("Panel"))
+                    names.AddRange(Handlers(c.GetType()));
+            }
+            return names;
+        }
+
+        static List<string> Handlers(GameObject go)
+        {
+            List<string> names = new List<string>();
+            foreach (Component c in go.GetComponents(typeof(MonoBehaviour)))
+                names.AddRange(Handlers(c.GetType()));
+            return names;
+        }
+
+        // The game's own methods that take no argument: what a UIButtonMessage can call.
+        static List<string> Handlers(Type type)
+        {
+            List<string> names = new List<string>();
+            if (type.Assembly.GetName().Name != "Client")
+                return names;
+            foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (m.ReturnType == typeof(void) && m.GetParameters().Length == 0 && !m.IsSpecialName
+                    && !EngineMessages.Contains(m.Name) && !m.Name.StartsWith("<") && !names.Contains(m.Name))
+                    names.Add(m.Name);
+            }
+            return names;
+        }
+    }
+
+    public class HostException : Exception
+    {
+        public HostException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace GLib
+{
+    public enum DebugLevel
+    {
+        Log,
+        Warning,
+        Error,
+    }
+}
