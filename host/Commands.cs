@@ -14,7 +14,7 @@ namespace Host
     /// A PATH is an object's name or the end of its a/b/c path. A button's wiring to its panel is
     /// prefab data that nobody wrote, so a PATH may also end with the name of a method of one of
     /// the object's scripts ("LoginPagePanel/OnFastBtnClick"): the tap then calls it, as the
-    /// button's UIButtonMessage would; show lists such methods of the panels.
+    /// button's UIButtonMessage would; show lists such methods.
     /// </summary>
     public class Commands
     {
@@ -124,9 +124,7 @@ namespace Host
         public void Type(string path, string text)
         {
             GameObject go = Find(path);
-            UIInput input = go.GetComponent<UIInput>();
-            if (input == null)
-                input = go.GetComponentInChildren<UIInput>();
+            UIInput input = Get<UIInput>(go);
             if (input == null)
                 throw new HostException("no input at " + path);
             input.text = text;
@@ -211,8 +209,8 @@ namespace Host
 
         /// <summary>
         /// Every active object under the UI roots, indented, with its label text, sprite or
-        /// texture name and input text; "[tap]" marks what can be tapped, and the methods a
-        /// panel's buttons would call are listed under it.
+        /// texture name and input text; "[tap]" marks what can be tapped, and the methods its
+        /// buttons could call on its scripts are listed under it.
         /// </summary>
         public string Show()
         {
@@ -233,16 +231,16 @@ namespace Host
                 return;
             string indent = new string(' ', depth * 2);
             text.Append(indent).Append(go.name);
-            UILabel label = go.GetComponent<UILabel>();
+            UILabel label = Get<UILabel>(go);
             if (label != null)
                 text.Append("  label=\"").Append(label.text.Replace("\n", "\\n")).Append('"');
-            UISprite sprite = go.GetComponent<UISprite>();
+            UISprite sprite = Get<UISprite>(go);
             if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
                 text.Append("  sprite=").Append(sprite.spriteName);
-            UITexture texture = go.GetComponent<UITexture>();
+            UITexture texture = Get<UITexture>(go);
             if (texture != null && texture.mainTexture != null)
                 text.Append("  texture=").Append(texture.mainTexture.name);
-            UIInput input = go.GetComponent<UIInput>();
+            UIInput input = Get<UIInput>(go);
             if (input != null)
                 text.Append("  input=\"").Append(input.text).Append('"');
             if (Tappable(go))
@@ -257,9 +255,8 @@ namespace Host
 
         static bool Tappable(GameObject go)
         {
-            if (go.GetComponent<Collider>() != null || go.GetComponent<UIButtonMessage>() != null
-                || go.GetComponent<UIEventListener>() != null || go.GetComponent<UICheckbox>() != null
-                || go.GetComponent<UIButton>() != null || go.GetComponent<UIImageButton>() != null)
+            if (Get<Collider>(go) != null || Get<UIButtonMessage>(go) != null || Get<UIEventListener>(go) != null
+                || Get<UICheckbox>(go) != null || Get<UIButton>(go) != null || Get<UIImageButton>(go) != null)
                 return true;
             foreach (Component c in go.GetComponents(typeof(MonoBehaviour)))
             {
@@ -267,6 +264,14 @@ namespace Host
                     return true;
             }
             return false;
+        }
+
+        // GetComponent would add the component to an object of a placeholder prefab; looking must
+        // not change the scene.
+        static T Get<T>(GameObject go) where T : Component
+        {
+            Component[] components = go.GetComponents(typeof(T));
+            return components.Length > 0 ? (T)components[0] : null;
         }
 
         static bool HasMethod(Type type, string name)
@@ -282,14 +287,15 @@ namespace Host
             return false;
         }
 
-        // The methods a button of the object's panel script could call.
+        // The methods a button could call on the object's scripts, its private helpers ("_...")
+        // left out.
         static List<string> PanelHandlers(GameObject go)
         {
             List<string> names = new List<string>();
-            foreach (Component c in go.GetComponents(typeof(MonoBehaviour)))
+            foreach (string name in Handlers(go))
             {
-                if (c.GetType().Name.EndsWith("Panel"))
-                    names.AddRange(Handlers(c.GetType()));
+                if (!name.StartsWith("_"))
+                    names.Add(name);
             }
             return names;
         }

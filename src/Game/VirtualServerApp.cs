@@ -119,12 +119,9 @@ namespace Game
             JsonData requestData = string.IsNullOrEmpty(request) ? null : JsonMapper.ToObject(request);
             if (requestData == null || requestData.IsObject == false)
             {
-                requestData = new JsonData();
-                requestData.SetJsonType(JsonType.Object);
+                requestData = _NewObject();
             }
-
-            JsonData reply = new JsonData();
-            reply.SetJsonType(JsonType.Object);
+            JsonData reply = _NewObject();
 
             AccountRecord account = GetAccount(accountID);
             _ResetDaily(account);
@@ -210,7 +207,10 @@ namespace Game
             }
 
             List<PendingReply> ready = m_Replies.FindAll(delegate(PendingReply pending) { return pending.m_Frame < Time.frameCount; });
-            m_Replies.RemoveAll(delegate(PendingReply pending) { return pending.m_Frame < Time.frameCount; });
+            foreach (PendingReply pending in ready)
+            {
+                m_Replies.Remove(pending);
+            }
 
             foreach (PendingReply pending in ready)
             {

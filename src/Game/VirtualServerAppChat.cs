@@ -14,7 +14,8 @@ namespace Game
         /// <summary>
         /// Unlocks an idol of the BoysData table for one IdolFragment card. The player's first idol
         /// is free when there is no fragment. resultCode 1: already unlocked; 2: no fragment; 3: no
-        /// such idol. A refusal also carries ErrorCode.Logical, so the client does not add the idol.
+        /// such idol. A refusal also carries ErrorCode.Logical, so the client does not add the
+        /// idol.
         /// </summary>
         private int _UnlockIdol(AccountRecord account, JsonData request, JsonData reply)
         {
@@ -43,9 +44,15 @@ namespace Game
 
             account.UnlockIdols.Add(idolID);
             _GetIdol(account, idolID);
+            // The first idol is the tutorial's; FirstSelectIdolPage goes on to the AVG tutorial
+            // (step 2) once it is unlocked, so a player who starts again resumes there.
             if (account.NewbieTutorialIdol == 0)
             {
                 account.NewbieTutorialIdol = idolID;
+            }
+            if (account.NewbieTutorialStep == 1)
+            {
+                account.NewbieTutorialStep = 2;
             }
             reply["resultCode"] = 0;
             return (int)ErrorCode.None;

@@ -86,10 +86,10 @@ namespace Game
         }
 
         /// <summary>
-        /// Credits the attachment to the player by its kind, as Mail.GetMailAttachment credits it on
-        /// the client, and marks it taken (2). result 0 taken, 2 already
-        /// taken, 3 no such mail, 4 no attachment; the refusals carry ErrorCode.Logical, as the
-        /// client credits the attachment on any reply without error.
+        /// Credits the attachment by its kind, as Mail.GetMailAttachment credits it on the client,
+        /// and marks it taken (2). result 0 taken, 2 already taken, 3 no such mail, 4 no
+        /// attachment; the refusals carry ErrorCode.Logical, as the client credits the attachment
+        /// on any reply without error.
         /// </summary>
         private int _GetAttachment(AccountRecord account, JsonData request, JsonData reply)
         {

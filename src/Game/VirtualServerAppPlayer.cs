@@ -327,8 +327,9 @@ namespace Game
         #region player/getSettings
 
         /// <summary>
-        /// The keys asked for that this server has: the player's flags, an empty Weibo text and
-        /// the IAP ratio 10 (no discount).
+        /// The keys asked for that this server has: the flags (the features this server runs, the
+        /// roulette on both platforms, and the player's own), an empty Weibo text and the IAP
+        /// ratio 10 (no discount). No Weibo flags: no Weibo account reaches this server.
         /// </summary>
         private int _GetSettings(AccountRecord account, JsonData request, JsonData reply)
         {
@@ -348,6 +349,8 @@ namespace Game
             if (asked.Contains("Flags"))
             {
                 JsonData flags = _NewArray();
+                flags.Add("AndroidRoulette");
+                flags.Add("IOSRoulette");
                 foreach (string flag in account.Flags)
                 {
                     flags.Add(flag);

@@ -97,9 +97,9 @@ namespace Game
         }
 
         /// <summary>
-        /// Draws num prizes (1, or 11 for the ten-draw) from a lottery of the CashaponGroup table.
-        /// A single draw is free once the lottery's free time has come, as the client judges it;
-        /// the free time then moves Countdown seconds on. Otherwise the price is
+        /// Draws num prizes (1, or 11 for the ten-draw) from a lottery on sale in the CashaponGroup
+        /// table. A single draw is free once the lottery's free time has come, as the client
+        /// judges it; the free time then moves Countdown seconds on. Otherwise the price is
         /// Diamond_1/Diamond_10 in gold when the lottery has no silver price (Gold_1 0), else
         /// Gold_1/Gold_10 in silver, as InLotteryPage charges. The prizes are credited here as the
         /// client credits them: a media item already held becomes Diamond_1 / 3 gold, anything
@@ -116,7 +116,7 @@ namespace Game
             reply["goldCoinCharge"] = 0;
             reply["gachaList"] = _NewArray();
 
-            if (table.Data.ContainsKey(lotteryID) == false || num < 1 || num > 11)
+            if (table.Get_OnLineLottery().Contains(lotteryID) == false || table.Get_DTStartTime(lotteryID) > DateTime.Now || (num != 1 && num != 10 && num != 11))
             {
                 return (int)ErrorCode.Logical;
             }
@@ -211,8 +211,8 @@ namespace Game
         /// <summary>
         /// Pays for something in the game with gold or silver and gives it. The price is the
         /// table's where a table sets it (GameSettings Hurry, ReStory, ReChapter, ReCharge, Card,
-        /// CallNow, CallBack; FavorPic; BoysShow), else the Cost the client sends, in its CostType
-        /// (1000 gold, anything else silver). result Success, Duplicated (a photo already bought,
+        /// CallNow, CallBack; FavorPic; BoysShow), else (a chat option, priced by the chat's own
+        /// row) the Cost the client sends, in its CostType (1000 gold, anything else silver). result Success, Duplicated (a photo already bought,
         /// nothing taken) or Error (balance short or nothing to buy); param is the CostType and
         /// coin the new balance of that currency, as MessageHandler sets it.
         /// </summary>
@@ -255,8 +255,12 @@ namespace Game
                     costType = GoldCostType;
                     break;
                 case ProductType.ChatPic:
-                    cost = _ChatPicCost(_ReadInt(parameter, "GiftId", 0), _ReadInt(parameter, "Amount", 0), cost);
+                    cost = _ChatPicCost(_ReadInt(parameter, "GiftId", 0), _ReadInt(parameter, "Amount", 0));
                     costType = GoldCostType;
+                    if (cost <= 0)
+                    {
+                        result = PurchaseProductResult.Error;
+                    }
                     break;
                 case ProductType.UnlockIdolPic:
                     string photoID = _ReadString(parameter, "PhotoID", string.Empty);
@@ -331,18 +335,18 @@ namespace Game
         /// <summary>
         /// The gold price of gift pictures bought in chat: the FavorPic row that sells the gift
         /// costs its Cost each, and five come for the price of four (TalkwindowPage's buy box).
-        /// The client's Cost stands when no row sells the gift.
+        /// 0 when no row sells the gift or no amount is asked.
         /// </summary>
-        private static int _ChatPicCost(int giftID, int amount, int defaultVal)
+        private static int _ChatPicCost(int giftID, int amount)
         {
             foreach (FavorPicEntry entry in CommonData.Instance.favorpicTable.Data.Values)
             {
-                if (entry.m_GiftId == giftID)
+                if (entry.m_GiftId == giftID && amount > 0)
                 {
-                    return amount >= 5 ? entry.m_Cost * 4 * (amount / 5) + entry.m_Cost * (amount % 5) : entry.m_Cost * amount;
+                    return entry.m_Cost * 4 * (amount / 5) + entry.m_Cost * (amount % 5);
                 }
             }
-            return defaultVal;
+            return 0;
         }
 
         #endregion

@@ -125,7 +125,7 @@ namespace UnityEngine
             if (phase == Phase.EndOfFrame) return false;
             if (wait is WaitForFixedUpdate) return phase == Phase.Fixed && Time.frameCount > c.m_WaitFrame;
             if (phase != Phase.Normal || Time.frameCount <= c.m_WaitFrame) return false;
-            if (wait is WaitForSeconds) return Time.time >= c.m_WaitUntil;
+            if (wait is WaitForSeconds) return Time.time + 0.0001f >= c.m_WaitUntil;
             Coroutine child = wait as Coroutine;
             if (child != null) return child.m_Done;
             WWW www = wait as WWW;
@@ -247,7 +247,7 @@ namespace UnityEngine
                     e.m_Cancelled = true;
                     continue;
                 }
-                if (Time.frameCount <= e.m_Frame || Time.time < e.m_Time) continue;
+                if (Time.frameCount <= e.m_Frame || Time.time + 0.0001f < e.m_Time) continue;
                 if (e.m_Repeat > 0f)
                 {
                     e.m_Time += e.m_Repeat;

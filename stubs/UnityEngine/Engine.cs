@@ -62,8 +62,8 @@ namespace UnityEngine
         // Runs frames of FrameTime until that much time has passed.
         public static void Run(float seconds)
         {
-            float elapsed = 0f;
-            while (elapsed + 0.0001f < seconds)
+            double elapsed = 0.0;
+            while (elapsed + 0.0001 < seconds)
             {
                 Step(FrameTime);
                 elapsed += FrameTime;
@@ -461,17 +461,18 @@ namespace UnityEngine
 
     public static class Time
     {
-        static float s_Time;
+        // Kept in double so that many short frames add up without drift.
+        static double s_Time;
+        static double s_RealtimeSinceStartup;
         static float s_DeltaTime;
         static float s_UnscaledDeltaTime;
-        static float s_RealtimeSinceStartup;
         static int s_FrameCount;
 
-        public static float time { get { return s_Time; } }
+        public static float time { get { return (float)s_Time; } }
         public static float deltaTime { get { return s_DeltaTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-        public static float realtimeSinceStartup { get { return s_RealtimeSinceStartup; } }
-        public static float timeSinceLevelLoad { get { return s_Time; } }
+        public static float realtimeSinceStartup { get { return (float)s_RealtimeSinceStartup; } }
+        public static float timeSinceLevelLoad { get { return (float)s_Time; } }
         public static int frameCount { get { return s_FrameCount; } }
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
@@ -480,17 +481,17 @@ namespace UnityEngine
         {
             s_UnscaledDeltaTime = dt;
             s_DeltaTime = dt * timeScale;
-            s_Time += s_DeltaTime;
+            s_Time += (double)dt * timeScale;
             s_RealtimeSinceStartup += dt;
             s_FrameCount++;
         }
 
         internal static void Reset()
         {
-            s_Time = 0f;
+            s_Time = 0.0;
             s_DeltaTime = 0f;
             s_UnscaledDeltaTime = 0f;
-            s_RealtimeSinceStartup = 0f;
+            s_RealtimeSinceStartup = 0.0;
             s_FrameCount = 0;
             timeScale = 1f;
         }

@@ -1,7 +1,8 @@
 // Stand-in for the prefab data of a Unity 4 project (the engine and its scenes are not available
 // here): a placeholder prefab stands for content nobody wrote. On it and on whatever is copied or
 // made from it, GetComponent<T>() adds a missing T, Find/FindChild make a missing child, and a
-// script's public or [SerializeField] object fields left null get new children named after them.
+// script's public or [SerializeField] object fields left null get new children named after them
+// (or, for a game script the scene itself holds, that scene object).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -138,7 +139,7 @@ namespace UnityEngine
             if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
                 return Assets.Blank(type, name);
             string assembly = type.Assembly.GetName().Name;
-            if (type != typeof(Transform) && type != typeof(GameObject) && assembly != "UnityEngine" && assembly != "NGUI")
+            if (assembly != "UnityEngine" && assembly != "NGUI")
             {
                 Component held = Engine.FindStrictInstance(type);
                 if (!ReferenceEquals(held, null)) return held;
