@@ -206,14 +206,16 @@ namespace Game
                 return;
             }
 
+            // Each reply leaves the queue just before its handler runs, so that the ones after it
+            // still come (on the next frame) if a handler throws, and none comes after a handler
+            // has logged out.
             List<PendingReply> ready = m_Replies.FindAll(delegate(PendingReply pending) { return pending.m_Frame < Time.frameCount; });
             foreach (PendingReply pending in ready)
             {
-                m_Replies.Remove(pending);
-            }
-
-            foreach (PendingReply pending in ready)
-            {
+                if (m_Replies.Remove(pending) == false)
+                {
+                    continue;
+                }
                 CWebServiceResult result = new CWebServiceResult(pending.m_Reply, string.Empty, new object[] { pending.m_Msg });
                 if (pending.m_Callback != null)
                 {

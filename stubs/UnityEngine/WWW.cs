@@ -14,7 +14,7 @@ namespace UnityEngine
 {
     public sealed class WWW : IDisposable
     {
-        static readonly HttpClient s_Client = new HttpClient();
+        static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { UseCookies = false });
 
         readonly string m_Url;
         volatile bool m_Done;
@@ -109,17 +109,19 @@ namespace UnityEngine
 
         void Begin(byte[] postData, Hashtable headers)
         {
+            if (m_Url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+            {
+                // As on a device, what follows file:// is a plain path ("file:////tmp/x" too).
+                string path = Uri.UnescapeDataString(m_Url.Substring("file://".Length));
+                while (path.StartsWith("//")) path = path.Substring(1);
+                if (File.Exists(path)) Finish(File.ReadAllBytes(path), null);
+                else Finish(null, "Couldn't open file " + path);
+                return;
+            }
             Uri uri;
             if (!Uri.TryCreate(m_Url, UriKind.Absolute, out uri))
             {
                 Finish(null, "Malformed URL: " + m_Url);
-                return;
-            }
-            if (uri.IsFile)
-            {
-                string path = uri.LocalPath;
-                if (File.Exists(path)) Finish(File.ReadAllBytes(path), null);
-                else Finish(null, "Couldn't open file " + path);
                 return;
             }
             if (uri.Scheme != "http" && uri.Scheme != "https")
