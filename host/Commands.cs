@@ -9,12 +9,13 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// The typed commands: show, tap PATH, type PATH TEXT, back, wait SECONDS, quit. After each
-    /// command a few frames run, so that replies and short animations arrive.
+    /// The typed commands: show, tap PATH, type PATH TEXT, back, pause, wait SECONDS, quit.
+    /// After each command a few frames run, so that replies and short animations arrive.
     /// A PATH is an object's name or the end of its a/b/c path. A button's wiring to its panel is
     /// prefab data that nobody wrote, so a PATH may also end with the name of a method of one of
     /// the object's scripts ("LoginPagePanel/OnFastBtnClick"): the tap then calls it, as the
-    /// button's UIButtonMessage would; show lists such methods.
+    /// button's UIButtonMessage would; "Method(true)" sends a checkbox's state to a method that
+    /// takes it. show lists such methods.
     /// </summary>
     public class Commands
     {
@@ -57,6 +58,7 @@ namespace Host
                             break;
                         }
                     case "back": Back(); break;
+                    case "pause": Pause(); break;
                     case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); return true;
                     case "quit": return false;
                     default: m_Output.WriteLine("unknown command: " + parts[0]); return true;
@@ -79,6 +81,15 @@ namespace Host
         public void Wait(float seconds)
         {
             Engine.Run(seconds);
+        }
+
+        /// <summary>
+        /// The player leaves the game and comes back: the phone pauses it and resumes it.
+        /// </summary>
+        public void Pause()
+        {
+            Engine.Pause(true);
+            Engine.Pause(false);
         }
 
         /// <summary>
@@ -112,6 +123,16 @@ namespace Host
                 {
                     go.SendMessage(method, SendMessageOptions.RequireReceiver);
                     return;
+                }
+                // A checkbox's message carries its new state: "ShowSideBar(true)".
+                foreach (bool state in new bool[] { true, false })
+                {
+                    string call = "(" + state.ToString().ToLowerInvariant() + ")";
+                    if (go != null && method.EndsWith(call) && Handlers(go).Contains(method.Substring(0, method.Length - call.Length) + "(bool)"))
+                    {
+                        go.SendMessage(method.Substring(0, method.Length - call.Length), state, SendMessageOptions.RequireReceiver);
+                        return;
+                    }
                 }
             }
             Find(path);
@@ -308,7 +329,8 @@ namespace Host
             return names;
         }
 
-        // The game's own methods that take no argument: what a UIButtonMessage can call.
+        // The game's own methods that take no argument, what a UIButtonMessage can call, or a bool,
+        // what a checkbox sends.
         static List<string> Handlers(Type type)
         {
             List<string> names = new List<string>();
@@ -316,9 +338,13 @@ namespace Host
                 return names;
             foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                if (m.ReturnType == typeof(void) && m.GetParameters().Length == 0 && !m.IsSpecialName
-                    && !EngineMessages.Contains(m.Name) && !m.Name.StartsWith("<") && !names.Contains(m.Name))
-                    names.Add(m.Name);
+                ParameterInfo[] parameters = m.GetParameters();
+                if (m.ReturnType != typeof(void) || m.IsSpecialName || EngineMessages.Contains(m.Name) || m.Name.StartsWith("<"))
+                    continue;
+                string name = parameters.Length == 0 ? m.Name
+                    : parameters.Length == 1 && parameters[0].ParameterType == typeof(bool) ? m.Name + "(bool)" : null;
+                if (name != null && !names.Contains(name))
+                    names.Add(name);
             }
             return names;
         }

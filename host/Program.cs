@@ -19,16 +19,33 @@ namespace Host
             Commands.Frames(Commands.FramesAfterCommand);
 
             TextReader input = settings.ScriptFile != null ? new StreamReader(settings.ScriptFile) : Console.In;
+            int deviceCalls = 0;
             string line;
             while ((line = input.ReadLine()) != null)
             {
                 if (settings.ScriptFile != null)
                     Console.WriteLine("> " + line);
-                if (!commands.Execute(line))
+                bool more = commands.Execute(line);
+                deviceCalls = ShowDeviceCalls(deviceCalls);
+                if (!more)
                     break;
             }
+            // The player leaves the game: the phone puts it in the background before it ends.
+            Engine.Pause(true);
+            ShowDeviceCalls(deviceCalls);
             PlayerPrefs.Save();
             return 0;
+        }
+
+        /// <summary>
+        /// Prints what the game asked of the phone since the last look (the Android stand-in's
+        /// record: notifications, video and the like), one "android: " line a call.
+        /// </summary>
+        static int ShowDeviceCalls(int shown)
+        {
+            for (; shown < AndroidJavaObject.Calls.Count; shown++)
+                Console.WriteLine("android: " + AndroidJavaObject.Calls[shown]);
+            return shown;
         }
     }
 }

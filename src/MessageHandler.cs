@@ -702,8 +702,9 @@ public class MessageHandler
                 Listener.OnIAPVerify(msg);
             }
         }
-        else if (HandleErrorByCallback == true)
+        else if (HandleErrorByCallback == true || msg.ErrorCode == ErrorCode.Logical)
         {
+            // A refused receipt (Logical) goes to the listener, which tells the player.
             Listener.OnIAPVerify(msg);
         }
         else

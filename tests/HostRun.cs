@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Runtime.CompilerServices;
 using System.IO;
 using System.Text;
 
@@ -19,17 +20,96 @@ namespace Tests
             Directory.CreateDirectory(PersistentPath);
         }
 
+        /// <summary>
+        /// From a fresh device to the main page: guest login, a role named Yuki, the first idol,
+        /// the story introduction, the newbie gift.
+        /// </summary>
+        public const string NewPlayerScript = @"wait 2
+tap LoginPagePanel/OnFastBtnClick
+wait 2
+type InputName Yuki
+tap BirthBtn
+tap DragPanel(Clone)/BtnClick
+tap BloodBtn
+tap DragPanel(Clone)/BtnClick
+tap OKBtn
+tap UIMessageBox_large(Clone)/OnOK
+wait 10
+tap FirstSelectIdolPagePanel(Clone)/StartClick
+tap m_AreaIdolParentList1/Ele0/OnToggleClick
+tap FirstSelectIdolSelectPagePanel/OnConfirmButtonClick
+tap FirstSelectIdolPagePanel(Clone)/IdolSelectDone
+wait 3
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnSelectOption2
+wait 2
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnSelectOption0
+wait 2
+tap m_NewPlayerRewardPrefab(Clone)/OnOKClick
+wait 3";
+
+        /// <summary>A returning player's start: guest login, straight to the main page.</summary>
+        public const string LoginScript = @"wait 2
+tap LoginPagePanel/OnFastBtnClick
+wait 3";
+
+        static readonly object s_TemplateLock = new object();
+        static string s_Template;
+
+        /// <summary>
+        /// A device on which the player Yuki has been created and has reached the main page once
+        /// (made once per test run, then copied). Run LoginScript first to reach the main page.
+        /// </summary>
+        public static HostRun WithPlayer()
+        {
+            lock (s_TemplateLock)
+            {
+                if (s_Template == null)
+                {
+                    HostRun template = new HostRun();
+                    template.Run(NewPlayerScript);
+                    s_Template = template.PersistentPath;
+                }
+            }
+            HostRun run = new HostRun();
+            foreach (string file in Directory.GetFiles(s_Template, "*", SearchOption.AllDirectories))
+            {
+                if (Path.GetFileName(file).StartsWith("script-"))
+                    continue;
+                string target = Path.Combine(run.PersistentPath, Path.GetRelativePath(s_Template, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            return run;
+        }
+
         public static string RepoRoot
         {
-            get
-            {
-                for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-                {
-                    if (File.Exists(Path.Combine(dir.FullName, "Client.sln")))
-                        return dir.FullName;
-                }
-                throw new DirectoryNotFoundException("Client.sln not found");
-            }
+            get { return Path.GetDirectoryName(SourceFolder()); }
+        }
+
+        static string SourceFolder([CallerFilePath] string file = "")
+        {
+            return Path.GetDirectoryName(file);
         }
 
         /// <summary>Runs the host on the given commands, one a line, and returns its output.</summary>

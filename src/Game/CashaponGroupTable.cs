@@ -8,8 +8,10 @@ namespace Game
     /// One lottery (gacha). Columns: id, on sale (1 yes), four UI_content text ids (name, list
     /// tip, gift tip, page text), big icon, small icon, four gift icons (empty for none), the silver
     /// price of one and of ten draws, the gold price of one and of ten draws (0 when not sold for
-    /// it), the item every draw grants, the seconds until the next free draw, and the start time
-    /// ("yyyy-MM-dd HH:mm", empty when it has always been open).
+    /// it), the item every draw grants, the seconds until the next free draw, the start time
+    /// ("yyyy-MM-dd HH:mm", empty when it has always been open), and the prizes a draw picks from
+    /// with their rates, as "itemID:rate" joined by ';' (e.g. "20:30;1000012:5"; the icons above
+    /// only show some of them).
     /// </summary>
     public class CashaponGroupEntry : GUtEntry
     {
@@ -32,6 +34,7 @@ namespace Game
         public int m_Item;
         public int m_Countdown;
         public string m_StartTime = string.Empty;
+        public string m_Prizes = string.Empty;
 
         public CashaponGroupEntry()
         {
@@ -59,6 +62,7 @@ namespace Game
             m_Item = _ToInt32(row, ++iBase, 0);
             m_Countdown = _ToInt32(row, ++iBase, 0);
             m_StartTime = row[++iBase];
+            m_Prizes = row[++iBase];
         }
     }
 

@@ -1883,7 +1883,7 @@ namespace Game
 
             string a = Json.Serialize(data.GetTalkVoiceList);
 
-            jtransfer.AddField("TalkVoice", a);
+            jtransfer.AddField("TalkVoice", new JSONObject(a));
 
             PlayerPrefs.SetString(AccountID + "IdolData" + idolID.ToString(), jtransfer.ToString());
 
@@ -2027,8 +2027,8 @@ namespace Game
             GUtTimer ss = new GUtTimer();
             IdolTalkData OB = SelectIdol(idolID);
             JSONObject jtransfer = new JSONObject(JSONObject.Type.ARRAY);
-            // Each gift is stored under its key as text, with Before, After and Creat lists
-            // serialized as JSON. The reader parses the key back with int.Parse.
+            // Each gift is stored under its key as a JSON object with Before, After and Creat
+            // lists. The reader parses the key back with int.Parse.
             foreach (KeyValuePair<int, TalkGift> a in OB.GetTalkGift)
             {
                 Dictionary<string, List<string>> giftData = new Dictionary<string, List<string>>();
@@ -2037,7 +2037,7 @@ namespace Game
                 giftData.Add("Creat", a.Value.GetCreatTime);
 
                 string transfer = Json.Serialize(giftData);
-                jtransfer.AddField(a.Key.ToString(), transfer);
+                jtransfer.AddField(a.Key.ToString(), new JSONObject(transfer));
 
             }
             PlayerPrefs.SetString(AccountID.ToString() + "IdolTalkGiftData" + idolID, jtransfer.ToString());

@@ -214,6 +214,53 @@ namespace Game
 
         #endregion
 
+        #region store/purchaseProduct: chat replays
+
+        /// <summary>
+        /// A story bought again from its start, as the client's IdolTalkData.ReStory: the idol's
+        /// first talk event is left unanswered, and the rest of its log and its chat gifts go.
+        /// </summary>
+        private static void _ReplayStory(AccountRecord account, int idolID)
+        {
+            ChatRecord first = account.Chats.Find(delegate(ChatRecord x) { return x.IdolID == idolID; });
+            if (first == null)
+            {
+                return;
+            }
+            account.Chats.RemoveAll(delegate(ChatRecord x) { return x.IdolID == idolID && x != first; });
+            account.ChatGifts.RemoveAll(delegate(ChatGiftRecord x) { return x.IdolID == idolID; });
+            _ResetChat(first);
+        }
+
+        /// <summary>
+        /// A chapter bought again, as the client's IdolTalkData.BackToEventHead: the idol's talk
+        /// events after its latest one of type 0 (a chapter's head) go, and that one is left
+        /// unanswered.
+        /// </summary>
+        private static void _ReplayChapter(AccountRecord account, int idolID)
+        {
+            List<ChatRecord> chats = account.Chats.FindAll(delegate(ChatRecord x) { return x.IdolID == idolID; });
+            int head = chats.FindLastIndex(delegate(ChatRecord x) { return CommonData.Instance.talkDataTable.Get_Type(x.ChatID) == 0; });
+            if (head < 0)
+            {
+                return;
+            }
+            for (int i = head + 1; i < chats.Count; i++)
+            {
+                account.Chats.Remove(chats[i]);
+            }
+            _ResetChat(chats[head]);
+        }
+
+        private static void _ResetChat(ChatRecord chat)
+        {
+            chat.PlayerAns = string.Empty;
+            chat.PlayerAnsTime = 0;
+            chat.CreatTime = _Now;
+        }
+
+        #endregion
+
         #region chat/UseGift
 
         /// <summary>

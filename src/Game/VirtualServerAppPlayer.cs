@@ -281,6 +281,12 @@ namespace Game
 
         private int _AntiAddictionTime(AccountRecord account, JsonData request, JsonData reply)
         {
+            // The main page asks this first: a player at the AVG tutorial (step 2) has finished
+            // it, and the client goes on from step 3, which it never sends.
+            if (account.NewbieTutorialStep == 2)
+            {
+                account.NewbieTutorialStep = 3;
+            }
             reply["antiaddictiontime"] = NoAntiAddictionTime;
             return (int)ErrorCode.None;
         }
@@ -327,9 +333,10 @@ namespace Game
         #region player/getSettings
 
         /// <summary>
-        /// The keys asked for that this server has: the flags (the features this server runs, the
-        /// roulette on both platforms, and the player's own), an empty Weibo text and the IAP
-        /// ratio 10 (no discount). No Weibo flags: no Weibo account reaches this server.
+        /// The keys asked for that this server has: the flags (the features this server runs on
+        /// both platforms: the roulette and the side bar's announcement, activity, coupon, about
+        /// and website entries; and the player's own), an empty Weibo text and the IAP ratio 10
+        /// (no discount). No Weibo flags: no Weibo account reaches this server.
         /// </summary>
         private int _GetSettings(AccountRecord account, JsonData request, JsonData reply)
         {
@@ -351,6 +358,16 @@ namespace Game
                 JsonData flags = _NewArray();
                 flags.Add("AndroidRoulette");
                 flags.Add("IOSRoulette");
+                flags.Add("AndroidAmoucement");
+                flags.Add("IOSAmoucement");
+                flags.Add("AndroidActivity");
+                flags.Add("IOSActivity");
+                flags.Add("AndroidCoupon");
+                flags.Add("IOSCoupon");
+                flags.Add("AndroidAbout");
+                flags.Add("IOSAbout");
+                flags.Add("AndroidWebsite");
+                flags.Add("IOSWebsite");
                 foreach (string flag in account.Flags)
                 {
                     flags.Add(flag);

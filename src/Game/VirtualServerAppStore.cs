@@ -70,19 +70,16 @@ namespace Game
         #region gacha/getGacha, gacha/getFreeGachaTime
 
         /// <summary>
-        /// The prizes of a lottery, item id to weight. The lottery table carries no prize list, so
-        /// every idol voice, audio and photo of the GiftList is a prize, the rarer the more stars:
-        /// weight 6 - star (at least 1).
+        /// The prizes of a lottery, item id to rate: the Prizes column of its CashaponGroup row,
+        /// "itemID:rate" joined by ';'.
         /// </summary>
         private static Dictionary<int, int> _GachaPool(int lotteryID)
         {
             Dictionary<int, int> pool = new Dictionary<int, int>();
-            foreach (KeyValuePair<int, GiftList> item in CommonData.Instance.GiftListTable.Data)
+            foreach (string prize in CommonData.Instance.cashaponGroup.Data[lotteryID].m_Prizes.Split(';'))
             {
-                if (item.Key > 1000000 && item.Key < 5000000)
-                {
-                    pool[item.Key] = Math.Max(1, 6 - item.Value.m_Star);
-                }
+                string[] itemRate = prize.Split(':');
+                pool[int.Parse(itemRate[0])] = int.Parse(itemRate[1]);
             }
             return pool;
         }
@@ -299,6 +296,12 @@ namespace Game
                         account.Stamina = Math.Max(account.Stamina, account.MaxStamina);
                         account.StaminaLastUpdateTime = _Now;
                         break;
+                    case ProductType.ChatReplayStory:
+                        _ReplayStory(account, _ReadInt(parameter, "IdolId", 0));
+                        break;
+                    case ProductType.ChatReplayChapter:
+                        _ReplayChapter(account, _ReadInt(parameter, "IdolId", 0));
+                        break;
                     case ProductType.UnlockIdolInfo:
                         _AddCard(account, (int)RewardType.IdolFragment, 1);
                         break;
@@ -307,6 +310,15 @@ namespace Game
                         break;
                     case ProductType.UnlockIdolPic:
                         account.Photos.Add(_ReadString(parameter, "PhotoID", string.Empty));
+                        // The photo's card goes into the album too: GetCardAlbum is where the
+                        // client finds its bought photos again (PlayerData.AddCards).
+                        foreach (GiftList item in CommonData.Instance.GiftListTable.Data.Values)
+                        {
+                            if (item.m_ID > 3000000 && item.m_ItemName == _ReadString(parameter, "PhotoID", string.Empty))
+                            {
+                                _AddCard(account, item.m_ID, 1);
+                            }
+                        }
                         break;
                     case ProductType.IdolCallNow:
                     case ProductType.IdolCallBack:
@@ -478,8 +490,8 @@ namespace Game
         #region store/verify, store/verifyFeedback
 
         /// <summary>
-        /// No store receipt reaches this server and nobody has paid: the purchase is not verified
-        /// and no stones are credited.
+        /// No store receipt reaches this server and nobody has paid: the purchase is refused
+        /// (ErrorCode.Logical, as the bank pages read a refusal) and no stones are credited.
         /// </summary>
         private int _VerifyIAP(AccountRecord account, JsonData request, JsonData reply)
         {
@@ -487,7 +499,7 @@ namespace Game
             reply["number"] = 0;
             reply["productID"] = string.Empty;
             reply["basicNum"] = 0;
-            return (int)ErrorCode.None;
+            return (int)ErrorCode.Logical;
         }
 
         /// <summary>

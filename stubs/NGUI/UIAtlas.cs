@@ -20,7 +20,16 @@ public class UIAtlas : MonoBehaviour
 	/// Material used by the atlas.
 	/// </summary>
 
-	public Material spriteMaterial { get { return material; } set { material = value; } }
+	public Material spriteMaterial
+	{
+		get
+		{
+			// A blank atlas (art nobody has here) carries a blank material, as every atlas prefab carries one.
+			if (material == null) material = new Material((Shader)null);
+			return material;
+		}
+		set { material = value; }
+	}
 
 	/// <summary>
 	/// List of sprites within the atlas.

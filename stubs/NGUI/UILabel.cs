@@ -27,7 +27,22 @@ public class UILabel : UIWidget
 	/// Set the font used by this label.
 	/// </summary>
 
-	public UIFont font { get { return mFont; } set { mFont = value; } }
+	public UIFont font
+	{
+		get
+		{
+			// A label of a blank prefab (art nobody has here) gets one shared blank font.
+			if (mFont == null)
+			{
+				if (mBlankFont == null) mBlankFont = new GameObject("Blank Font").AddComponent<UIFont>();
+				mFont = mBlankFont;
+			}
+			return mFont;
+		}
+		set { mFont = value; }
+	}
+
+	static UIFont mBlankFont;
 
 	/// <summary>
 	/// Text that's being displayed by the label.

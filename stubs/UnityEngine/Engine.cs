@@ -70,6 +70,18 @@ namespace UnityEngine
             }
         }
 
+        // Sends OnApplicationPause to every running behaviour, as the phone does when the game goes
+        // to the background (true) and when it comes back (false).
+        public static void Pause(bool paused)
+        {
+            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+            {
+                if (!Runs(mb)) continue;
+                MethodInfo method = Messages.FindMethod(mb.GetType(), "OnApplicationPause", paused, true);
+                if (method != null) Messages.Call(mb, method, paused, true);
+            }
+        }
+
         // Destroys every object and clears the engine's state, for tests.
         public static void Reset()
         {

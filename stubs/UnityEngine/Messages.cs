@@ -24,6 +24,7 @@ namespace UnityEngine
                 s_Cache[type] = byName;
             }
             MethodInfo[] methods;
+            if (name == null) return new MethodInfo[0];
             if (byName.TryGetValue(name, out methods)) return methods;
             List<MethodInfo> list = new List<MethodInfo>();
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)

@@ -65,6 +65,9 @@ namespace UnityEngine
         {
             GameObject go = c.gameObject;
             if (go.m_PlaceholderDepth >= MaxDepth) return;
+            // A page's prefab holds only its script: the page builds its panels at run time, so
+            // its object fields stay null; its asset fields (clips) are filled.
+            bool page = IsPageScript(c.GetType());
             for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 string assembly = t.Assembly.GetName().Name;
@@ -73,6 +76,7 @@ namespace UnityEngine
                 {
                     if (field.IsInitOnly || field.IsLiteral || (field.Attributes & FieldAttributes.NotSerialized) != 0) continue;
                     if (!field.IsPublic && field.GetCustomAttributes(typeof(SerializeField), true).Length == 0) continue;
+                    if (page && IsSceneObjectField(field.FieldType)) continue;
                     object current = field.GetValue(c);
                     Array array = current as Array;
                     if (array != null && array.Length > 0 && array.Rank == 1)
@@ -86,6 +90,22 @@ namespace UnityEngine
                     if (value != null) field.SetValue(c, value);
                 }
             }
+        }
+
+        static bool IsPageScript(Type type)
+        {
+            for (Type t = type; t != null; t = t.BaseType)
+            {
+                if (t.Name == "UIPage" && t.DeclaringType != null && t.DeclaringType.Name == "UIPageManager") return true;
+            }
+            return false;
+        }
+
+        static bool IsSceneObjectField(Type type)
+        {
+            Type element = type.IsArray ? type.GetElementType()
+                : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : type;
+            return element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element);
         }
 
         static void FillElements(GameObject go, Type owner, Array array, string name)
