@@ -15,7 +15,8 @@ namespace Host
     /// prefab data that nobody wrote, so a PATH may also end with the name of a method of one of
     /// the object's scripts ("LoginPagePanel/OnFastBtnClick"): the tap then calls it, as the
     /// button's UIButtonMessage would; "Method(true)" sends a checkbox's state to a method that
-    /// takes it. show lists such methods.
+    /// takes it, and "Method(PATH)" the object at PATH to a method that takes the button (as a
+    /// UIButtonMessage sends its own GameObject). show lists such methods.
     /// </summary>
     public class Commands
     {
@@ -114,7 +115,7 @@ namespace Host
                 go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
                 return;
             }
-            int slash = path.LastIndexOf('/');
+            int slash = path.LastIndexOf('/', path.EndsWith(")") ? ArgumentStart(path) : path.Length - 1);
             if (slash > 0)
             {
                 string method = path.Substring(slash + 1);
@@ -134,8 +135,29 @@ namespace Host
                         return;
                     }
                 }
+                // A button's message carries the button: "RecallBtnClick(Grid/2/Button)".
+                int open = method.IndexOf('(');
+                if (go != null && open > 0 && method.EndsWith(")") && Handlers(go).Contains(method.Substring(0, open) + "(GameObject)"))
+                {
+                    go.SendMessage(method.Substring(0, open), Find(method.Substring(open + 1, method.Length - open - 2)), SendMessageOptions.RequireReceiver);
+                    return;
+                }
             }
             Find(path);
+        }
+
+        // Where the argument of a path's final "Method(...)" begins: the '(' matching its last ')'.
+        static int ArgumentStart(string path)
+        {
+            int depth = 0;
+            for (int i = path.Length - 1; i >= 0; i--)
+            {
+                if (path[i] == ')')
+                    depth++;
+                else if (path[i] == '(' && --depth == 0)
+                    return i;
+            }
+            return path.Length - 1;
         }
 
         /// <summary>
@@ -329,8 +351,8 @@ namespace Host
             return names;
         }
 
-        // The game's own methods that take no argument, what a UIButtonMessage can call, or a bool,
-        // what a checkbox sends.
+        // The game's own methods that take no argument, what a UIButtonMessage can call, a bool,
+        // what a checkbox sends, or a GameObject, the button a UIButtonMessage sends.
         static List<string> Handlers(Type type)
         {
             List<string> names = new List<string>();
@@ -342,7 +364,8 @@ namespace Host
                 if (m.ReturnType != typeof(void) || m.IsSpecialName || EngineMessages.Contains(m.Name) || m.Name.StartsWith("<"))
                     continue;
                 string name = parameters.Length == 0 ? m.Name
-                    : parameters.Length == 1 && parameters[0].ParameterType == typeof(bool) ? m.Name + "(bool)" : null;
+                    : parameters.Length == 1 && parameters[0].ParameterType == typeof(bool) ? m.Name + "(bool)"
+                    : parameters.Length == 1 && parameters[0].ParameterType == typeof(GameObject) ? m.Name + "(GameObject)" : null;
                 if (name != null && !names.Contains(name))
                     names.Add(name);
             }

@@ -247,7 +247,7 @@ namespace Game
             m_Handlers.Add("player/UpdatePlayerTutorialStep", _UpdatePlayerTutorialStep);
             m_Handlers.Add("player/getPromotionGift", _GetPromotionGift);
             m_Handlers.Add("login/GetAntiAddictionTime", _AntiAddictionTime);
-            m_Handlers.Add("login/UpdateAddictionTime", _AntiAddictionTime);
+            m_Handlers.Add("login/UpdateAddictionTime", _UpdateAddictionTime);
             m_Handlers.Add("activity/timeZone", _TimeZone);
 
             m_Handlers.Add("chat/UnlockIdol", _UnlockIdol);
@@ -295,7 +295,7 @@ namespace Game
             m_Handlers.Add("vote/GetPredictionOnlineNum", _GetPredictionOnlineNum);
             m_Handlers.Add("vote/SelectPredictionItem", _SelectPredictionItem);
             m_Handlers.Add("vote/GetCompetitorAbility", _GetCompetitorAbility);
-            m_Handlers.Add("vote/GetCompetitorAbility_Newbie", _GetCompetitorAbility);
+            m_Handlers.Add("vote/GetCompetitorAbility_Newbie", _GetCompetitorAbilityNewbie);
             m_Handlers.Add("vote/SendMultiGift", _SendMultiGift);
             m_Handlers.Add("vote/SendGift", _SendGift);
             m_Handlers.Add("vote/GetIdolSupportInfo", _GetIdolSupportInfo);
@@ -343,6 +343,7 @@ namespace Game
                 account.DailyDate = today;
                 account.DailyShareCount = 0;
                 account.DailyIdolCallCount = 0;
+                account.PlayedSeconds = 0;
             }
         }
 

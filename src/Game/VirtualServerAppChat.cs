@@ -44,6 +44,16 @@ namespace Game
 
             account.UnlockIdols.Add(idolID);
             _GetIdol(account, idolID);
+            // The idol's opening chat starts its log, so that LoadChat hands the idol back to a
+            // client that does not hold it yet (the tutorial saves no chat of its own).
+            if (account.Chats.Exists(delegate(ChatRecord x) { return x.IdolID == idolID; }) == false)
+            {
+                ChatRecord chat = new ChatRecord();
+                chat.IdolID = idolID;
+                chat.ChatID = CommonData.Instance.boysDataTable.Get_BeginTalk(idolID);
+                chat.CreatTime = _Now;
+                account.Chats.Add(chat);
+            }
             // The first idol is the tutorial's; FirstSelectIdolPage goes on to the AVG tutorial
             // (step 2) once it is unlocked, so a player who starts again resumes there.
             if (account.NewbieTutorialIdol == 0)
@@ -288,6 +298,25 @@ namespace Game
             _AddCard(account, itemID, -amount);
             reply["amount"] = _CardAmount(account, itemID);
             reply["resultCode"] = 0;
+
+            // Gifts are given in the chat window, which shows the gift's picture in the idol's
+            // latest chat ("S,<sprite>"); it is logged there, so LoadChat hands it back.
+            ChatRecord chat = account.Chats.FindLast(delegate(ChatRecord x) { return x.IdolID == idolID; });
+            if (chat != null)
+            {
+                foreach (FavorPicEntry picture in CommonData.Instance.favorpicTable.Data.Values)
+                {
+                    if (picture.m_GiftId == itemID)
+                    {
+                        ChatGiftRecord gift = new ChatGiftRecord();
+                        gift.IdolID = idolID;
+                        gift.ChatID = chat.ChatID;
+                        gift.Data = "S," + picture.m_SpriteName;
+                        gift.PassTime = _Now;
+                        account.ChatGifts.Add(gift);
+                    }
+                }
+            }
             return (int)ErrorCode.None;
         }
 

@@ -17,13 +17,6 @@ namespace Game
         private const int StaminaRecoverSeconds = 3600;
 
         /// <summary>
-        /// Played time reported to the anti-addiction check. It is past every warning the client
-        /// schedules (UIPageManager.SetAllAntiAddicitionQuery), since this server has no minors'
-        /// limit.
-        /// </summary>
-        private const long NoAntiAddictionTime = 86400;
-
-        /// <summary>
         /// The gifts of GetNewbieGift, as TutorialPage.ReturnGetGift credits them on the client:
         /// album id, amount.
         /// </summary>
@@ -279,6 +272,11 @@ namespace Game
 
         #region login/GetAntiAddictionTime, login/UpdateAddictionTime, activity/timeZone
 
+        /// <summary>
+        /// The time played today. The game asks when the main page is built and when it comes
+        /// back from the background, where a stretch of play begins; it reminds the player to
+        /// rest at 1, 3, 3.5, 4, 4.5 and 5 hours of play (UIPageManager.SetAllAntiAddicitionQuery).
+        /// </summary>
         private int _AntiAddictionTime(AccountRecord account, JsonData request, JsonData reply)
         {
             // The main page asks this first: a player at the AVG tutorial (step 2) has finished
@@ -287,7 +285,22 @@ namespace Game
             {
                 account.NewbieTutorialStep = 3;
             }
-            reply["antiaddictiontime"] = NoAntiAddictionTime;
+            account.PlaySince = _Now;
+            reply["antiaddictiontime"] = account.PlayedSeconds;
+            return (int)ErrorCode.None;
+        }
+
+        /// <summary>
+        /// The game goes to the background: the stretch of play ends and counts to today's time.
+        /// </summary>
+        private int _UpdateAddictionTime(AccountRecord account, JsonData request, JsonData reply)
+        {
+            if (account.PlaySince != 0)
+            {
+                account.PlayedSeconds += _Now - account.PlaySince;
+                account.PlaySince = 0;
+            }
+            reply["antiaddictiontime"] = account.PlayedSeconds;
             return (int)ErrorCode.None;
         }
 

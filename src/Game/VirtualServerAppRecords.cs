@@ -45,6 +45,12 @@ namespace Game
             public string DailyDate = string.Empty;
             public int DailyShareCount;
             public int DailyIdolCallCount;
+            /// <summary>
+            /// Seconds played today before the current stretch of play, and when that stretch
+            /// began (0 while the game is in the background): the anti-addiction play time.
+            /// </summary>
+            public long PlayedSeconds;
+            public long PlaySince;
 
             /// <summary>
             /// The card album: item id (as text) to amount. Items 4 to 9999, voices, audio and

@@ -418,12 +418,30 @@ namespace Game
         #region store/itemlist, store/itemListPurchaseMoney, store/purchaseMoney
 
         /// <summary>
-        /// The stone packs, listed once for every store kind.
+        /// The stone packs, listed once for every store this game sells through: each payment
+        /// kind that GameSettings "OperatorPayments" names, for any operator and platform. The
+        /// bank page shows the whole list, so a store is listed once.
         /// </summary>
         private int _GetStoreItemList(AccountRecord account, JsonData request, JsonData reply)
         {
+            List<PaymentKind> kinds = new List<PaymentKind>();
+            foreach (JSONObject platforms in CommonData.Instance.GameSettings.Get("OperatorPayments").list)
+            {
+                foreach (JSONObject payments in platforms.list)
+                {
+                    foreach (JSONObject payment in payments.list)
+                    {
+                        PaymentKind kind = (PaymentKind)Enum.Parse(typeof(PaymentKind), payment.str, true);
+                        if (kinds.Contains(kind) == false)
+                        {
+                            kinds.Add(kind);
+                        }
+                    }
+                }
+            }
+
             JsonData list = _NewArray();
-            for (PaymentKind kind = PaymentKind.AppStore; kind < PaymentKind.Max; ++kind)
+            foreach (PaymentKind kind in kinds)
             {
                 foreach (ProductEntry product in StoneProducts)
                 {

@@ -28,7 +28,22 @@ public class UISprite : UIWidget
 	/// Atlas used by this widget.
 	/// </summary>
 
-	public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
+	public UIAtlas atlas
+	{
+		get
+		{
+			// A sprite of a blank prefab (art nobody has here) gets one shared blank atlas.
+			if (mAtlas == null)
+			{
+				if (mBlankAtlas == null) mBlankAtlas = new GameObject("Blank Atlas").AddComponent<UIAtlas>();
+				mAtlas = mBlankAtlas;
+			}
+			return mAtlas;
+		}
+		set { mAtlas = value; }
+	}
+
+	static UIAtlas mBlankAtlas;
 
 	/// <summary>
 	/// Sprite within the atlas used to draw this widget.

@@ -65,8 +65,8 @@ namespace UnityEngine
         {
             GameObject go = c.gameObject;
             if (go.m_PlaceholderDepth >= MaxDepth) return;
-            // A page's prefab holds only its script: the page builds its panels at run time, so
-            // its object fields stay null; its asset fields (clips) are filled.
+            // A page's prefab holds only its script and its assets: the page builds its panels at
+            // run time, so the object fields its own code sets stay null.
             bool page = IsPageScript(c.GetType());
             for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
@@ -76,7 +76,13 @@ namespace UnityEngine
                 {
                     if (field.IsInitOnly || field.IsLiteral || (field.Attributes & FieldAttributes.NotSerialized) != 0) continue;
                     if (!field.IsPublic && field.GetCustomAttributes(typeof(SerializeField), true).Length == 0) continue;
-                    if (page && IsSceneObjectField(field.FieldType)) continue;
+                    if (page && IsSceneObjectField(field.FieldType) && SetByOwnCode(t, field))
+                    {
+                        // Unity never leaves a serialized list or array null.
+                        if (field.GetValue(c) == null && (field.FieldType.IsArray || typeof(IList).IsAssignableFrom(field.FieldType)))
+                            field.SetValue(c, field.FieldType.IsArray ? Array.CreateInstance(field.FieldType.GetElementType(), 0) : Activator.CreateInstance(field.FieldType));
+                        continue;
+                    }
                     object current = field.GetValue(c);
                     Array array = current as Array;
                     if (array != null && array.Length > 0 && array.Rank == 1)
@@ -101,6 +107,101 @@ namespace UnityEngine
             return false;
         }
 
+        static readonly Dictionary<Type, HashSet<FieldInfo>> s_SetByOwnCode = new Dictionary<Type, HashSet<FieldInfo>>();
+
+        // Whether a method of the class (not its constructor: that is the field's initializer)
+        // stores into the field: an stfld or stsfld whose token is that field.
+        static bool SetByOwnCode(Type owner, FieldInfo field)
+        {
+            HashSet<FieldInfo> set;
+            if (!s_SetByOwnCode.TryGetValue(owner, out set))
+            {
+                set = new HashSet<FieldInfo>();
+                foreach (MethodInfo m in owner.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    MethodBody body = m.GetMethodBody();
+                    if (body == null) continue;
+                    byte[] il = body.GetILAsByteArray();
+                    for (int i = 0; i + 4 < il.Length; i++)
+                    {
+                        if (il[i] != 0x7D && il[i] != 0x80) continue;
+                        int token = BitConverter.ToInt32(il, i + 1);
+                        if ((token >> 24) != 0x04) continue;
+                        try
+                        {
+                            FieldInfo stored = owner.Module.ResolveField(token);
+                            if (stored != null) set.Add(stored);
+                        }
+                        catch (ArgumentException)
+                        {
+                        }
+                    }
+                }
+                s_SetByOwnCode[owner] = set;
+            }
+            return set.Contains(field);
+        }
+
+        static readonly Dictionary<Assembly, HashSet<string>> s_Grouped = new Dictionary<Assembly, HashSet<string>>();
+
+        // Whether the game's code shows or hides the parent of a field of that name
+        // ("x.Heart.transform.parent"): in its prefab that object sits in a group of its own, so
+        // the placeholder gives it one too.
+        static bool HasOwnGroup(Assembly assembly, string name)
+        {
+            HashSet<string> names;
+            if (!s_Grouped.TryGetValue(assembly, out names))
+            {
+                names = new HashSet<string>();
+                Type[] types;
+                try { types = assembly.GetTypes(); }
+                catch (ReflectionTypeLoadException e) { types = e.Types; }
+                foreach (Type t in types)
+                {
+                    if (t == null) continue;
+                    foreach (MethodBase m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        MethodBody body = m.GetMethodBody();
+                        if (body == null) continue;
+                        byte[] il = body.GetILAsByteArray();
+                        // ldfld F (or a local loaded from F); callvirt get_transform; callvirt get_parent
+                        Dictionary<int, FieldInfo> locals = new Dictionary<int, FieldInfo>();
+                        for (int i = 0; i + 5 <= il.Length; i++)
+                        {
+                            FieldInfo field = null;
+                            int next = -1;
+                            try
+                            {
+                                if (il[i] == 0x7B)
+                                {
+                                    field = t.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
+                                    next = i + 5;
+                                    int local = next < il.Length && il[next] >= 0x0A && il[next] <= 0x0D ? il[next] - 0x0A
+                                        : next + 1 < il.Length && il[next] == 0x13 ? il[next + 1] : -1;
+                                    if (local >= 0) locals[local] = field;
+                                }
+                                else if ((il[i] >= 0x06 && il[i] <= 0x09) || il[i] == 0x11)
+                                {
+                                    int local = il[i] == 0x11 ? il[i + 1] : il[i] - 0x06;
+                                    if (!locals.TryGetValue(local, out field)) continue;
+                                    next = il[i] == 0x11 ? i + 2 : i + 1;
+                                }
+                                if (field == null || next + 10 > il.Length || il[next] != 0x6F || il[next + 5] != 0x6F) continue;
+                                MethodBase first = t.Module.ResolveMethod(BitConverter.ToInt32(il, next + 1));
+                                MethodBase second = t.Module.ResolveMethod(BitConverter.ToInt32(il, next + 6));
+                                if (first.Name == "get_transform" && second.Name == "get_parent") names.Add(field.Name);
+                            }
+                            catch (ArgumentException)
+                            {
+                            }
+                        }
+                    }
+                }
+                s_Grouped[assembly] = names;
+            }
+            return names.Contains(name);
+        }
+
         static bool IsSceneObjectField(Type type)
         {
             Type element = type.IsArray ? type.GetElementType()
@@ -114,7 +215,7 @@ namespace UnityEngine
             if (!Fillable(owner, element)) return;
             for (int i = 0; i < array.Length; i++)
             {
-                if (array.GetValue(i) == null) array.SetValue(MakeOne(go, element, name + i), i);
+                if (array.GetValue(i) == null) array.SetValue(MakeOne(go, owner, element, name + i), i);
             }
         }
 
@@ -126,7 +227,7 @@ namespace UnityEngine
                 if (!Fillable(owner, element)) return null;
                 Array array = Array.CreateInstance(element, ArrayLength);
                 for (int i = 0; i < ArrayLength; i++)
-                    array.SetValue(MakeOne(go, element, name + i), i);
+                    array.SetValue(MakeOne(go, owner, element, name + i), i);
                 return array;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
@@ -135,11 +236,11 @@ namespace UnityEngine
                 if (!Fillable(owner, element)) return null;
                 IList list = (IList)Activator.CreateInstance(type);
                 for (int i = 0; i < ArrayLength; i++)
-                    list.Add(MakeOne(go, element, name + i));
+                    list.Add(MakeOne(go, owner, element, name + i));
                 return list;
             }
             if (!Fillable(owner, type)) return null;
-            return MakeOne(go, type, name);
+            return MakeOne(go, owner, type, name);
         }
 
         // Objects, concrete components (not of the owner's own kind) and assets.
@@ -154,7 +255,7 @@ namespace UnityEngine
 
         // A game script that the scene itself holds (on an object built by code, such as the page
         // manager or the download agent) is not made again: the field points at the scene's one.
-        static Object MakeOne(GameObject go, Type type, string name)
+        static Object MakeOne(GameObject go, Type owner, Type type, string name)
         {
             if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
                 return Assets.Blank(type, name);
@@ -173,7 +274,9 @@ namespace UnityEngine
                     break;
                 }
             }
-            GameObject target = ReferenceEquals(existing, null) ? MakeChild(go, name, go.m_PlaceholderDepth + 1) : existing.gameObject;
+            GameObject target = !ReferenceEquals(existing, null) ? existing.gameObject
+                : HasOwnGroup(owner.Assembly, name) ? MakeChild(MakeChild(go, name + "Group", go.m_PlaceholderDepth + 1), name, go.m_PlaceholderDepth + 1)
+                : MakeChild(go, name, go.m_PlaceholderDepth + 1);
             if (type == typeof(GameObject)) return target;
             if (type == typeof(Transform)) return target.transform;
             Component found = target.FindComponent(type);

@@ -1,0 +1,255 @@
+using System.IO;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Idol calls (settings, "call me now", the call record, scheduled calls, the call tutorial)
+    /// and the local notifications that reach the phone.
+    /// </summary>
+    public class CallTests
+    {
+        /// <summary>
+        /// From the main page into the call settings, through the tutorial's seven steps, its demo
+        /// call (answered) and the two notes after it, back on the settings page.
+        /// </summary>
+        const string Tutorial = @"
+tap MainPagePanel(Clone)/IdolCallButtonClick
+wait 1
+tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background
+tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background
+tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background
+tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background
+tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background
+tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background
+wait 1
+tap IdolCallPagePanel(Clone)/OKClick
+wait 1
+tap IdolCallTutorial0(Clone)/TeachingInfoBox(Clone)
+tap IdolCallTutorial0(Clone)/TeachingInfoBox(Clone)
+tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background";
+
+        const string Ringing = "IdolName  label=\"(Kai Morita|Leo Hayashi)\"\\s+IdolCallState  label=\"Ring";
+
+        /// <summary>
+        /// Yuki, who has drawn Kai's and Leo's morning calls from the lottery: both idols may call.
+        /// </summary>
+        static HostRun PlayerWithCalls()
+        {
+            HostRun host = HostRun.WithPlayer();
+            GiveCallVoices(host);
+            return host;
+        }
+
+        static void GiveCallVoices(HostRun host)
+        {
+            string file = Directory.GetFiles(Path.Combine(host.PersistentPath, "VirtualServer"), "1*.json")[0];
+            JsonNode account = JsonNode.Parse(File.ReadAllText(file));
+            account["Cards"]["1000021"] = 1;
+            account["Cards"]["1000031"] = 1;
+            File.WriteAllText(file, account.ToJsonString());
+        }
+
+        static int Gold(HostRun host)
+        {
+            string file = Directory.GetFiles(Path.Combine(host.PersistentPath, "VirtualServer"), "1*.json")[0];
+            return (int)JsonNode.Parse(File.ReadAllText(file))["GoldCoin"];
+        }
+
+        [Fact]
+        public void ChosenCallersAreKeptAfterRestart()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string locked = host.Run(HostRun.LoginScript + @"
+tap MainPagePanel(Clone)/IdolCallButtonClick
+show");
+            Assert.Contains("label=\"Unlock an idol with calls first.\"", locked);
+            Assert.DoesNotContain("IdolCallSettingPagePanel", locked);
+
+            GiveCallVoices(host);
+            string chosen = host.Run(HostRun.LoginScript + Tutorial + @"
+tap IdolCallSettingPagePanel(Clone)/TimeSettingClick
+tap IdolCallTimeSettingPagePanel(Clone)/BackBtnClick
+tap IdolCallSettingPagePanel(Clone)/CallingListClick
+tap IdolCallListPagePanel(Clone)/CheckBtnClick(CallList/3)
+tap CallList/3
+tap IdolCallListPagePanel(Clone)/CheckBtnCheck(false)
+tap CallIdolCheckTipBox(Clone)/OKClick
+tap IdolCallListPagePanel(Clone)/CheckBtnClick(CallList/2)
+tap CallList/2
+tap IdolCallListPagePanel(Clone)/CheckBtnCheck(false)
+tap IdolCallListPagePanel(Clone)/BackBtnClick
+show
+tap UIMessageBox(Clone)/OnOK
+tap IdolCallListPagePanel(Clone)/CheckBtnClick(CallList/2)
+tap CallList/2
+tap IdolCallListPagePanel(Clone)/CheckBtnCheck(true)
+tap IdolCallListPagePanel(Clone)/BackBtnClick
+show");
+            Assert.Contains("CallPeopleNumber  label=\"来电人数0人\"", chosen);
+            Assert.Contains("label=\"Choose at least one idol.\"", chosen);
+            Assert.Contains("CallPeopleNumber  label=\"1人\"", chosen);
+            // The hour wheels keep the saved hours (22 to 8), so the time page saves and closes.
+            Assert.DoesNotContain("Start and end time cannot be the same.", chosen);
+            Assert.DoesNotContain("IdolCallTimeSettingPagePanel", chosen.Split("> show")[1]);
+
+            string again = host.Run(HostRun.LoginScript + @"
+tap MainPagePanel(Clone)/IdolCallButtonClick
+show");
+            Assert.Contains("CallPeopleNumber  label=\"1人\"", again);
+            Assert.Contains("Time1  label=\"22:00\"", again);
+            Assert.Contains("Time2  label=\"08:00\"", again);
+            Assert.Contains("label=\"Set the time when your idols may call you.\"", again);
+            Assert.DoesNotContain("label=\"Idols can call you on the phone!\"", again);
+        }
+
+        [Fact]
+        public void CallMeNowRingsForItsPriceUntilTheDiamondsRunOut()
+        {
+            HostRun host = PlayerWithCalls();
+            string buy = @"
+tap IdolCallSettingPagePanel(Clone)/CallMeNowClick
+tap UIMessageBox(Clone)/OnOK
+wait 1";
+            string output = host.Run(HostRun.LoginScript + Tutorial + @"
+tap IdolCallSettingPagePanel(Clone)/CallMeNowClick
+show
+tap UIMessageBox(Clone)/OnOK
+wait 1
+show
+tap IdolCallPagePanel(Clone)/CancelClick" + buy + @"
+tap IdolCallPagePanel(Clone)/CancelClick" + buy + @"
+tap IdolCallPagePanel(Clone)/CancelClick" + buy + @"
+tap IdolCallPagePanel(Clone)/CancelClick" + buy + @"
+tap IdolCallPagePanel(Clone)/CancelClick" + buy + @"
+show");
+            string[] shows = output.Split("> show");
+            Assert.Contains("label=\"Have an idol call you right now?\"", shows[1]);
+            Assert.Matches(Ringing, shows[2]);
+            // 50 diamonds buy five calls at 10; the sixth is refused before anything is sent.
+            Assert.Contains("label=\"Not enough diamonds. Buy more?\"", shows[3]);
+            Assert.DoesNotMatch(Ringing, shows[3]);
+            Assert.Equal(0, Gold(host));
+        }
+
+        [Fact]
+        public void MissedCallIsRecordedAndCalledBackForDiamonds()
+        {
+            HostRun host = PlayerWithCalls();
+            string output = host.Run(HostRun.LoginScript + Tutorial + @"
+tap IdolCallSettingPagePanel(Clone)/SettingDone
+wait 12
+tap IdolCallPagePanel(Clone)/CancelClick
+tap IdolCallSettingPagePanel(Clone)/CallingRecordClick
+show
+tap IdolCallRecordPagePanel(Clone)/RecallBtnClick(Grid/2/Button)
+tap IdolCallRecordPagePanel(Clone)/RecallBtnClick(Grid/3/Button)
+show
+tap UIMessageBox(Clone)/OnOK
+wait 1
+show");
+            string[] shows = output.Split("> show");
+            // The demo call was answered, the scheduled one declined: one row still to call back.
+            Assert.Contains("sprite=F4_p200\n", shows[1]);
+            Assert.Matches("sprite=F4_p200_b\\s+IdolName  label=\"[^\"]+\"\\s+GetCallDate  label=\"[0-9/]+\"\\s+GetCallTime  label=\"[0-9:]+\"\\s+Button  \\[tap\\]", shows[1]);
+            // Today's one call is used, so calling back costs 5 diamonds.
+            Assert.Contains("label=\"Call him back for diamonds?\"", shows[2]);
+            Assert.Matches(Ringing, shows[3]);
+            Assert.Contains("sprite=F4_p200_c", shows[3]);
+            Assert.DoesNotContain("F4_p200_b", shows[3]);
+            Assert.Equal(45, Gold(host));
+        }
+
+        [Fact]
+        public void ScheduledCallRingsAndAnUnansweredOneIsRecordedAsMissed()
+        {
+            HostRun host = PlayerWithCalls();
+            string output = host.Run(HostRun.LoginScript + Tutorial.Replace("tap IdolCallPagePanel(Clone)/OKClick", "wait 31") + @"
+tap IdolCallSettingPagePanel(Clone)/SettingDone
+wait 8
+show
+wait 4
+show
+tap IdolCallPagePanel(Clone)/OKClick
+wait 1
+tap IdolCallSettingPagePanel(Clone)/CallingRecordClick
+show");
+            string[] shows = output.Split("> show");
+            // The first call after the tutorial comes 10 seconds after the settings are saved.
+            Assert.DoesNotMatch(Ringing, shows[1]);
+            Assert.Matches(Ringing, shows[2]);
+            // The demo call rang 30 seconds unanswered: missed; the scheduled one was answered.
+            Assert.Matches("sprite=F4_p200_b[^\n]*\n[^\n]*IdolName[\\s\\S]*sprite=F4_p200\n", shows[3]);
+        }
+
+        [Fact]
+        public void TutorialRunsOnceWithItsDemoCall()
+        {
+            HostRun host = PlayerWithCalls();
+            string first = host.Run(HostRun.LoginScript + @"
+tap MainPagePanel(Clone)/IdolCallButtonClick
+wait 1
+show
+tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background
+tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background
+show
+tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background
+tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background
+tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background
+tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background
+wait 1
+show
+tap IdolCallPagePanel(Clone)/OKClick
+wait 1
+show");
+            string[] shows = first.Split("> show");
+            Assert.Contains("infoLabel  label=\"Idols can call you on the phone!\"", shows[1]);
+            Assert.Contains("infoLabel  label=\"Set the hours for calls.\"", shows[2]);
+            Assert.Matches("label  label=\"Your idol will call you between [0-9]+:00 and [0-9]+:00.\"", shows[2]);
+            Assert.Contains("infoLabel  label=\"All set! Wait for his call.\"", shows[3]);
+            Assert.Matches(Ringing, shows[3]);
+            Assert.Contains("infoLabel  label=\"That was your first idol call!\"", shows[4]);
+
+            string again = host.Run(HostRun.LoginScript + @"
+tap MainPagePanel(Clone)/IdolCallButtonClick
+show");
+            Assert.Contains("IdolCallSettingPagePanel(Clone)", again);
+            Assert.DoesNotContain("label=\"Idols can call you on the phone!\"", again);
+        }
+
+        [Fact]
+        public void RemindersReachThePhoneWhenThePlayerLeavesAndAreCancelledOnReturn()
+        {
+            HostRun host = PlayerWithCalls();
+            string output = host.Run(HostRun.LoginScript + @"
+wait 1
+pause" + Tutorial + @"
+tap IdolCallSettingPagePanel(Clone)/SettingDone
+tap IdolCallSettingPagePanel(Clone)/SwitchClick
+tap IdolCallSettingPagePanel(Clone)/BackBtnClick
+tap MainPagePanel(Clone)/GameSettingButtonClick
+tap GameSettingPagePanel/OnAutoNotificationPressOff
+pause");
+            string sender = "android: com.QualeZa.UnityPlugin.LocalPushNotification.Sender.";
+            int pause = output.IndexOf("> pause");
+            // The main page's reminders wait until the player leaves; on return they are cancelled
+            // (and sent again with their new times).
+            Assert.True(output.IndexOf(sender + "Send(650900)") > pause);
+            Assert.Contains(sender + "SetText(\"Today's idol battle has begun. Come and vote!\")", output);
+            Assert.True(output.IndexOf(sender + "Cancel(650900)") > output.IndexOf(sender + "Send(650900)"));
+            // Saving the call settings tells the phone at once of the first call, in 10 + 5 seconds;
+            // switching calls off cancels it.
+            Match call = Regex.Match(output, Regex.Escape(sender) + "SetText\\(\"(Kai Morita|Leo Hayashi) is calling you!\"\\)\n"
+                + Regex.Escape(sender) + "SetTimer\\(15\\)\n" + Regex.Escape(sender) + "Send\\((9110[23])\\)");
+            Assert.True(call.Success, output);
+            Assert.Contains(sender + "Cancel(" + call.Groups[2].Value + ")", output.Substring(call.Index));
+            // With notifications turned off in the game settings, every reminder is cancelled and
+            // leaving the game sends none.
+            string off = output.Substring(output.IndexOf("> tap GameSettingPagePanel/OnAutoNotificationPressOff"));
+            Assert.Contains(sender + "Cancel(650900)", off);
+            Assert.DoesNotContain(sender + "Send(", off);
+        }
+    }
+}

@@ -1,0 +1,308 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Chatting with Kai, the idol the new player picks at the start, along his story (Chat102):
+    /// three chats, a story event that needs heart level 1 (another, after the answer "Maybe
+    /// not.", needs level 2), and a last chat that ends the story. The player starts with 50
+    /// diamonds, 1100 coins, 3 energy, one rose and one chocolate.
+    /// </summary>
+    public class ChatTests
+    {
+        const string OpenTalkList = HostRun.LoginScript + @"
+tap MainPagePanel(Clone)/TalkBtnClick
+wait 3";
+
+        const string OpenChat = OpenTalkList + @"
+tap TalkObject2/OnTalk
+wait 3";
+
+        /// <summary>Through the two pages of a story event to its options.</summary>
+        const string ReadEvent = @"
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1";
+
+        const string OpenGifts = @"
+tap TalkwindowPagePanel(Clone)/GiveGift";
+
+        /// <summary>The first gift of the row (the rose) is shown, then given or offered for sale.</summary>
+        const string TapRoseTwice = @"
+tap picture(Clone)
+tap picture(Clone)
+wait 2";
+
+        /// <summary>Picks an answer and sends it, then waits for the idol's reply (3 to 8 s).</summary>
+        static string Answer(int option, int wait = 12)
+        {
+            return "\ntap TalkwindowPagePanel(Clone)/InputClick\ntap TalkwindowPagePanel(Clone)/Ans" + option
+                + "\ntap TalkwindowPagePanel(Clone)/EnterClick\nwait " + wait;
+        }
+
+        /// <summary>The local server's saved record of the device's player.</summary>
+        static JsonElement SavedPlayer(HostRun host)
+        {
+            string folder = Path.Combine(host.PersistentPath, "VirtualServer");
+            string account = File.ReadAllText(Path.Combine(folder, "account.txt")).Trim();
+            return JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, account + ".json"))).RootElement;
+        }
+
+        static int Int(JsonElement player, string name)
+        {
+            return player.GetProperty(name).GetInt32();
+        }
+
+        static string[] SavedChatGifts(JsonElement player)
+        {
+            return player.GetProperty("ChatGifts").EnumerateArray().Select(gift => gift.GetProperty("Data").GetString()).ToArray();
+        }
+
+        [Fact]
+        public void TalkListShowsTheIdolAndMarksHisReplyAsUnread()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string output = host.Run(OpenTalkList + @"
+show
+tap TalkObject2/OnTalk
+wait 3" + Answer(1, 0) + @"
+tap TalkwindowPagePanel(Clone)/BackBtnClick
+wait 12
+show
+tap TalkObjectBlank/OnSelectNewIdol
+wait 2
+tap Ele0/OnToggleClick
+tap IdolSelectPagePanel/OnConfirmButtonClick
+wait 3
+show");
+            string[] screens = output.Split("> show");
+            Assert.Contains("NameLabel  label=\"Kai Morita\"", screens[1]);
+            Assert.Contains("TalkLabel  label=\"I was practising new moves all morning.\"", screens[1]);
+            Assert.DoesNotContain("Quantity", screens[1]);
+            // The reply came while the list was shown: it is the latest line, and unread.
+            Assert.Contains("TalkLabel  label=\"Do you like the sea?\"", screens[2]);
+            Assert.Contains("Quantity", screens[2]);
+            Assert.Contains("Tipcount  label=\"1\"", screens[2]);
+            // Adding an idol needs an idol card, which the new player does not have.
+            Assert.Contains("label=\"You have no idol card.\"", screens[3]);
+            Assert.Equal(new int[] { 2 }, SavedPlayer(host).GetProperty("UnlockIdols").EnumerateArray().Select(id => id.GetInt32()));
+        }
+
+        [Fact]
+        public void GoodAnswerRaisesFavorAndTheIdolRepliesWithTheChatItLeadsTo()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string output = host.Run(OpenChat + @"
+tap TalkwindowPagePanel(Clone)/InputClick
+show" + Answer(1) + @"
+show");
+            string[] screens = output.Split("> show");
+            Assert.Contains("Text  label=\"It was great!\"", screens[1]);
+            Assert.Contains("Text  label=\"Why do you ask?\"", screens[1]);
+            Assert.Contains("HeartText  label=\"0%\"", screens[1]);
+            Assert.Contains("HeartText  label=\"10%\"", screens[2]);
+            Assert.Contains("Text  label=\"The beach was amazing today.\"", screens[2]);
+            Assert.Contains("Text  label=\"Do you like the sea?\"", screens[2]);
+            Assert.Contains("NowTime  label=\"Energy 3\"", screens[2]);
+            JsonElement player = SavedPlayer(host);
+            Assert.Equal(3, Int(player, "Stamina"));
+            Assert.Equal(10, Int(player.GetProperty("Idols")[0], "HeartExp"));
+        }
+
+        [Fact]
+        public void BadAnswerCostsEnergyAndTheLogIsKeptAfterRestart()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string first = host.Run(OpenChat + Answer(3) + @"
+show");
+            Assert.Contains("NowTime  label=\"Next energy in ", first);
+            Assert.Equal(2, Int(SavedPlayer(host), "Stamina"));
+
+            string again = host.Run(OpenChat + @"
+show");
+            string log = again.Substring(again.LastIndexOf("> show"));
+            Assert.Contains("Text  label=\"Why do you ask?\"", log);
+            Assert.Contains("Text  label=\"Do you like the sea?\"", log);
+            Assert.Contains("NowTime  label=\"Next energy in ", log);
+        }
+
+        [Fact]
+        public void SkippingTheWaitTakesGoldAndPostsAQuickLine()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string output = host.Run(OpenChat + Answer(1, 0) + @"
+tap TalkwindowPagePanel(Clone)/InputClick
+show
+tap TalkwindowPagePanel(Clone)/Ans1
+tap TalkwindowPagePanel(Clone)/EnterClick
+wait 3
+show");
+            string[] screens = output.Split("> show");
+            Assert.Contains("label=\"Waiting for his reply...\"", screens[1]);
+            Assert.Contains("Cost  label=\"5\"", screens[1]);
+            Assert.Contains("Text  label=\"Do you like the sea?\"", screens[2]);
+            JsonElement player = SavedPlayer(host);
+            Assert.Equal(45, Int(player, "GoldCoin"));
+            Assert.StartsWith("L,", Assert.Single(SavedChatGifts(player)));
+        }
+
+        [Fact]
+        public void GivingAGiftRaisesFavorAndTheIdolSendsAStickerBack()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string first = host.Run(OpenChat + OpenGifts + TapRoseTwice + @"
+show" + Answer(1) + @"
+show");
+            string[] screens = first.Split("> show");
+            Assert.Contains("GiftSprite  label=\"\"  sprite=rose", screens[1]);
+            Assert.Contains("HeartText  label=\"10%\"", screens[1]);
+            Assert.Contains("GiftSprite  label=\"\"  sprite=teddy", screens[2]);
+            Assert.Contains("HeartText  label=\"20%\"", screens[2]);
+            JsonElement player = SavedPlayer(host);
+            Assert.Equal(0, Int(player.GetProperty("Cards"), "20"));
+            Assert.Equal(new string[] { "S,rose", "IS,teddy" }, SavedChatGifts(player));
+
+            string again = host.Run(OpenChat + @"
+show");
+            string log = again.Substring(again.LastIndexOf("> show"));
+            Assert.Contains("GiftSprite  label=\"\"  sprite=rose", log);
+            Assert.Contains("GiftSprite  label=\"\"  sprite=teddy", log);
+        }
+
+        [Fact]
+        public void BuyingFiveGiftsLeavesTooLittleGoldForAPaidAnswer()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string output = host.Run(OpenChat + OpenGifts + TapRoseTwice + OpenGifts + OpenGifts + TapRoseTwice + @"
+show
+tap BuyBox(Clone)/buyFour
+wait 2
+show" + Answer(1) + Answer(1) + @"
+tap TalkwindowPagePanel(Clone)/InputClick
+tap TalkwindowPagePanel(Clone)/Ans3
+tap TalkwindowPagePanel(Clone)/EnterClick
+wait 2
+show");
+            string[] screens = output.Split("> show");
+            Assert.Contains("BouFoureText  label=\"40 diamonds\"", screens[1]);
+            Assert.Contains("CountText  label=\"X5\"", screens[2]);
+            Assert.Contains("NoCostText  label=\"Not enough diamonds\"", screens[3]);
+            Assert.Contains("label=\"Not enough diamonds. Buy more?\"", screens[3]);
+            JsonElement player = SavedPlayer(host);
+            Assert.Equal(10, Int(player, "GoldCoin"));
+            Assert.Equal(5, Int(player.GetProperty("Cards"), "20"));
+            JsonElement chat = player.GetProperty("Chats").EnumerateArray().Last();
+            Assert.Equal(10200030, Int(chat, "ChatID"));
+            Assert.Equal(string.Empty, chat.GetProperty("PlayerAns").GetString());
+        }
+
+        [Fact]
+        public void ReplayingAChapterAfterAFailedEventRewindsTheLog()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string output = host.Run(OpenChat + Answer(1) + Answer(3) + @"
+tap TalkwindowPagePanel(Clone)/InputClick
+wait 1
+show
+tap UIMessageBox(Clone)/OnOK
+wait 3
+tap TalkObject2/OnTalk
+wait 3
+show");
+            string[] screens = output.Split("> show");
+            Assert.Contains("label=\"Replay this chapter for 5 diamonds?\"", screens[1]);
+            Assert.Contains("Text  label=\"I was practising new moves all morning.\"", screens[2]);
+            Assert.DoesNotContain("Text  label=\"Maybe not.\"", screens[2]);
+            JsonElement player = SavedPlayer(host);
+            Assert.Equal(45, Int(player, "GoldCoin"));
+            JsonElement chat = Assert.Single(player.GetProperty("Chats").EnumerateArray());
+            Assert.Equal(10200010, Int(chat, "ChatID"));
+            Assert.Equal(string.Empty, chat.GetProperty("PlayerAns").GetString());
+        }
+
+        [Fact]
+        public void ReplayingAFinishedStoryStartsItAgain()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string output = host.Run(OpenChat + Answer(1) + Answer(1) + Answer(1, 3) + ReadEvent + @"
+tap MeetEventPagePanel/OnSelectOption0
+wait 5" + Answer(1) + @"
+tap TalkwindowPagePanel(Clone)/InputClick
+wait 1
+show
+tap UIMessageBox(Clone)/OnOK
+wait 3
+tap TalkObject2/OnTalk
+wait 3
+show");
+            string[] screens = output.Split("> show");
+            Assert.Contains("Text  label=\"Good night!\"", screens[1]);
+            Assert.Contains("label=\"Replay this story for 10 diamonds?\"", screens[1]);
+            Assert.Contains("Text  label=\"Yo! Kai here. Nice to meet you!\"", screens[2]);
+            Assert.DoesNotContain("Text  label=\"Good night!\"", screens[2]);
+            JsonElement player = SavedPlayer(host);
+            Assert.Equal(40, Int(player, "GoldCoin"));
+            Assert.Equal(10200010, Int(Assert.Single(player.GetProperty("Chats").EnumerateArray()), "ChatID"));
+        }
+
+        [Fact]
+        public void EmptyEnergyIsRefilledForGoldAndTheStoryIsNotReplayedWithoutGold()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string output = host.Run(OpenChat + Answer(3) + Answer(2) + Answer(3, 3) + ReadEvent + @"
+tap MeetEventPagePanel/OnSelectOption0
+wait 5" + Answer(3) + @"
+tap TalkwindowPagePanel(Clone)/InputClick
+wait 1
+show
+tap UIMessageBox(Clone)/OnOK
+wait 2
+tap TalkwindowPagePanel(Clone)/InputClick
+wait 1
+tap UIMessageBox(Clone)/OnOK
+wait 2
+show");
+            string[] screens = output.Split("> show");
+            Assert.Contains("label=\"Refill your energy for 20 diamonds?\"", screens[1]);
+            Assert.Contains("NowTime  label=\"Energy 3\"", screens[2]);
+            Assert.Contains("label=\"Not enough diamonds. Buy more?\"", screens[2]);
+            Assert.Contains("Text  label=\"Talk tomorrow.\"", screens[2]);
+            JsonElement player = SavedPlayer(host);
+            Assert.Equal(0, Int(player, "GoldCoin"));
+            Assert.Equal(3, Int(player, "Stamina"));
+        }
+
+        [Fact]
+        public void MeetEventPaidOptionTakesCoinsAndShortGoldOpensTheBank()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string output = host.Run(OpenChat + Answer(1) + Answer(1) + Answer(1, 3) + ReadEvent + @"
+show
+tap MeetEventPagePanel/OnSelectOption2
+wait 2
+show
+tap MeetEventPagePanel/OnCloseBuyStoneWindow
+wait 1
+tap MeetEventPagePanel/OnSelectOption1
+wait 5
+show");
+            string[] screens = output.Split("> show");
+            Assert.Contains("m_OptionLabel  label=\"Buy us both a drink (100 coins)\"", screens[1]);
+            Assert.Contains("m_CostAnimationLabel  label=\"Not enough diamonds\"", screens[1]);
+            Assert.Contains("m_BuyStoneWindowPrefab(Clone)", screens[2]);
+            Assert.Contains("Text  label=\"Story event 1\"", screens[3]);
+            Assert.Contains("Text  label=\"That was fun. See you tomorrow!\"", screens[3]);
+            JsonElement player = SavedPlayer(host);
+            Assert.Equal(1000, Int(player, "SilverCoin"));
+            Assert.Equal(50, Int(player, "GoldCoin"));
+        }
+    }
+}

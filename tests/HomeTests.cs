@@ -1,0 +1,180 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The home screens and the background systems: the main page and its menus, the game
+    /// settings, the announcements and links, the back key, the anti-addiction reminders.
+    /// </summary>
+    public class HomeTests
+    {
+        /// <summary>
+        /// The output of each show, in order.
+        /// </summary>
+        static string[] Screens(string output)
+        {
+            string[] parts = output.Split(new string[] { "> show\n", "> show\r\n" }, StringSplitOptions.None);
+            string[] screens = new string[parts.Length - 1];
+            Array.Copy(parts, 1, screens, 0, screens.Length);
+            return screens;
+        }
+
+        [Fact]
+        public void MainPageShowsThePlayerAndItsButtonsOpenTheirPagesAndComeBack()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string[] screens = Screens(host.Run(HostRun.LoginScript + @"
+tap MainPagePanel(Clone)/ShowSideBar(true)
+show
+tap MainPagePanel(Clone)/HideSideBar
+tap MenuPagePanel/OtherBtnClick
+wait 2
+tap OptionPagePanel(Clone)/SettingBtnClick
+wait 2
+show
+tap NewMainSettingPagePanel/OnBackButtonClick
+wait 1
+tap OptionPagePanel(Clone)/OnTitleBackButtonClick
+wait 2
+tap MenuPagePanel/NewMainPageBtnClick
+wait 2
+show
+tap NewMainPagePanel/OnTopBarBackButtonClick
+wait 2
+tap MenuPagePanel/StoreBtnClick
+wait 1
+tap BankMainPagePanel/OnTopBarBackButtonClick
+wait 2
+show"));
+
+            Assert.Contains("SidebarPlayerNameLabel  label=\"Yuki\"", screens[0]);
+            Assert.Contains("SidebarPlayerIDLabel  label=\"ID: 10001\"", screens[0]);
+            Assert.Contains("SidebarDiamondLabel  label=\"50\"", screens[0]);
+            Assert.Contains("SidebarCoinLabel  label=\"1100\"", screens[0]);
+
+            Assert.Contains("OptionPagePanel(Clone)", screens[1]);
+            Assert.Contains("label=\"Options\"", screens[1]);
+            Assert.Contains("NewMainSettingPagePanel", screens[1]);
+
+            Assert.Contains("NewMainPagePanel", screens[2]);
+
+            Assert.Contains("MenuPagePanel", screens[3]);
+            Assert.DoesNotContain("OptionPagePanel", screens[3]);
+            Assert.DoesNotContain("NewMainPagePanel", screens[3]);
+            Assert.DoesNotContain("BankMainPagePanel", screens[3]);
+        }
+
+        [Fact]
+        public void GameSettingsAreKeptAfterARestart()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string first = host.Run(HostRun.LoginScript + @"
+pause
+tap MainPagePanel(Clone)/ShowSideBar(true)
+tap MainPagePanel(Clone)/GameSettingButtonClick
+wait 1
+show
+tap GameSettingPagePanel/OnShowHideMusicPressOff
+tap GameSettingPagePanel/OnAutoNotificationPressOff
+tap GameSettingPagePanel/OnBackButtonClick
+wait 1
+show");
+            string[] screens = Screens(first);
+            Assert.Contains("GameSettingPagePanel", screens[0]);
+            Assert.DoesNotContain("GameSettingPagePanel", screens[1]);
+            Assert.Contains("MenuPagePanel", screens[1]);
+            // Leaving the game sends the reminders while notifications are on, and none once
+            // they are off.
+            int quit = first.IndexOf("> quit", StringComparison.Ordinal);
+            Assert.Contains("Sender.Send(", first.Substring(0, quit));
+            Assert.DoesNotContain("Sender.Send(", first.Substring(quit));
+
+            string again = host.Run(HostRun.LoginScript + @"
+tap MainPagePanel(Clone)/ShowSideBar(true)
+tap MainPagePanel(Clone)/GameSettingButtonClick
+wait 1");
+            Assert.DoesNotContain("Sender.Send(", again);
+            string prefs = File.ReadAllText(Path.Combine(host.PersistentPath, "PlayerPrefs.txt"));
+            Assert.Contains("UserSetMusicFlag\t0", prefs);
+            Assert.Contains("UserSetSoundFlag\t1", prefs);
+            Assert.Contains("10001UserAutoNotificationPresseFlag\t0", prefs);
+        }
+
+        [Fact]
+        public void AnnouncementsAboutBoxAndLinksOpen()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string output = host.Run(HostRun.LoginScript + @"
+tap MainPagePanel(Clone)/ShowSideBar(true)
+tap MainPagePanel(Clone)/AnoucementButtonClick
+wait 1
+show
+tap NewAnnouncementPage(Clone)/OnOkClick
+tap MainPagePanel(Clone)/ShowSideBar(true)
+tap MainPagePanel(Clone)/AboutButtonClick
+wait 1
+show
+tap AboutGameInfoBox(Clone)/OnAboutInfoBoxClose
+wait 1
+tap MainPagePanel(Clone)/ShowSideBar(true)
+tap MainPagePanel(Clone)/OfficialWebsiteButtonClick
+wait 1
+tap OfficialWebsitePagePanel/OnItem2Click
+wait 1
+show
+tap BackBtn
+wait 2
+tap DefultWebSiteBar
+wait 1");
+            string[] screens = Screens(output);
+            Assert.Contains("Title  label=\"Announcements\"", screens[0]);
+            Assert.DoesNotContain("NewAnnouncementPage", screens[1]);
+            Assert.Contains("Label  label=\"Idol Agency Sound Team\"", screens[1]);
+            Assert.Contains("Version  label=\"Version 1.0.0\"", screens[1]);
+            Assert.Contains("OfficialWebsitePagePanel", screens[2]);
+            Assert.Contains("RaffleView(Clone)", screens[2]);
+            Assert.Contains("connect to: http://127.0.0.1/weibo", output);
+            Assert.Contains("connect to: http://127.0.0.1/official", output);
+        }
+
+        [Fact]
+        public void BackKeyAsksToLeaveOnTheLoginPageAndWaitsDuringTheTutorial()
+        {
+            HostRun fresh = new HostRun();
+            string[] screens = Screens(fresh.Run(@"wait 2
+back
+wait 1
+show
+back
+wait 1
+show"));
+            Assert.Contains("2Message  label=\"Quit the game?\"", screens[0]);
+            Assert.DoesNotContain("Quit the game?", screens[1]);
+            Assert.Contains("LoginPagePanel", screens[1]);
+
+            // Yuki is still in the tutorial: the back key leaves the bank open.
+            HostRun host = HostRun.WithPlayer();
+            string tutorial = host.Run(HostRun.LoginScript + @"
+tap MenuPagePanel/StoreBtnClick
+wait 1
+back
+wait 2
+show");
+            Assert.Contains("BankMainPagePanel", Screens(tutorial)[0]);
+        }
+
+        [Fact]
+        public void AnHourOfPlayBringsTheFirstRestReminder()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string output = host.Run(HostRun.LoginScript + @"
+wait 3500
+wait 150");
+            int shown = output.IndexOf("> wait 150", StringComparison.Ordinal);
+            Assert.DoesNotContain("You have played for one hour", output.Substring(0, shown));
+            Assert.Contains("ToastMessage: You have played for one hour. Take a break!", output.Substring(shown));
+        }
+    }
+}
