@@ -168,9 +168,13 @@ namespace Host
         {
             GameObject go = Find(path);
             UIInput input = Get<UIInput>(go);
-            if (input == null)
+            UILabel label = Get<UILabel>(go);
+            if (input != null)
+                input.text = text;
+            else if (label != null)
+                label.text = text; // the label an input of the prefab (not written) types into
+            else
                 throw new HostException("no input at " + path);
-            input.text = text;
         }
 
         public GameObject Find(string path)
@@ -199,15 +203,22 @@ namespace Host
             return null;
         }
 
+        // "PATH#N" is the N-th (from 1) active object at PATH, for rows of the same name.
         List<GameObject> Matches(string path)
         {
+            int nth = 0;
+            int hash = path.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth))
+                path = path.Substring(0, hash);
             string suffix = "/" + path.Trim('/');
             List<GameObject> matches = new List<GameObject>();
             foreach (GameObject go in AllObjects())
             {
-                if (("/" + PathOf(go)).EndsWith(suffix, StringComparison.Ordinal))
+                if (("/" + PathOf(go)).EndsWith(suffix, StringComparison.Ordinal) && (nth == 0 || go.activeInHierarchy))
                     matches.Add(go);
             }
+            if (nth > 0)
+                return matches.Count >= nth ? new List<GameObject> { matches[nth - 1] } : new List<GameObject>();
             return matches;
         }
 

@@ -8,5 +8,8 @@ public class UIDragObject : MonoBehaviour
 	/// Target object that will be dragged.
 	/// </summary>
 
-	public Transform target;
+	public Transform target { get { return mTarget != null ? mTarget : (mTarget = transform); } set { mTarget = value; } }
+
+	// Every prefab names a target; on a blank one (a prefab nobody wrote) the object drags itself.
+	Transform mTarget;
 }

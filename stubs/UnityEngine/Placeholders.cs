@@ -92,6 +92,15 @@ namespace UnityEngine
                     }
                     IList list = current as IList;
                     if (current != null && (list == null || list.Count > 0)) continue;
+                    // Unity never leaves a serialized list of plain values null (values of a
+                    // type it serializes: primitives, strings, enums, [Serializable] classes).
+                    if (current == null && field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>)
+                        && !typeof(Object).IsAssignableFrom(field.FieldType.GetGenericArguments()[0])
+                        && (field.FieldType.GetGenericArguments()[0].IsSerializable || field.FieldType.GetGenericArguments()[0].IsEnum))
+                    {
+                        field.SetValue(c, Activator.CreateInstance(field.FieldType));
+                        continue;
+                    }
                     object value = Make(go, c.GetType(), field.FieldType, field.Name);
                     if (value != null) field.SetValue(c, value);
                 }
