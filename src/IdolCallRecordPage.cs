@@ -189,12 +189,12 @@ public class IdolCallRecordPage : UIPageManager.UIPage
     {
         // Parses the text written by CallTime.ToString() when the row was built, so both steps
         // must use the same culture and format.
-        DateTime ns = System.Convert.ToDateTime(_RecallObject.GetComponent<CallRecordItem>().HideingCallTimeInfo.text);
+        DateTime ns = System.Convert.ToDateTime(_RecallObject.transform.FindChild("6HideingCallTimeInfo").GetComponent<UILabel>().text);
         // State 2 marks a missed call as returned, which matches the sprite and the hidden button
         // below.
         CDaemon<IdolCallManager>.Instance.ModifyCallLogToCallRecord(ns, 2);
-        _RecallObject.GetComponent<CallRecordItem>().Icon.GetComponent<UISprite>().spriteName = "F4_p200_c";
-        _RecallObject.GetComponent<CallRecordItem>().Button.SetActive(false);
+        _RecallObject.transform.FindChild("0Icon").GetComponent<UISprite>().spriteName = "F4_p200_c";
+        _RecallObject.transform.FindChild("4RecallButton").gameObject.SetActive(false);
     }
 
     private void ShowGoldNotEnough()

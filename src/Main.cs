@@ -41,6 +41,15 @@ public class Main : MonoBehaviour
         app.BundleSwitch = BundleSwitch;
         app.IsAssetBundleEnabled = IsAssetBundleEnabled;
         app.MailSwitch = MailSwitch;
+        app.MsgHandler.ShowErrorDialog = ShowErrorDialog;
+    }
+
+    /// <summary>
+    /// The network error dialog of the message handler, on the root panel.
+    /// </summary>
+    private UIMessageBox ShowErrorDialog(UIMessageBoxInfo info, params System.Action[] callbacks)
+    {
+        return UIMessageBox.Show(info, RootPanel, callbacks);
     }
 
     private void Start()

@@ -147,7 +147,19 @@ namespace UnityEngine
                 if (ReferenceEquals(next, null))
                 {
                     if (!current.gameObject.m_Placeholder) return null;
-                    next = Placeholders.MakeChild(current.gameObject, part).transform;
+                    // A prefab names its children with a digit prefix for their order ("6Label")
+                    // where the script's field for it is "Label": a blank prefab has the field's.
+                    string unordered = part.TrimStart('0', '1', '2', '3', '4', '5', '6', '7', '8', '9');
+                    foreach (Transform child in current.m_Children)
+                    {
+                        if (unordered.Length > 0 && unordered != part && child.name == unordered)
+                        {
+                            next = child;
+                            break;
+                        }
+                    }
+                    if (ReferenceEquals(next, null))
+                        next = Placeholders.MakeChild(current.gameObject, part).transform;
                 }
                 current = next;
             }
