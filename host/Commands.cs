@@ -264,7 +264,8 @@ namespace Host
         /// <summary>
         /// Every active object under the UI roots, indented, with its label text, sprite or
         /// texture name and input text; "[tap]" marks what can be tapped, and the methods its
-        /// buttons could call on its scripts are listed under it.
+        /// buttons could call on its scripts are listed under it. Then each open web view with
+        /// the URL it shows.
         /// </summary>
         public string Show()
         {
@@ -274,6 +275,13 @@ namespace Host
                 GameObject root = GameObject.Find(name);
                 if (root != null)
                     Show(root.transform, 0, text);
+            }
+            // A web view lies over the screen, outside the UI roots.
+            foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(WebViewObject)))
+            {
+                WebViewObject webView = (WebViewObject)o;
+                if (webView.gameObject.activeInHierarchy)
+                    text.Append(webView.gameObject.name).Append("  url=\"").Append(webView.Url).Append("\"\n");
             }
             return text.ToString();
         }

@@ -29,6 +29,12 @@ namespace Host
                 deviceCalls = ShowDeviceCalls(deviceCalls);
                 if (!more)
                     break;
+                // The game asked to quit (Application.Quit, as the exit dialog's OK does).
+                if (Application.isQuitting)
+                {
+                    Console.WriteLine("the game has quit");
+                    break;
+                }
             }
             // The player leaves the game: the phone puts it in the background before it ends.
             Engine.Pause(true);

@@ -58,7 +58,7 @@ namespace Host
             main.PortalEnable = settings.PortalEnable;
             main.BundleSwitch = settings.BundleSwitch;
             main.IsAssetBundleEnabled = false;
-            main.MailSwitch = false;
+            main.MailSwitch = settings.MailSwitch;
             main.PageManager = pageManager;
             main.RootPanel = rootPanel;
             mainObject.SetActive(true);

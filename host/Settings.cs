@@ -7,7 +7,7 @@ namespace Host
     /// What the first scene gives Main, and where the host reads its commands from, taken from
     /// the command line:
     /// --mode Standalone|Online, --game-url URL, --asset-url URL, --portal-url URL, --portal,
-    /// --bundles, --persistent DIR, and the name of a script file.
+    /// --bundles, --mail, --persistent DIR, and the name of a script file.
     /// </summary>
     public class Settings
     {
@@ -17,6 +17,7 @@ namespace Host
         public string PortalURL = string.Empty;
         public bool PortalEnable = false;
         public bool BundleSwitch = false;
+        public bool MailSwitch = false;
         public string PersistentPath = null;
         public string ScriptFile = null;
 
@@ -33,6 +34,7 @@ namespace Host
                     case "--portal-url": settings.PortalURL = args[++i]; break;
                     case "--portal": settings.PortalEnable = true; break;
                     case "--bundles": settings.BundleSwitch = true; break;
+                    case "--mail": settings.MailSwitch = true; break;
                     case "--persistent": settings.PersistentPath = args[++i]; break;
                     default:
                         if (args[i].StartsWith("--"))

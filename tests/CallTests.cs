@@ -34,22 +34,33 @@ tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background";
         const string Ringing = "IdolName  label=\"(Kai Morita|Leo Hayashi)\"\\s+IdolCallState  label=\"Ring";
 
         /// <summary>
-        /// Yuki, who has drawn Kai's and Leo's morning calls from the lottery: both idols may call.
+        /// Yuki, past the tutorial, who has drawn Leo's and Kai's night calls in the voice lottery:
+        /// both idols may call.
         /// </summary>
         static HostRun PlayerWithCalls()
         {
-            HostRun host = HostRun.WithPlayer();
-            GiveCallVoices(host);
+            HostRun host = HostRun.PastTutorial();
+            DrawCallVoices(host);
             return host;
         }
 
-        static void GiveCallVoices(HostRun host)
+        /// <summary>
+        /// The voice lottery's free draw and one for 30 diamonds, whose rolls are repeatable: Leo's
+        /// night call, then Kai's.
+        /// </summary>
+        static void DrawCallVoices(HostRun host)
         {
-            string file = Directory.GetFiles(Path.Combine(host.PersistentPath, "VirtualServer"), "1*.json")[0];
-            JsonNode account = JsonNode.Parse(File.ReadAllText(file));
-            account["Cards"]["1000021"] = 1;
-            account["Cards"]["1000031"] = 1;
-            File.WriteAllText(file, account.ToJsonString());
+            host.Run(HostRun.LoginScript + @"
+tap MainPagePanel(Clone)/SidePurchaseGiftButtonClick
+wait 2
+tap LotteryObj(Clone)#4/Buy
+wait 1
+tap InLotteryPagePanel(Clone)/buyoneclick
+wait 4
+tap LotteryShowBatter(Clone)/cancel
+tap LotteryShowOne(Clone)/buyonebuynextbtn
+wait 4
+tap LotteryShowBatter(Clone)/cancel");
         }
 
         static int Gold(HostRun host)
@@ -61,14 +72,14 @@ tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background";
         [Fact]
         public void ChosenCallersAreKeptAfterRestart()
         {
-            HostRun host = HostRun.WithPlayer();
+            HostRun host = HostRun.PastTutorial();
             string locked = host.Run(HostRun.LoginScript + @"
 tap MainPagePanel(Clone)/IdolCallButtonClick
 show");
             Assert.Contains("label=\"Unlock an idol with calls first.\"", locked);
             Assert.DoesNotContain("IdolCallSettingPagePanel", locked);
 
-            GiveCallVoices(host);
+            DrawCallVoices(host);
             string chosen = host.Run(HostRun.LoginScript + Tutorial + @"
 tap IdolCallSettingPagePanel(Clone)/TimeSettingClick
 tap IdolCallTimeSettingPagePanel(Clone)/BackBtnClick
@@ -109,26 +120,22 @@ show");
         public void CallMeNowRingsForItsPriceUntilTheDiamondsRunOut()
         {
             HostRun host = PlayerWithCalls();
-            string buy = @"
-tap IdolCallSettingPagePanel(Clone)/CallMeNowClick
-tap UIMessageBox(Clone)/OnOK
-wait 1";
             string output = host.Run(HostRun.LoginScript + Tutorial + @"
 tap IdolCallSettingPagePanel(Clone)/CallMeNowClick
 show
 tap UIMessageBox(Clone)/OnOK
 wait 1
 show
-tap IdolCallPagePanel(Clone)/CancelClick" + buy + @"
-tap IdolCallPagePanel(Clone)/CancelClick" + buy + @"
-tap IdolCallPagePanel(Clone)/CancelClick" + buy + @"
-tap IdolCallPagePanel(Clone)/CancelClick" + buy + @"
-tap IdolCallPagePanel(Clone)/CancelClick" + buy + @"
+tap IdolCallPagePanel(Clone)/CancelClick
+tap IdolCallSettingPagePanel(Clone)/CallMeNowClick
+tap UIMessageBox(Clone)/OnOK
+wait 1
 show");
             string[] shows = output.Split("> show");
             Assert.Contains("label=\"Have an idol call you right now?\"", shows[1]);
             Assert.Matches(Ringing, shows[2]);
-            // 50 diamonds buy five calls at 10; the sixth is refused before anything is sent.
+            // The 10 diamonds left after the draw buy one call at 10; the next is refused before
+            // anything is sent.
             Assert.Contains("label=\"Not enough diamonds. Buy more?\"", shows[3]);
             Assert.DoesNotMatch(Ringing, shows[3]);
             Assert.Equal(0, Gold(host));
@@ -151,15 +158,16 @@ tap UIMessageBox(Clone)/OnOK
 wait 1
 show");
             string[] shows = output.Split("> show");
-            // The demo call was answered, the scheduled one declined: one row still to call back.
+            // The demo calls (the tutorial's and the settings') were answered, the scheduled one
+            // declined: one row still to call back.
             Assert.Contains("sprite=F4_p200\n", shows[1]);
             Assert.Matches("sprite=F4_p200_b\\s+IdolName  label=\"[^\"]+\"\\s+GetCallDate  label=\"[0-9/]+\"\\s+GetCallTime  label=\"[0-9:]+\"\\s+Button  \\[tap\\]", shows[1]);
-            // Today's one call is used, so calling back costs 5 diamonds.
+            // Today's one call is used, so calling back costs 5 of the 10 diamonds left.
             Assert.Contains("label=\"Call him back for diamonds?\"", shows[2]);
             Assert.Matches(Ringing, shows[3]);
             Assert.Contains("sprite=F4_p200_c", shows[3]);
             Assert.DoesNotContain("F4_p200_b", shows[3]);
-            Assert.Equal(45, Gold(host));
+            Assert.Equal(5, Gold(host));
         }
 
         [Fact]

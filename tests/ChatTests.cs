@@ -108,13 +108,13 @@ show");
             Assert.Contains("Text  label=\"It was great!\"", screens[1]);
             Assert.Contains("Text  label=\"Why do you ask?\"", screens[1]);
             Assert.Contains("HeartText  label=\"0%\"", screens[1]);
-            Assert.Contains("HeartText  label=\"10%\"", screens[2]);
+            Assert.Contains("HeartText  label=\"20%\"", screens[2]);
             Assert.Contains("Text  label=\"The beach was amazing today.\"", screens[2]);
             Assert.Contains("Text  label=\"Do you like the sea?\"", screens[2]);
             Assert.Contains("NowTime  label=\"Energy 3\"", screens[2]);
             JsonElement player = SavedPlayer(host);
             Assert.Equal(3, Int(player, "Stamina"));
-            Assert.Equal(10, Int(player.GetProperty("Idols")[0], "HeartExp"));
+            Assert.Equal(1, Int(player.GetProperty("Idols")[0], "HeartExp"));
         }
 
         [Fact]
@@ -163,9 +163,9 @@ show" + Answer(1) + @"
 show");
             string[] screens = first.Split("> show");
             Assert.Contains("GiftSprite  label=\"\"  sprite=rose", screens[1]);
-            Assert.Contains("HeartText  label=\"10%\"", screens[1]);
+            Assert.Contains("HeartText  label=\"40%\"", screens[1]);
             Assert.Contains("GiftSprite  label=\"\"  sprite=teddy", screens[2]);
-            Assert.Contains("HeartText  label=\"20%\"", screens[2]);
+            Assert.Contains("HeartText  label=\"60%\"", screens[2]);
             JsonElement player = SavedPlayer(host);
             Assert.Equal(0, Int(player.GetProperty("Cards"), "20"));
             Assert.Equal(new string[] { "S,rose", "IS,teddy" }, SavedChatGifts(player));
@@ -303,6 +303,110 @@ show");
             JsonElement player = SavedPlayer(host);
             Assert.Equal(1000, Int(player, "SilverCoin"));
             Assert.Equal(50, Int(player, "GoldCoin"));
+        }
+
+        /// <summary>
+        /// Heart level 2 with a heart over it opens Kai's voices: he schedules his voice, and once
+        /// its time has come it is in the chat log. The player is past the tutorial (Kai at 4 of
+        /// the 5 hearts of level 1), as the game keeps its own log over a restart only then; the
+        /// voice's time, hours ahead on the real clock, is moved to a minute ago on the device.
+        /// </summary>
+        [Fact]
+        public void HeartLevelTwoOpensTheIdolsVoiceAndItComesIntoTheLog()
+        {
+            HostRun host = HostRun.PastTutorial();
+            string prefs = Path.Combine(host.PersistentPath, "PlayerPrefs.txt");
+            string levelUp = host.Run(OpenChat + Answer(1) + @"
+show");
+            Assert.Contains("HeartLevel  label=\"LV2\"", levelUp);
+            Assert.Contains("label=\"A new photo of him is unlocked!\"", levelUp);
+            Assert.Contains("\"TalkVoice\":[]", File.ReadAllText(prefs));
+
+            host.Run(OpenChat + Answer(1));
+            string saved = File.ReadAllText(prefs);
+            Assert.Contains("\"TalkVoice\":[\"2-a1\"]", saved);
+            File.WriteAllText(prefs, System.Text.RegularExpressions.Regex.Replace(saved, "\"VoicePassTime\":\"[^\"]*\"",
+                "\"VoicePassTime\":\"" + System.DateTime.Now.AddMinutes(-1) + "\""));
+
+            string again = host.Run(OpenChat + @"
+show");
+            Assert.Contains("TalkLine_Voice(Clone)", again.Substring(again.LastIndexOf("> show")));
+        }
+
+        /// <summary>
+        /// Online with the mail switch on, the official account joins the talk list when an idol
+        /// card adds a new idol, and shows the welcome mail the server sent at creation: it is
+        /// marked read, and its diamonds are taken once.
+        /// </summary>
+        [Fact]
+        public void OfficialAccountShowsTheWelcomeMailAndItsDiamondsAreTakenOnce()
+        {
+            HostRun host = new HostRun();
+            string data = Path.Combine(host.PersistentPath, "server");
+            RunOnline(host, data, HostRun.NewPlayerScript);
+            string file = Directory.GetFiles(Path.Combine(data, "VirtualServer"), "1*.json")[0];
+            System.Text.Json.Nodes.JsonNode account = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(file));
+            account["Cards"]["9"] = 1;
+            File.WriteAllText(file, account.ToJsonString());
+
+            string[] screens = RunOnline(host, data, OpenTalkList + @"
+tap TalkObjectBlank/OnSelectNewIdol
+wait 2
+tap m_AreaIdolParentList0/Ele0/OnToggleClick
+tap IdolSelectPagePanel/OnConfirmButtonClick
+wait 2
+tap UIMessageBox(Clone)/OnOK
+wait 3
+show
+tap TalkObject-1000/OnTalk
+wait 3
+tap TalkwindowPagePanel(Clone)/TalkLineClick(TalkLine_Mail(Clone)/BCollider)
+wait 2
+show
+tap ShowBox(Clone)/OnOkClick
+tap TalkwindowPagePanel(Clone)/TalkLineClick(TalkLine_Mail(Clone)/BCollider)
+wait 2
+show").Split("> show");
+            Assert.Contains("NameLabel  label=\"Official\"", screens[1]);
+            Assert.Contains("TalkLabel  label=\"Welcome to the agency!\"", screens[1]);
+            Assert.Contains("Text  label=\"Welcome to the agency!\\n\\nWe're glad you're here.", screens[2]);
+            Assert.Contains("Child0  label=\"Gift attached\"", screens[2]);
+            Assert.Contains("Message  label=\"Diamonds x 10\"", screens[2]);
+            Assert.DoesNotContain("ShowBox(Clone)", screens[3]);
+            JsonElement player = JsonDocument.Parse(File.ReadAllText(file)).RootElement;
+            JsonElement mail = Assert.Single(player.GetProperty("Mails").EnumerateArray());
+            Assert.True(mail.GetProperty("TimeRead").GetInt64() > 0);
+            Assert.Equal(2, Int(mail, "AttachmentGot"));
+            Assert.Equal(60, Int(player, "GoldCoin"));
+        }
+
+        /// <summary>
+        /// Runs the script online with the mail switch on, against the stand-in game server
+        /// keeping its data in the folder, and stops the server after it.
+        /// </summary>
+        static string RunOnline(HostRun host, string data, string script)
+        {
+            System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("dotnet");
+            info.ArgumentList.Add(Path.Combine(System.AppContext.BaseDirectory, "GameServer.dll"));
+            info.ArgumentList.Add("--port");
+            info.ArgumentList.Add("0");
+            info.ArgumentList.Add("--data");
+            info.ArgumentList.Add(data);
+            info.WorkingDirectory = HostRun.RepoRoot;
+            info.RedirectStandardOutput = true;
+            using (System.Diagnostics.Process server = System.Diagnostics.Process.Start(info))
+            {
+                try
+                {
+                    string url = server.StandardOutput.ReadLine().Split(' ')[3];
+                    return host.Run(script, "--mode", "Online", "--portal", "--portal-url", url, "--mail");
+                }
+                finally
+                {
+                    server.Kill();
+                    server.WaitForExit();
+                }
+            }
         }
     }
 }

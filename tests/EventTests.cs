@@ -42,20 +42,6 @@ wait 3";
 tap MenuPagePanel/RankBtnClick
 wait 3";
 
-        /// <summary>
-        /// A player who has been through the event tutorial (step 10, the lottery hint next),
-        /// with the diamonds given.
-        /// </summary>
-        static HostRun PlayerPastTutorial(int diamonds)
-        {
-            HostRun host = HostRun.WithPlayer();
-            JsonNode account = Account(host);
-            account["NewbieTutorialStep"] = 10;
-            account["GoldCoin"] = diamonds;
-            File.WriteAllText(AccountFile(host), account.ToJsonString());
-            return host;
-        }
-
         static JsonNode Account(HostRun host)
         {
             return JsonNode.Parse(File.ReadAllText(AccountFile(host)));
@@ -80,7 +66,7 @@ wait 3";
         [Fact]
         public void EventListShowsTheOpenEventsAndTheMenuOpensTheNews()
         {
-            HostRun host = PlayerPastTutorial(40);
+            HostRun host = HostRun.PastTutorial();
             string output = host.Run(HostRun.LoginScript + @"
 show
 tap ActivityBtn000/BtnClick
@@ -101,7 +87,7 @@ wait 2");
         [Fact]
         public void AbilityRankingRanksTheIdolsByEachTab()
         {
-            HostRun host = PlayerPastTutorial(40);
+            HostRun host = HostRun.PastTutorial();
             host.Run(HostRun.LoginScript + Ranking + @"
 tap RankContent/1
 wait 3
@@ -123,19 +109,21 @@ tap RightTabBtn
 wait 2
 show");
             // The first tab ranks by total (ties by id, the higher first); a move left of it is
-            // ignored. The first row was Hiro's, the gift a fashion one.
-            Assert.Matches("Name  label=\"Hiro Tanaka\"\\s+Fance  label=\"Total: 10\"\\s+Lose  label=\"\"\\s+Rank  label=\"TOP1\"", Screen(output, 1));
-            Assert.Matches("Name  label=\"Kai Morita\"\\s+Fance  label=\"Total: 0\"\\s+Lose  label=\"\"\\s+Rank  label=\"TOP2\"", Screen(output, 1));
-            Assert.Matches("Name  label=\"Hiro Tanaka\"\\s+Fance  label=\"Fashion: 10\"\\s+Lose  label=\"\"\\s+Rank  label=\"TOP1\"", Screen(output, 2));
+            // ignored. The first row was Kai's, with the tutorial's beauty gift; this one was a
+            // fashion one.
+            Assert.Matches("Name  label=\"Kai Morita\"\\s+Fance  label=\"Total: 20\"\\s+Lose  label=\"\"\\s+Rank  label=\"TOP1\"", Screen(output, 1));
+            Assert.Matches("Name  label=\"Hiro Tanaka\"\\s+Fance  label=\"Total: 0\"\\s+Lose  label=\"\"\\s+Rank  label=\"TOP2\"", Screen(output, 1));
+            Assert.Matches("Name  label=\"Kai Morita\"\\s+Fance  label=\"Fashion: 10\"\\s+Lose  label=\"\"\\s+Rank  label=\"TOP1\"", Screen(output, 2));
             Assert.Matches("Name  label=\"Hiro Tanaka\"\\s+Fance  label=\"Vitality: 0\"\\s+Lose  label=\"\"\\s+Rank  label=\"TOP1\"", Screen(output, 3));
         }
 
         [Fact]
         public void GivingAGiftRaisesTheIdolAndSendsTheRewards()
         {
-            HostRun host = PlayerPastTutorial(30);
+            HostRun host = HostRun.PastTutorial();
+            JsonNode before = Account(host);
             string output = host.Run(HostRun.LoginScript + Ranking + @"
-tap RankContent/1
+tap RankContent/2
 wait 3
 tap giftItem1/OnGiftItemBtnClick
 wait 1
@@ -153,16 +141,16 @@ wait 3");
             string given = Screen(output, 2);
             Assert.Contains("TotalValue  label=\"Total value: 10\"", given);
             Assert.Matches("Title  label=\"Fashion\"\\s+Value  label=\"10\"", given);
-            // The talent gift costs 40 and 10 are left: refused, nothing given.
+            // The talent gift costs 40 and 20 are left: refused, nothing given.
             Assert.Contains("label=\"Not enough diamonds. Buy more?\"", given);
             Assert.Matches("Title  label=\"Talent\"\\s+Value  label=\"0\"", given);
 
             JsonNode account = Account(host);
-            Assert.Equal(10, (int)account["GoldCoin"]);
+            Assert.Equal(20, (int)account["GoldCoin"]);
             Assert.Equal(10, (int)account["Support"]["5"]["SupportValue"]);
             Assert.Equal(1, (int)account["Support"]["5"]["GiftSent"]);
             // Each goods brings 20 gift boxes.
-            Assert.Equal(20, (int)account["Cards"]["18"]);
+            Assert.Equal((int)before["Cards"]["18"] + 20, (int)account["Cards"]["18"]);
         }
 
         const string Versus = Events + @"
@@ -178,7 +166,7 @@ tap UICheckMessageBox(Clone)/OnOkBtnClick";
         [Fact]
         public void VersusSupportsOneSideForADiamondATap()
         {
-            HostRun host = PlayerPastTutorial(40);
+            HostRun host = HostRun.PastTutorial();
             string output = host.Run(HostRun.LoginScript + Versus + Taps("ButtonSupportPage(Clone)/SupportBtnClick", 2) + @"
 wait 1
 show
@@ -196,24 +184,26 @@ show");
         [Fact]
         public void VersusSupportIsRefusedWhenTheDiamondsRunOut()
         {
-            HostRun host = PlayerPastTutorial(3);
-            string output = host.Run(HostRun.LoginScript + Versus + Taps("ButtonSupportPage(Clone)/SupportBtnClick", 3) + @"
+            // The 40 diamonds left after the tutorial buy 40 taps; the next is refused.
+            HostRun host = HostRun.PastTutorial();
+            string output = host.Run(HostRun.LoginScript + Versus + Taps("ButtonSupportPage(Clone)/SupportBtnClick", 40) + @"
 wait 1
 show
 tap MainPagePanel(Clone)/BackBtn
 wait 3");
-            Assert.Contains("PSupportValue  label=\"3\"", Screen(output, 1));
-            Assert.Contains("label=\"Not enough diamonds. Buy more?\"", Screen(output, 1));
-
+            // Past the first taps, fever counts a tap twice.
             JsonNode account = Account(host);
+            JsonNode ren = account["Events"]["2"]["Idols"]["1"];
+            Assert.Contains("PSupportValue  label=\"" + (int)ren["Support"] + "\"", Screen(output, 1));
+            Assert.Contains("label=\"Not enough diamonds. Buy more?\"", Screen(output, 1));
             Assert.Equal(0, (int)account["GoldCoin"]);
-            Assert.Equal(3, (int)account["Events"]["2"]["Idols"]["1"]["Support"]);
+            Assert.Equal(40, (int)ren["Cost"]);
         }
 
         [Fact]
         public void ScoreEventTakesOneScoreAnIdolAndItsDiamondsAboveAHundred()
         {
-            HostRun host = PlayerPastTutorial(40);
+            HostRun host = HostRun.PastTutorial();
             string output = host.Run(HostRun.LoginScript + Events + @"
 tap VoteListBtn00/OnBtnClick
 wait 3
@@ -252,7 +242,7 @@ show");
         [Fact]
         public void PredictionIsMadeOnceAnIdolAndKeptAfterRestart()
         {
-            HostRun host = PlayerPastTutorial(40);
+            HostRun host = HostRun.PastTutorial();
             string output = host.Run(HostRun.LoginScript + Events + @"
 tap VoteListBtn02/OnBtnClick
 wait 3
@@ -284,9 +274,9 @@ show");
         [Fact]
         public void InvestmentShowsEachSupportedIdolsSupportAndRank()
         {
-            HostRun host = PlayerPastTutorial(40);
+            HostRun host = HostRun.PastTutorial();
             string output = host.Run(HostRun.LoginScript + Ranking + @"
-tap RankContent/1
+tap RankContent/2
 wait 3
 tap giftItem0/OnGiftItemBtnClick
 wait 1
@@ -314,12 +304,14 @@ show");
         [Fact]
         public void MarqueeOnTheMenuTellsOfTheGiftsGiven()
         {
-            HostRun host = PlayerPastTutorial(40);
+            HostRun host = HostRun.PastTutorial();
             string before = host.Run(HostRun.LoginScript + @"
 show");
-            Assert.Contains("MarqueeLabel  label=\"Welcome to the idol club!\"", before);
+            // The tutorial's gift to Kai is the news so far.
+            Assert.Matches("MarqueeLabel  label=\"[^\"]*(Kai Morita[^\"]*Yuki|Yuki[^\"]*Kai Morita)[^\"]*\"", before);
+            Assert.DoesNotContain("Hiro Tanaka", before);
             host.Run(HostRun.LoginScript + Ranking + @"
-tap RankContent/1
+tap RankContent/2
 wait 3
 tap giftItem0/OnGiftItemBtnClick
 wait 1
@@ -354,7 +346,7 @@ show");
             Assert.Equal(40, (int)Account(host)["GoldCoin"]);
 
             // The score and versus pages teach themselves on the first visit only.
-            HostRun player = PlayerPastTutorial(40);
+            HostRun player = HostRun.PastTutorial();
             string pages = player.Run(HostRun.LoginScript + Events + @"
 tap VoteListBtn00/OnBtnClick
 wait 3

@@ -135,6 +135,7 @@ wait 1");
             Assert.Contains("Version  label=\"Version 1.0.0\"", screens[1]);
             Assert.Contains("OfficialWebsitePagePanel", screens[2]);
             Assert.Contains("RaffleView(Clone)", screens[2]);
+            Assert.Contains("WebViewObject  url=\"http://127.0.0.1/weibo\"", screens[2]);
             Assert.Contains("connect to: http://127.0.0.1/weibo", output);
             Assert.Contains("connect to: http://127.0.0.1/official", output);
         }
@@ -163,6 +164,58 @@ back
 wait 2
 show");
             Assert.Contains("BankMainPagePanel", Screens(tutorial)[0]);
+        }
+
+        [Fact]
+        public void BackKeyClosesTheTopPageAndOnTheMenuAsksToQuit()
+        {
+            HostRun host = HostRun.PastTutorial();
+            string output = host.Run(HostRun.LoginScript + @"
+tap MenuPagePanel/StoreBtnClick
+wait 1
+back
+wait 2
+show
+back
+wait 1
+show
+tap UIMessageBox(Clone)/OnOK
+wait 1
+show");
+            string[] screens = Screens(output);
+            Assert.Contains("MenuPagePanel", screens[0]);
+            Assert.DoesNotContain("BankMainPagePanel", screens[0]);
+            Assert.Contains("2Message  label=\"Quit the game?\"", screens[1]);
+            // OK quits the game: nothing after it runs.
+            Assert.Contains("the game has quit", output);
+            Assert.Equal(2, screens.Length);
+        }
+
+        [Fact]
+        public void ANewDayWhilePlayingBringsItsNoticeAndResetsTheDailyShares()
+        {
+            HostRun host = HostRun.PastTutorial();
+            // The game's day is the clock at login and the time played since: it stays open past
+            // midnight.
+            int toMidnight = (int)(DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds;
+            int wait = toMidnight + (toMidnight < 30 ? 86400 : 0) + 60;
+            string output = host.Run(HostRun.LoginScript + @"
+tap MainPagePanel(Clone)/TalkBtnClick
+wait 2
+show
+tap TalkListPagePanel(Clone)/BackBtnClick
+wait " + wait + @"
+tap MainPagePanel(Clone)/TalkBtnClick
+wait 2
+show
+tap UIMessageBox(Clone)/OnOK
+wait 1");
+            string[] screens = Screens(output);
+            Assert.DoesNotContain("DayPassPage", screens[0]);
+            Assert.Contains("DayPassPagePanel", screens[1]);
+            Assert.Contains("2Message  label=\"A new day has begun! Your daily rewards are ready.\"", screens[1]);
+            string prefs = File.ReadAllText(Path.Combine(host.PersistentPath, "PlayerPrefs.txt"));
+            Assert.Contains("10001ShareGiftPerDay\t10", prefs);
         }
 
         [Fact]

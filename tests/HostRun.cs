@@ -67,6 +67,75 @@ wait 2
 tap m_NewPlayerRewardPrefab(Clone)/OnOKClick
 wait 3";
 
+        /// <summary>
+        /// The rest of the tutorial, from the main page where NewPlayerScript leaves the player
+        /// (step 3) to its end (step 21), in the same session: the ranking, a gift and the rank-up,
+        /// the idol's demo call, a free draw in the lottery, the second story, the login gifts,
+        /// the talk list and the chat window's tips.
+        /// </summary>
+        public const string TutorialScript = @"tap GatherTeaching(Clone)/TeachingInfoBox(Clone)/Background
+wait 3
+tap RankTeaching(Clone)/TeachingInfoBox(Clone)/Background
+wait 3
+tap GiveGiftTeaching(Clone)/TeachingInfoBox(Clone)/Background
+wait 2
+tap GiftInfoBox(Clone)/GiftBtn
+wait 4
+tap GiveGiftResultBox(Clone)/CloseInfoBox
+wait 1
+tap BackTeaching(Clone)/TeachingInfoBox(Clone)/Background
+wait 3
+tap RankUpTeaching(Clone)/PlateClick
+wait 1
+tap BackTeaching(Clone)/TeachingInfoBox(Clone)/Background
+wait 3
+tap IdolCallPagePanel(Clone)/OKClick
+wait 10
+tap TeachToLottery(Clone)/TeachingInfoBox(Clone)/Background
+wait 3
+tap LotteryTeach(Clone)/TeachingInfoBox(Clone)/Background
+wait 3
+tap InLotteryTeach(Clone)/TeachingInfoBox(Clone)/Background
+wait 4
+tap LotteryShowOneTeach(Clone)/TeachingInfoBox(Clone)/Background
+wait 2
+tap BackTeaching(Clone)/TeachingInfoBox(Clone)/Background
+wait 2
+tap BackTeaching(Clone)/TeachingInfoBox(Clone)/Background
+wait 3
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnSelectOption0
+wait 2
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 1
+tap MeetEventPagePanel/OnSelectOption0
+wait 2
+tap MeetEventPagePanel/OnNextContentButtonClick
+wait 3
+tap LoginGiftPagePanel/OnComfirmButtonClick
+wait 3
+tap MainPagePanel(Clone)/TalkBtnClick
+wait 2
+tap TalkObjectBlank/OnSelectNewIdol
+wait 2
+tap IdolSelectPagePanel/click
+wait 2
+tap TalkListTeachTalkWindow(Clone)/TeachingInfoBox(Clone)/Background
+wait 3
+tap TalkwindowTutorial(Clone)/ChangePage
+tap TalkwindowTutorial(Clone)/ChangePage
+tap TalkwindowTutorial(Clone)/ChangePage
+wait 1";
+
         /// <summary>A returning player's start: guest login, straight to the main page.</summary>
         public const string LoginScript = @"wait 2
 tap LoginPagePanel/OnFastBtnClick
@@ -74,6 +143,7 @@ wait 3";
 
         static readonly object s_TemplateLock = new object();
         static string s_Template;
+        static string s_PastTutorialTemplate;
 
         /// <summary>
         /// A device on which the player Yuki has been created and has reached the main page once
@@ -81,21 +151,38 @@ wait 3";
         /// </summary>
         public static HostRun WithPlayer()
         {
+            return Copy(ref s_Template, NewPlayerScript);
+        }
+
+        /// <summary>
+        /// A device on which Yuki has played the whole tutorial through (made once per test run,
+        /// then copied): LoginScript brings him to the main page as a player who is no longer new.
+        /// </summary>
+        public static HostRun PastTutorial()
+        {
+            return Copy(ref s_PastTutorialTemplate, NewPlayerScript + "\n" + TutorialScript);
+        }
+
+        /// <summary>
+        /// A copy of the device that the script makes from a fresh one, made the first time.
+        /// </summary>
+        static HostRun Copy(ref string template, string script)
+        {
             lock (s_TemplateLock)
             {
-                if (s_Template == null)
+                if (template == null)
                 {
-                    HostRun template = new HostRun();
-                    template.Run(NewPlayerScript);
-                    s_Template = template.PersistentPath;
+                    HostRun first = new HostRun();
+                    first.Run(script);
+                    template = first.PersistentPath;
                 }
             }
             HostRun run = new HostRun();
-            foreach (string file in Directory.GetFiles(s_Template, "*", SearchOption.AllDirectories))
+            foreach (string file in Directory.GetFiles(template, "*", SearchOption.AllDirectories))
             {
                 if (Path.GetFileName(file).StartsWith("script-"))
                     continue;
-                string target = Path.Combine(run.PersistentPath, Path.GetRelativePath(s_Template, file));
+                string target = Path.Combine(run.PersistentPath, Path.GetRelativePath(template, file));
                 Directory.CreateDirectory(Path.GetDirectoryName(target));
                 File.Copy(file, target);
             }

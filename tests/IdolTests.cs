@@ -56,7 +56,10 @@ wait 2";
             return screens;
         }
 
-        /// <summary>One of each card into the local server's record of the player.</summary>
+        /// <summary>
+        /// One of each card into the local server's record of the player, for what play gives
+        /// only by chance.
+        /// </summary>
         static void GiveCards(HostRun host, params string[] cards)
         {
             string file = Directory.GetFiles(Path.Combine(host.PersistentPath, "VirtualServer"), "1*.json")[0];
@@ -191,7 +194,8 @@ show");
         public void IdolCardAddsANewIdolFromTheTalkList()
         {
             HostRun host = HostRun.WithPlayer();
-            // One idol card, as the lottery gives it: it adds Ren; none is left for Leo.
+            // One idol card, as the lottery gives it now and then: it adds Ren; none is left for
+            // Leo.
             GiveCards(host, "9");
             string[] screens = Screens(host.Run(OpenTalkList + @"
 tap TalkObjectBlank/OnSelectNewIdol
@@ -220,8 +224,27 @@ show"));
         public void VoicesDrawnForAnIdolAreListedInHisCallTab()
         {
             HostRun host = HostRun.WithPlayer();
-            // Kai's morning and night calls and his song, as the lottery gives them.
-            GiveCards(host, "1000021", "1000022", "2000002");
+            // The free draws of the diamond and voice lotteries and one voice draw for 30 diamonds
+            // (repeatable rolls): Kai's song, Leo's night call and Kai's night call, which brings
+            // his morning call with it.
+            host.Run(HostRun.LoginScript + @"
+tap MainPagePanel(Clone)/SidePurchaseGiftButtonClick
+wait 2
+tap LotteryObj(Clone)#2/Buy
+wait 1
+tap InLotteryPagePanel(Clone)/buyoneclick
+wait 4
+tap LotteryShowBatter(Clone)/cancel
+tap LotteryShowOne(Clone)/cancel
+tap InLotteryPage(Clone)/BackBtn
+wait 1
+tap LotteryObj(Clone)#4/Buy
+wait 1
+tap InLotteryPagePanel(Clone)/buyoneclick
+wait 4
+tap LotteryShowBatter(Clone)/cancel
+tap LotteryShowOne(Clone)/buyonebuynextbtn
+wait 4");
 
             string[] screens = Screens(host.Run(OpenKaiProfile + @"
 tap IdolInfoContentPage(Clone)/IdolCallBtnClick

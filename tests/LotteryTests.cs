@@ -87,7 +87,18 @@ show");
         public void DrawsTakeThePriceAndGiveTheLotterysPrizes()
         {
             HostRun host = HostRun.WithPlayer();
-            SetAccount(host, "SilverCoin", 5000);
+            // Coins for the ten-draw: twice 1000, bought in the bank for 10 diamonds each.
+            host.Run(HostRun.LoginScript + @"
+tap MenuPagePanel/StoreBtnClick
+wait 1
+tap BankMainPagePanel/OnButton1Click
+wait 2
+tap Slot0/OnBuyButtonClick
+wait 2
+tap UIMessageBox(Clone)/OnOK
+tap Slot0/OnBuyButtonClick
+wait 2
+tap UIMessageBox(Clone)/OnOK");
             JsonNode before = Account(host);
             string output = host.Run(HostRun.LoginScript + CoinLottery + @"
 tap InLotteryPagePanel(Clone)/buyoneclick
@@ -108,7 +119,7 @@ show");
             Assert.Matches("InfoLabel  label=\"((Teddy bear|Scarf|Watch|Perfume|Headphones|Sneakers|Silver ring)  X\\d+\\\\n)+\"", LastScreen(output));
 
             JsonNode after = Account(host);
-            Assert.Equal(5000 - 2700, (int)after["SilverCoin"]);
+            Assert.Equal((int)before["SilverCoin"] - 2700, (int)after["SilverCoin"]);
             int added = 0;
             foreach (string id in new[] { "11", "12", "13", "14", "15", "16", "17" })
                 added += Card(after, id) - Card(before, id);
@@ -117,7 +128,7 @@ show");
             string again = host.Run(HostRun.LoginScript + @"
 tap MainPagePanel(Clone)/ShowSideBar(true)
 show");
-            Assert.Contains("SidebarCoinLabel  label=\"2300\"", again);
+            Assert.Contains("SidebarCoinLabel  label=\"400\"", again);
         }
 
         [Fact]
@@ -263,9 +274,13 @@ show");
         public void GiftBoxOpensTheGiftsGathered()
         {
             HostRun host = HostRun.WithPlayer();
-            JsonNode cards = Account(host)["Cards"];
-            cards["18"] = 2;
-            SetAccount(host, "Cards", cards.DeepClone());
+            // Each draw brings a gift box: the coin lottery's free draw and one for 300 coins.
+            host.Run(HostRun.LoginScript + CoinLottery + @"
+tap InLotteryPagePanel(Clone)/buyoneclick
+wait 3
+tap LotteryShowOne(Clone)/cancel
+tap InLotteryPagePanel(Clone)/buyoneclick
+wait 3");
             string output = host.Run(HostRun.LoginScript + @"
 tap MainPagePanel(Clone)/GiftButtonClick
 wait 1
@@ -334,6 +349,70 @@ show");
                 expected += diamonds[i];
             }
             Assert.Equal(expected, (int)after["GoldCoin"]);
+        }
+
+        /// <summary>
+        /// The first time a story event needs more heart than the idol has ("Maybe not." leads to
+        /// one that needs level 2), the chat window's tutorial shows the gifts and brings the
+        /// newbie gift: five kinds of gift, in the album at once.
+        /// </summary>
+        [Fact]
+        public void FavorNotEnoughTutorialBringsTheNewbieGift()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string output = host.Run(HostRun.LoginScript + @"
+tap MainPagePanel(Clone)/TalkBtnClick
+wait 3
+tap TalkObject2/OnTalk
+wait 3
+tap TalkwindowPagePanel(Clone)/InputClick
+tap TalkwindowPagePanel(Clone)/Ans3
+tap TalkwindowPagePanel(Clone)/EnterClick
+wait 12
+tap TalkwindowPagePanel(Clone)/InputClick
+tap TalkwindowPagePanel(Clone)/Ans3
+tap TalkwindowPagePanel(Clone)/EnterClick
+wait 12
+show
+tap TalkwindowTutorial(Clone)/TeachingInfoBox(Clone)/Background
+tap TalkwindowTutorial(Clone)/TeachingInfoBox(Clone)/Background
+tap TalkwindowTutorial(Clone)/TeachingInfoBox(Clone)/Background
+tap TalkwindowTutorial(Clone)/TeachingInfoBox(Clone)/Background
+wait 1
+tap FavorNotEnoughRewardPrefab(Clone)/OnOKClick
+wait 1
+show");
+            string[] screens = output.Split("> show");
+            Assert.Contains("infoLabel  label=\"His heart level is too low for this story.\"", screens[1]);
+            Assert.Contains("infoLabel  label=\"Tap the heart to give him a teddy bear.\"", screens[2]);
+            Assert.Matches("CountText  label=\"X3\"\\s+GiftIcon  sprite=teddy", screens[2]);
+            JsonNode account = Account(host);
+            Assert.Equal(new int[] { 5, 3, 3, 2, 2 }, new int[] { Card(account, "16"), Card(account, "11"), Card(account, "15"), Card(account, "13"), Card(account, "14") });
+        }
+
+        /// <summary>
+        /// The game has no table of promotion codes, so the server knows none: an empty code is not
+        /// sent, and a code is refused as not valid.
+        /// </summary>
+        [Fact]
+        public void PromoCodeIsRefusedAsNotValid()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string output = host.Run(HostRun.LoginScript + @"
+tap MainPagePanel(Clone)/OnInputPromoPageClick
+wait 1
+tap InputPromoPagePanel/PassPromoCode
+wait 1
+show
+type PlayerInput SPRING2014
+tap InputPromoPagePanel/PassPromoCode
+wait 1
+show");
+            string[] screens = output.Split("> show");
+            Assert.DoesNotContain("UIMessageBox_large(Clone)", screens[1]);
+            Assert.Contains("PlayerInput  label=\"SPRING2014\"", screens[2]);
+            Assert.Contains("2Message  label=\"This code is not valid.\"", screens[2]);
+            Assert.Contains("5Title  label=\"Promo code\"", screens[2]);
         }
     }
 }

@@ -175,6 +175,12 @@ namespace Game
             chat.HeartLv = idol.HeartLv;
             chat.Heart = idol.HeartExp;
             account.Chats.Add(chat);
+            // After the tutorial's draw (14), the end of its second story saves the first idol's
+            // opening chat (TeachScript.ClearTeachData) at step 18, where LoginPage resumes.
+            if (account.NewbieTutorialStep == 14)
+            {
+                account.NewbieTutorialStep = 18;
+            }
             return (int)ErrorCode.None;
         }
 

@@ -22,6 +22,11 @@ namespace Game
         /// </summary>
         private static readonly int[,] NewbieGifts = new int[,] { { 16, 5 }, { 11, 3 }, { 15, 3 }, { 13, 2 }, { 14, 2 } };
 
+        /// <summary>
+        /// The diamonds attached to the welcome mail of a new player.
+        /// </summary>
+        private const int WelcomeGold = 10;
+
         #region player/getPlayer, player/createPlayer
 
         /// <summary>
@@ -143,6 +148,10 @@ namespace Game
             }
 
             m_World.Names[account.Account.ToString()] = name;
+
+            // The official account's welcome mail, with a gift of diamonds. Its title and text are
+            // keys of the UI content table; the client shows their texts (Mail.UpdateText).
+            SendMail(account, 0, CommonData.Instance.uiContentTable.FindString(1275), "1281", "1282", (int)AttachmentKind.GoldCoin, 0, WelcomeGold);
 
             reply["error1"] = string.Empty;
             reply["error2"] = string.Empty;

@@ -142,6 +142,12 @@ namespace Game
             {
                 account.FreeGachaTimes[lotteryID.ToString()] = now + table.Get_Countdown(lotteryID);
             }
+            // The tutorial's draw comes after its gift (step 7) and shows the prize at step 14: a
+            // player who starts again from there goes on as LoginPage resumes steps 14 to 16.
+            if (account.NewbieTutorialStep == 7)
+            {
+                account.NewbieTutorialStep = 14;
+            }
 
             Dictionary<int, int> pool = _GachaPool(lotteryID);
             List<int> prizes = new List<int>(pool.Keys);
