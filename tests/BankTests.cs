@@ -27,17 +27,6 @@ wait 2";
 tap MainPagePanel(Clone)/ShowSideBar(true)
 show";
 
-        /// <summary>
-        /// The output of each show, in order.
-        /// </summary>
-        static string[] Screens(string output)
-        {
-            string[] parts = output.Split(new string[] { "> show\n", "> show\r\n" }, StringSplitOptions.None);
-            string[] screens = new string[parts.Length - 1];
-            Array.Copy(parts, 1, screens, 0, screens.Length);
-            return screens;
-        }
-
         static int Count(string text, string part)
         {
             return Regex.Matches(text, Regex.Escape(part)).Count;
@@ -47,7 +36,7 @@ show";
         public void BankPagesAndPopUpsListTheirProducts()
         {
             HostRun host = HostRun.WithPlayer();
-            string[] screens = Screens(host.Run(HostRun.LoginScript + OpenStonePage + @"
+            string[] screens = HostRun.Screens(host.Run(HostRun.LoginScript + OpenStonePage + @"
 show
 tap BankReceiveStonePagePanel/OnBackButtonClick
 wait 1
@@ -90,7 +79,7 @@ show"));
         public void StonesAreNotCreditedWhenNobodyPays()
         {
             HostRun host = HostRun.WithPlayer();
-            string[] screens = Screens(host.Run(HostRun.LoginScript + OpenStonePage + @"
+            string[] screens = HostRun.Screens(host.Run(HostRun.LoginScript + OpenStonePage + @"
 tap Slot5/OnBuyButtonClick
 wait 2
 show
@@ -118,7 +107,7 @@ show"));
         public void SilverIsBoughtWithStonesAndRefusedWhenStonesAreShort()
         {
             HostRun host = HostRun.WithPlayer();
-            string[] screens = Screens(host.Run(HostRun.LoginScript + OpenMoneyPage + @"
+            string[] screens = HostRun.Screens(host.Run(HostRun.LoginScript + OpenMoneyPage + @"
 tap Slot0/OnBuyButtonClick
 wait 2
 show
@@ -150,7 +139,7 @@ wait 2
 show
 tap UIMessageBox(Clone)/OnOK
 tap BankBuyMoneySubWindow(Clone)/OnCloseButtonClick" + ShowSideBar);
-            screens = Screens(popUp);
+            screens = HostRun.Screens(popUp);
             Assert.Contains("2Message  label=\"Buy 1000 coins?\"", screens[0]);
             Assert.Contains("2Message  label=\"You got 1000 coins!\"", screens[1]);
             Assert.Contains("SidebarDiamondLabel  label=\"30\"", screens[2]);

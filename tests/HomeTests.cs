@@ -10,22 +10,11 @@ namespace Tests
     /// </summary>
     public class HomeTests
     {
-        /// <summary>
-        /// The output of each show, in order.
-        /// </summary>
-        static string[] Screens(string output)
-        {
-            string[] parts = output.Split(new string[] { "> show\n", "> show\r\n" }, StringSplitOptions.None);
-            string[] screens = new string[parts.Length - 1];
-            Array.Copy(parts, 1, screens, 0, screens.Length);
-            return screens;
-        }
-
         [Fact]
         public void MainPageShowsThePlayerAndItsButtonsOpenTheirPagesAndComeBack()
         {
             HostRun host = HostRun.WithPlayer();
-            string[] screens = Screens(host.Run(HostRun.LoginScript + @"
+            string[] screens = HostRun.Screens(host.Run(HostRun.LoginScript + @"
 tap MainPagePanel(Clone)/ShowSideBar(true)
 show
 tap MainPagePanel(Clone)/HideSideBar
@@ -81,7 +70,7 @@ tap GameSettingPagePanel/OnAutoNotificationPressOff
 tap GameSettingPagePanel/OnBackButtonClick
 wait 1
 show");
-            string[] screens = Screens(first);
+            string[] screens = HostRun.Screens(first);
             Assert.Contains("GameSettingPagePanel", screens[0]);
             Assert.DoesNotContain("GameSettingPagePanel", screens[1]);
             Assert.Contains("MenuPagePanel", screens[1]);
@@ -128,7 +117,7 @@ tap BackBtn
 wait 2
 tap DefultWebSiteBar
 wait 1");
-            string[] screens = Screens(output);
+            string[] screens = HostRun.Screens(output);
             Assert.Contains("Title  label=\"Announcements\"", screens[0]);
             Assert.DoesNotContain("NewAnnouncementPage", screens[1]);
             Assert.Contains("Label  label=\"Idol Agency Sound Team\"", screens[1]);
@@ -144,7 +133,7 @@ wait 1");
         public void BackKeyAsksToLeaveOnTheLoginPageAndWaitsDuringTheTutorial()
         {
             HostRun fresh = new HostRun();
-            string[] screens = Screens(fresh.Run(@"wait 2
+            string[] screens = HostRun.Screens(fresh.Run(@"wait 2
 back
 wait 1
 show
@@ -163,7 +152,7 @@ wait 1
 back
 wait 2
 show");
-            Assert.Contains("BankMainPagePanel", Screens(tutorial)[0]);
+            Assert.Contains("BankMainPagePanel", HostRun.Screens(tutorial)[0]);
         }
 
         [Fact]
@@ -182,7 +171,7 @@ show
 tap UIMessageBox(Clone)/OnOK
 wait 1
 show");
-            string[] screens = Screens(output);
+            string[] screens = HostRun.Screens(output);
             Assert.Contains("MenuPagePanel", screens[0]);
             Assert.DoesNotContain("BankMainPagePanel", screens[0]);
             Assert.Contains("2Message  label=\"Quit the game?\"", screens[1]);
@@ -210,7 +199,7 @@ wait 2
 show
 tap UIMessageBox(Clone)/OnOK
 wait 1");
-            string[] screens = Screens(output);
+            string[] screens = HostRun.Screens(output);
             Assert.DoesNotContain("DayPassPage", screens[0]);
             Assert.Contains("DayPassPagePanel", screens[1]);
             Assert.Contains("2Message  label=\"A new day has begun! Your daily rewards are ready.\"", screens[1]);

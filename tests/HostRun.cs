@@ -199,6 +199,15 @@ wait 3";
             return Path.GetDirectoryName(file);
         }
 
+        /// <summary>The output of each show, in order.</summary>
+        public static string[] Screens(string output)
+        {
+            string[] parts = output.Split(new string[] { "> show\n", "> show\r\n" }, StringSplitOptions.None);
+            string[] screens = new string[parts.Length - 1];
+            Array.Copy(parts, 1, screens, 0, screens.Length);
+            return screens;
+        }
+
         /// <summary>Runs the host on the given commands, one a line, and returns its output.</summary>
         public string Run(string script, params string[] options)
         {

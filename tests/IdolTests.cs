@@ -48,14 +48,6 @@ tap NewMainPagePanel/StarBtnClick
 wait 2";
 
         /// <summary>The screens that the script's show commands printed, in order.</summary>
-        static string[] Screens(string output)
-        {
-            string[] parts = output.Split(new string[] { "> show\n", "> show\r\n" }, StringSplitOptions.None);
-            string[] screens = new string[parts.Length - 1];
-            Array.Copy(parts, 1, screens, 0, screens.Length);
-            return screens;
-        }
-
         /// <summary>
         /// One of each card into the local server's record of the player, for what play gives
         /// only by chance.
@@ -74,7 +66,7 @@ wait 2";
         {
             HostRun host = HostRun.WithPlayer();
             // The video button opens his video's page over the profile.
-            string[] first = Screens(host.Run(OpenKaiProfile + @"
+            string[] first = HostRun.Screens(host.Run(OpenKaiProfile + @"
 tap IdolInfoContentPage(Clone)/VideoBtnClick
 show
 tap NewAnnouncementPage(Clone)/OnOkClick" + OpenPhotos + @"
@@ -98,7 +90,7 @@ show"));
 
             // After a restart the photo is still his; Ren's, at 30 diamonds, is refused for the 20
             // left, and stays locked.
-            string[] again = Screens(host.Run(OpenKaiPhotos + @"
+            string[] again = HostRun.Screens(host.Run(OpenKaiPhotos + @"
 show" + OpenRenProfile + @"
 tap IdolInfoContentPage(Clone)/PhotoBtnClick
 wait 2
@@ -119,7 +111,7 @@ show"));
         public void UnlockedPhotoOpensInTheViewerAndALockedOneTellsWhatItNeeds()
         {
             HostRun host = HostRun.WithPlayer();
-            string[] screens = Screens(host.Run(OpenKaiPhotos + @"
+            string[] screens = HostRun.Screens(host.Run(OpenKaiPhotos + @"
 tap IdolInfoPhotoPagePanel(Clone)/PhotobtnClick(00_1-2_pic00202)
 wait 1
 show
@@ -146,7 +138,7 @@ show"));
             // Ren and Leo become favourites from their profiles (the heart check box), so that
             // My favourites shows their cards. Ren is unlocked for 30 diamonds; the 20 left do not
             // unlock Leo.
-            string[] first = Screens(host.Run(HostRun.LoginScript + OpenRenProfile + @"
+            string[] first = HostRun.Screens(host.Run(HostRun.LoginScript + OpenRenProfile + @"
 tap IdolInfoContentPage(Clone)/OnActivate(true)
 tap IdolInfoContentPage(Clone)/BackBtnClick
 wait 2
@@ -197,7 +189,7 @@ show");
             // One idol card, as the lottery gives it now and then: it adds Ren; none is left for
             // Leo.
             GiveCards(host, "9");
-            string[] screens = Screens(host.Run(OpenTalkList + @"
+            string[] screens = HostRun.Screens(host.Run(OpenTalkList + @"
 tap TalkObjectBlank/OnSelectNewIdol
 wait 2
 tap m_AreaIdolParentList0/Ele0/OnToggleClick
@@ -246,7 +238,7 @@ tap LotteryShowBatter(Clone)/cancel
 tap LotteryShowOne(Clone)/buyonebuynextbtn
 wait 4");
 
-            string[] screens = Screens(host.Run(OpenKaiProfile + @"
+            string[] screens = HostRun.Screens(host.Run(OpenKaiProfile + @"
 tap IdolInfoContentPage(Clone)/IdolCallBtnClick
 wait 2
 show
@@ -266,7 +258,7 @@ show"));
         public void AlbumPictureBecomesTheWallpaperOfMyPage()
         {
             HostRun host = HostRun.WithPlayer();
-            string[] first = Screens(host.Run(HostRun.LoginScript + OpenMyPage + @"
+            string[] first = HostRun.Screens(host.Run(HostRun.LoginScript + OpenMyPage + @"
 show
 tap MyPagePanel(Clone)/DesktopButtonClick
 wait 2
@@ -292,7 +284,7 @@ show");
             HostRun host = HostRun.WithPlayer();
             // Kai is taken off the list; with no favourite left the chooser opens. Confirming
             // without a choice keeps it open and saves nothing; Ren, then Leo, are chosen.
-            string[] first = Screens(host.Run(HostRun.LoginScript + OpenFavouriteList + @"
+            string[] first = HostRun.Screens(host.Run(HostRun.LoginScript + OpenFavouriteList + @"
 show
 tap ShowSelectedIdolPagePanel(Clone)/DeleteIdolClick(0_2/6MinusButton)
 tap ShowSelectedIdolPagePanel(Clone)/BackBtnClick
@@ -313,7 +305,7 @@ show"));
             Assert.Contains("1_3  [tap]", first[2]);
             Assert.DoesNotContain("MainIdolSelectPagePanel", first[2]);
 
-            string[] again = Screens(host.Run(HostRun.LoginScript + @"
+            string[] again = HostRun.Screens(host.Run(HostRun.LoginScript + @"
 tap MenuPagePanel/NewMainPageBtnClick
 wait 2
 show
@@ -330,7 +322,7 @@ show"));
         public void BackpackListsTheItemsHeldWithTheirCounts()
         {
             HostRun host = HostRun.WithPlayer();
-            string[] screens = Screens(host.Run(HostRun.LoginScript + OpenMyPage + @"
+            string[] screens = HostRun.Screens(host.Run(HostRun.LoginScript + OpenMyPage + @"
 tap MyPagePanel(Clone)/BackPackClick
 wait 2
 show

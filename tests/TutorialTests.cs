@@ -17,17 +17,6 @@ namespace Tests
 
         const string SecondStory = "m_DialogContentLabel  label=\"A week later, Kai Morita calls you to the studio.\\n\"I've got something to show you. Ready?\"";
 
-        /// <summary>
-        /// The output of each show, in order.
-        /// </summary>
-        static string[] Screens(string output)
-        {
-            string[] parts = output.Split(new string[] { "> show\n", "> show\r\n" }, StringSplitOptions.None);
-            string[] screens = new string[parts.Length - 1];
-            Array.Copy(parts, 1, screens, 0, screens.Length);
-            return screens;
-        }
-
         static int SavedStep(HostRun host)
         {
             string file = Directory.GetFiles(Path.Combine(host.PersistentPath, "VirtualServer"), "1*.json")[0];
@@ -46,7 +35,7 @@ namespace Tests
         public void TutorialLeadsThroughTheLotteryTheStoryAndTheChatToItsEnd()
         {
             HostRun host = new HostRun();
-            string[] screens = Screens(host.Run(HostRun.NewPlayerScript + "\n" + ShowBefore(HostRun.TutorialScript,
+            string[] screens = HostRun.Screens(host.Run(HostRun.NewPlayerScript + "\n" + ShowBefore(HostRun.TutorialScript,
                 "tap LotteryTeach", "tap LotteryShowOneTeach", FirstAnswer, "tap LoginGiftPagePanel",
                 "tap TalkObjectBlank", "tap TalkListTeachTalkWindow", "wait 3\ntap TalkwindowTutorial") + "\nshow"));
 
@@ -82,7 +71,7 @@ namespace Tests
             host.Run(HostRun.LoginScript + "\n" + tutorial.Substring(0, draw));
             Assert.Equal(14, SavedStep(host));
             string second = host.Run(HostRun.LoginScript + "\n" + ShowBefore(tutorial.Substring(story, gifts - story), FirstAnswer));
-            Assert.Contains(SecondStory, Screens(second)[0]);
+            Assert.Contains(SecondStory, HostRun.Screens(second)[0]);
             Assert.Equal(18, SavedStep(host));
 
             // Quit after the story: the game starts on the main page and the talk list has its hint.
@@ -91,7 +80,7 @@ show
 tap MainPagePanel(Clone)/TalkBtnClick
 wait 2
 show");
-            string[] screens = Screens(list);
+            string[] screens = HostRun.Screens(list);
             Assert.DoesNotContain("MeetEventPagePanel", screens[0]);
             Assert.Contains("MenuPagePanel", screens[0]);
             Assert.Contains("TalkListTeachAddidol(Clone)", screens[1]);
