@@ -38,8 +38,8 @@ namespace Host
             }
             // The player leaves the game: the phone puts it in the background before it ends.
             Engine.Pause(true);
+            Engine.Quit();
             ShowDeviceCalls(deviceCalls);
-            PlayerPrefs.Save();
             return 0;
         }
 

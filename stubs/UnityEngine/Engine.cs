@@ -82,6 +82,21 @@ namespace UnityEngine
             }
         }
 
+        // Ends the game as Unity does: OnApplicationQuit to every running behaviour, then every
+        // object is destroyed (OnDisable, OnDestroy) and PlayerPrefs are written.
+        public static void Quit()
+        {
+            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+            {
+                if (Runs(mb)) LifeCycle.Call(mb, "OnApplicationQuit");
+            }
+            foreach (GameObject go in s_Objects.ToArray())
+            {
+                if (!go.m_Destroyed && ReferenceEquals(go.transform.parent, null)) DestroyNow(go);
+            }
+            PlayerPrefs.Save();
+        }
+
         // Destroys every object and clears the engine's state, for tests.
         public static void Reset()
         {
