@@ -9,7 +9,8 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// The typed commands: show, tap PATH, type PATH TEXT, back, pause, wait SECONDS, quit.
+    /// The typed commands: show, tap PATH, type PATH TEXT, android OBJECT METHOD TEXT, back, pause,
+    /// wait SECONDS, quit.
     /// After each command a few frames run, so that replies and short animations arrive.
     /// A PATH is an object's name or the end of its a/b/c path. A button's wiring to its panel is
     /// prefab data that nobody wrote, so a PATH may also end with the name of a method of one of
@@ -56,6 +57,13 @@ namespace Host
                         {
                             string[] pathText = arg.Split(new char[] { ' ' }, 2);
                             Type(pathText[0], pathText.Length > 1 ? pathText[1] : string.Empty);
+                            break;
+                        }
+                    case "android":
+                        {
+                            // What the phone's plug-ins send back (UnitySendMessage): OBJECT METHOD TEXT.
+                            string[] answer = arg.Split(new char[] { ' ' }, 3);
+                            Find(answer[0]).SendMessage(answer[1], answer.Length > 2 ? answer[2] : string.Empty, SendMessageOptions.RequireReceiver);
                             break;
                         }
                     case "back": Back(); break;
@@ -265,7 +273,7 @@ namespace Host
         /// Every active object under the UI roots, indented, with its label text, sprite or
         /// texture name and input text; "[tap]" marks what can be tapped, and the methods its
         /// buttons could call on its scripts are listed under it. Then each open web view with
-        /// the URL it shows.
+        /// the URL it shows, and each sound source with its clip.
         /// </summary>
         public string Show()
         {
@@ -282,6 +290,15 @@ namespace Host
                 WebViewObject webView = (WebViewObject)o;
                 if (webView.gameObject.activeInHierarchy)
                     text.Append(webView.gameObject.name).Append("  url=\"").Append(webView.Url).Append("\"\n");
+            }
+            // Sound plays outside the UI roots too: each source with a clip, its volume, and whether it plays.
+            foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)))
+            {
+                AudioSource source = (AudioSource)o;
+                if (source.clip != null)
+                    text.Append(source.gameObject.name).Append("  audio=").Append(source.clip.name).Append(" volume=")
+                        .Append(source.volume.ToString("0.###", CultureInfo.InvariantCulture))
+                        .Append(source.isPlaying ? " playing" : " stopped").Append('\n');
             }
             return text.ToString();
         }

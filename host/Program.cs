@@ -20,6 +20,7 @@ namespace Host
 
             TextReader input = settings.ScriptFile != null ? new StreamReader(settings.ScriptFile) : Console.In;
             int deviceCalls = 0;
+            int analytics = 0;
             string line;
             while ((line = input.ReadLine()) != null)
             {
@@ -27,6 +28,7 @@ namespace Host
                     Console.WriteLine("> " + line);
                 bool more = commands.Execute(line);
                 deviceCalls = ShowDeviceCalls(deviceCalls);
+                analytics = ShowAnalytics(analytics);
                 if (!more)
                     break;
                 // The game asked to quit (Application.Quit, as the exit dialog's OK does).
@@ -40,6 +42,7 @@ namespace Host
             Engine.Pause(true);
             Engine.Quit();
             ShowDeviceCalls(deviceCalls);
+            ShowAnalytics(analytics);
             return 0;
         }
 
@@ -51,6 +54,17 @@ namespace Host
         {
             for (; shown < AndroidJavaObject.Calls.Count; shown++)
                 Console.WriteLine("android: " + AndroidJavaObject.Calls[shown]);
+            return shown;
+        }
+
+        /// <summary>
+        /// Prints the events the game gave the analytics plug-in (Umeng's stand-in) since the last
+        /// look, one "umeng: " line an event.
+        /// </summary>
+        static int ShowAnalytics(int shown)
+        {
+            for (; shown < Umeng.Analytics.Events.Count; shown++)
+                Console.WriteLine("umeng: " + Umeng.Analytics.Events[shown]);
             return shown;
         }
     }

@@ -59,6 +59,7 @@ namespace Host
             main.BundleSwitch = settings.BundleSwitch;
             main.IsAssetBundleEnabled = false;
             main.MailSwitch = settings.MailSwitch;
+            main.Flags = settings.Flags.ToArray();
             main.PageManager = pageManager;
             main.RootPanel = rootPanel;
             mainObject.SetActive(true);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace Host
@@ -7,7 +8,8 @@ namespace Host
     /// What the first scene gives Main, and where the host reads its commands from, taken from
     /// the command line:
     /// --mode Standalone|Online, --game-url URL, --asset-url URL, --portal-url URL, --portal,
-    /// --bundles, --mail, --persistent DIR, and the name of a script file.
+    /// --bundles, --mail, --flag NAME (a feature flag of GameApp.Flags; may repeat), --persistent DIR,
+    /// and the name of a script file.
     /// </summary>
     public class Settings
     {
@@ -18,6 +20,7 @@ namespace Host
         public bool PortalEnable = false;
         public bool BundleSwitch = false;
         public bool MailSwitch = false;
+        public List<string> Flags = new List<string>();
         public string PersistentPath = null;
         public string ScriptFile = null;
 
@@ -35,6 +38,7 @@ namespace Host
                     case "--portal": settings.PortalEnable = true; break;
                     case "--bundles": settings.BundleSwitch = true; break;
                     case "--mail": settings.MailSwitch = true; break;
+                    case "--flag": settings.Flags.Add(args[++i]); break;
                     case "--persistent": settings.PersistentPath = args[++i]; break;
                     default:
                         if (args[i].StartsWith("--"))

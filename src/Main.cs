@@ -25,6 +25,7 @@ public class Main : MonoBehaviour
     public bool BundleSwitch = false;
     public bool IsAssetBundleEnabled = false;
     public bool MailSwitch = false;
+    public string[] Flags = new string[0];
 
     // Objects of the scene.
     public UIPageManager PageManager;
@@ -41,6 +42,8 @@ public class Main : MonoBehaviour
         app.BundleSwitch = BundleSwitch;
         app.IsAssetBundleEnabled = IsAssetBundleEnabled;
         app.MailSwitch = MailSwitch;
+        foreach (string flag in Flags)
+            app.Flags.Add(flag);
         app.MsgHandler.ShowErrorDialog = ShowErrorDialog;
     }
 

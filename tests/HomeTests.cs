@@ -6,7 +6,8 @@ namespace Tests
 {
     /// <summary>
     /// The home screens and the background systems: the main page and its menus, the game
-    /// settings, the announcements and links, the back key, the anti-addiction reminders.
+    /// settings, the announcements and links, the back key, the anti-addiction reminders, the
+    /// sound, the downloads, the analytics and the player's photo.
     /// </summary>
     public class HomeTests
     {
@@ -217,6 +218,89 @@ wait 150");
             int shown = output.IndexOf("> wait 150", StringComparison.Ordinal);
             Assert.DoesNotContain("You have played for one hour", output.Substring(0, shown));
             Assert.Contains("ToastMessage: You have played for one hour. Take a break!", output.Substring(shown));
+        }
+
+        [Fact]
+        public void TheMainPagePlaysItsMusicAndTheSettingsSwitchSoundOffAndOn()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string[] screens = HostRun.Screens(host.Run(HostRun.LoginScript + @"
+show
+tap MainPagePanel(Clone)/ShowSideBar(true)
+tap MainPagePanel(Clone)/GameSettingButtonClick
+wait 1
+tap GameSettingPagePanel/OnShowHideMusicPressOff
+tap GameSettingPagePanel/OnShowHideSoundPressOff
+wait 1
+show
+tap GameSettingPagePanel/OnShowHideMusicPressOn
+wait 1
+show"));
+            // The main page fades its music in; a button's click is a short effect.
+            Assert.Contains("_ManagerMusicPlayer  audio=Main volume=0.285 playing", screens[0]);
+            Assert.Contains("_ManagerSoundPlayer  audio=Click volume=0.3 stopped", screens[0]);
+            Assert.Contains("_ManagerMusicPlayer  audio=Main volume=0 playing", screens[1]);
+            Assert.Contains("_ManagerSoundPlayer  audio=Click volume=0 stopped", screens[1]);
+            Assert.Contains("_ManagerMusicPlayer  audio=Main volume=0.3 playing", screens[2]);
+        }
+
+        [Fact]
+        public void PicturesComeFromTheAssetServerAndAreKeptOnTheDevice()
+        {
+            HostRun host = HostRun.PastTutorial();
+            Directory.Delete(Path.Combine(host.PersistentPath, "Pngs"), true);
+            string[] screens = HostRun.Screens(host.Run(HostRun.LoginScript + @"
+tap MainPagePanel(Clone)/TalkBtnClick
+show
+wait 2
+show"));
+            // The idol's head waits for its download, then shows it.
+            Assert.Contains("UIWaiting  label=\"Loading\"", screens[0]);
+            Assert.DoesNotContain("icon  texture=head00002", screens[0]);
+            Assert.DoesNotContain("UIWaiting", screens[1]);
+            Assert.Contains("icon  texture=head00002", screens[1]);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(HostRun.RepoRoot, "stubs", "cdn", "Android", "head00002.unity3d")),
+                File.ReadAllBytes(Path.Combine(host.PersistentPath, "Pngs", "head00002.unity3d")));
+        }
+
+        [Fact]
+        public void LoggingInReportsThePlayerToTheAnalytics()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string output = host.Run(HostRun.LoginScript);
+            Assert.Contains("umeng: SetUserInfo 10001 Unknown ", output);
+            Assert.Contains("umeng: StartWithAppKeyAndChannelId UMENG_APP_KEY", output);
+        }
+
+        [Fact]
+        public void APhotoFromTheGalleryBecomesThePlayersPortrait()
+        {
+            HostRun host = HostRun.WithPlayer();
+            File.Copy(Path.Combine(HostRun.RepoRoot, "stubs", "cdn", "pictures", "hello00001.jpg"), Path.Combine(host.PersistentPath, "photo.jpg"));
+            // The gallery answers with the file it saved under the persistent path; first with
+            // one that is not there.
+            string output = host.Run(HostRun.LoginScript + @"
+tap MainPagePanel(Clone)/ShowSideBar(true)
+tap MainPagePanel(Clone)/PlayerIconClick
+wait 2
+tap UpDatePhotoBtn
+android CreateRolePagePanel(Clone) GetPhotoCallback missing.jpg
+wait 1
+show
+android CreateRolePagePanel(Clone) GetPhotoCallback photo.jpg
+wait 1
+show
+tap OKBtn
+tap UIMessageBox(Clone)/OnOK
+wait 2
+tap MainPagePanel(Clone)/ShowSideBar(true)
+show");
+            string[] screens = HostRun.Screens(output);
+            Assert.Contains("android: com.unity3d.player.UnityPlayer.currentActivity().TakePhoto(\"takeSave\", \"CreateRolePagePanel(Clone)\"", output);
+            Assert.Contains("HeadIcon  texture=PlayerIcon01", screens[0]);
+            Assert.Contains("HeadIcon  texture=photo", screens[1]);
+            Assert.DoesNotContain("CreateRolePagePanel", screens[2]);
+            Assert.Contains("PlayerIcon  texture=photo", screens[2]);
         }
     }
 }

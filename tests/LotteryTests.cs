@@ -391,11 +391,11 @@ show");
         }
 
         /// <summary>
-        /// The game has no table of promotion codes, so the server knows none: an empty code is not
-        /// sent, and a code is refused as not valid.
+        /// An empty code is not sent, an unknown code is refused as not valid, and a code of
+        /// Table/PromoCode is rewarded once, by a mail of diamonds.
         /// </summary>
         [Fact]
-        public void PromoCodeIsRefusedAsNotValid()
+        public void PromoCodeIsRefusedWhenUnknownAndRewardedByMailOnce()
         {
             HostRun host = HostRun.WithPlayer();
             string output = host.Run(HostRun.LoginScript + @"
@@ -407,12 +407,26 @@ show
 type PlayerInput SPRING2014
 tap InputPromoPagePanel/PassPromoCode
 wait 1
+show
+tap UIMessageBox_large(Clone)/OnOK
+type PlayerInput IDOLSTART
+tap InputPromoPagePanel/PassPromoCode
+wait 1
+show
+tap UIMessageBox_large(Clone)/OnOK
+tap InputPromoPagePanel/PassPromoCode
+wait 1
 show");
             string[] screens = output.Split("> show");
             Assert.DoesNotContain("UIMessageBox_large(Clone)", screens[1]);
             Assert.Contains("PlayerInput  label=\"SPRING2014\"", screens[2]);
             Assert.Contains("2Message  label=\"This code is not valid.\"", screens[2]);
             Assert.Contains("5Title  label=\"Promo code\"", screens[2]);
+            Assert.Contains("2Message  label=\"Your reward has been sent to your mailbox.\"", screens[3]);
+            Assert.Contains("2Message  label=\"This code has already been used.\"", screens[4]);
+            JsonNode mail = Account(host)["Mails"][1];
+            Assert.Equal("IDOLSTART", (string)mail["Context"]);
+            Assert.Equal(30, (int)mail["Attachment"]);
         }
     }
 }

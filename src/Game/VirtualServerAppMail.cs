@@ -185,11 +185,39 @@ namespace Game
         #region promo/redeemReward, promo/getPromoteCode, promo/getPromoReward
 
         /// <summary>
-        /// No promotion codes are issued by this server, so every code is unknown: result 1.
+        /// A code of Table/PromoCode (code, attachment kind, item id, amount) is rewarded once per
+        /// player by a mail from the official account: result 0; 2 when this player has used it
+        /// already; 1 when the code is unknown.
         /// </summary>
         private int _RedeemPromoCode(AccountRecord account, JsonData request, JsonData reply)
         {
-            reply["result"] = 1;
+            string code = _ReadString(request, "promotecode", string.Empty);
+            string[] reward = null;
+            GUtTable table = new GUtTable("Table/PromoCode");
+            table.OnEntryUpdate = delegate(string[] row)
+            {
+                if (row[0] == code)
+                {
+                    reward = row;
+                }
+                return reward == null;
+            };
+            table.ParseText((UnityEngine.Resources.Load(table.FileName) as UnityEngine.TextAsset).text);
+
+            if (reward == null)
+            {
+                reply["result"] = 1;
+            }
+            else if (account.PromoCodes.Contains(code))
+            {
+                reply["result"] = 2;
+            }
+            else
+            {
+                account.PromoCodes.Add(code);
+                SendMail(account, 0, CommonData.Instance.uiContentTable.FindString(1275), "341", code, int.Parse(reward[1]), int.Parse(reward[2]), int.Parse(reward[3]));
+                reply["result"] = 0;
+            }
             return (int)ErrorCode.None;
         }
 

@@ -69,6 +69,10 @@ namespace Game
 
             public List<MailRecord> Mails = new List<MailRecord>();
             public int LastMailIndex;
+            /// <summary>
+            /// The promotion codes this player has redeemed.
+            /// </summary>
+            public List<string> PromoCodes = new List<string>();
 
             /// <summary>
             /// The six weekday stamps (Monday to Saturday) of the week that began on LoginWeekStart.
