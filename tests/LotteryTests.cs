@@ -428,5 +428,42 @@ show");
             Assert.Equal("IDOLSTART", (string)mail["Context"]);
             Assert.Equal(30, (int)mail["Attachment"]);
         }
+
+        [Fact]
+        public void ScoreSharedOnWeiboBringsItsRewardOnlyWhenTheShareGoesThrough()
+        {
+            HostRun host = HostRun.PastTutorial();
+            string scoreLeo = @"
+tap MenuPagePanel/VoteBtnClick
+wait 3
+tap VoteListBtn00/OnBtnClick
+wait 3
+tap 02CompetitorPic
+wait 2" + string.Concat(System.Linq.Enumerable.Repeat("\ntap LScoreBtn", 40)) + @"
+tap ScendBtn
+wait 1
+tap ScoreCheckBox(Clone)/OKBtn
+wait 7";
+            // The score page's share icon calls ShowShareView; the phone's Weibo answers as typed.
+            string output = host.Run(HostRun.LoginScript + scoreLeo + @"
+tap CompetitorScorePage(Clone)/ShowShareView
+wait 1
+tap ShareView(Clone)/OnWeibo
+wait 1
+android #Daemon ShareRequest CANCEL
+wait 2
+show
+tap ShareView(Clone)/OnWeibo
+wait 1
+android #Daemon ShareRequest OK
+wait 2
+show", "--flag", "WeiboShare");
+            string[] screens = HostRun.Screens(output);
+            Assert.Contains("WeiboShare(\"#Daemon\", \"Share with your friends:", output);
+            Assert.Contains("GiftCount  label=\"10\"", screens[0]);
+            Assert.DoesNotContain("AcceptGiftBtn(Clone)", screens[0]);
+            Assert.Contains("GiftCount  label=\"9\"", screens[1]);
+            Assert.Contains("AcceptGiftBtn(Clone)", screens[1]);
+        }
     }
 }
