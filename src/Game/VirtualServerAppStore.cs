@@ -219,6 +219,20 @@ namespace Game
         /// nothing taken) or Error (balance short or nothing to buy); param is the CostType and
         /// coin the new balance of that currency, as MessageHandler sets it.
         /// </summary>
+        /// <summary>
+        /// The products priced in gold by a GameSettings key.
+        /// </summary>
+        private static readonly Dictionary<ProductType, string> SettingPrices = new Dictionary<ProductType, string>
+        {
+            { ProductType.ChatHurry, "Hurry" },
+            { ProductType.ChatReplayStory, "ReStory" },
+            { ProductType.ChatReplayChapter, "ReChapter" },
+            { ProductType.ChatRecoverBattery, "ReCharge" },
+            { ProductType.UnlockIdolInfo, "Card" },
+            { ProductType.IdolCallNow, "CallNow" },
+            { ProductType.IdolCallBack, "CallBack" },
+        };
+
         private int _PurchaseProduct(AccountRecord account, JsonData request, JsonData reply)
         {
             ProductType type = (ProductType)_ReadInt(request, "type", 0);
@@ -229,34 +243,6 @@ namespace Game
             PurchaseProductResult result = PurchaseProductResult.Success;
             switch (type)
             {
-                case ProductType.ChatHurry:
-                    cost = _SettingOr("Hurry", cost);
-                    costType = GoldCostType;
-                    break;
-                case ProductType.ChatReplayStory:
-                    cost = _SettingOr("ReStory", cost);
-                    costType = GoldCostType;
-                    break;
-                case ProductType.ChatReplayChapter:
-                    cost = _SettingOr("ReChapter", cost);
-                    costType = GoldCostType;
-                    break;
-                case ProductType.ChatRecoverBattery:
-                    cost = _SettingOr("ReCharge", cost);
-                    costType = GoldCostType;
-                    break;
-                case ProductType.UnlockIdolInfo:
-                    cost = _SettingOr("Card", cost);
-                    costType = GoldCostType;
-                    break;
-                case ProductType.IdolCallNow:
-                    cost = _SettingOr("CallNow", cost);
-                    costType = GoldCostType;
-                    break;
-                case ProductType.IdolCallBack:
-                    cost = _SettingOr("CallBack", cost);
-                    costType = GoldCostType;
-                    break;
                 case ProductType.ChatPic:
                     cost = _ChatPicCost(_ReadInt(parameter, "GiftId", 0), _ReadInt(parameter, "Amount", 0));
                     costType = GoldCostType;
@@ -285,7 +271,16 @@ namespace Game
                 case ProductType.ChatOption:
                     break;
                 default:
-                    result = PurchaseProductResult.Error;
+                    string setting;
+                    if (SettingPrices.TryGetValue(type, out setting))
+                    {
+                        cost = _SettingOr(setting, cost);
+                        costType = GoldCostType;
+                    }
+                    else
+                    {
+                        result = PurchaseProductResult.Error;
+                    }
                     break;
             }
 

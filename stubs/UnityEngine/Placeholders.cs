@@ -116,6 +116,16 @@ namespace UnityEngine
             return false;
         }
 
+        // The IL of each method the type declares (constructors aside).
+        static IEnumerable<byte[]> MethodBodies(Type type)
+        {
+            foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                MethodBody body = m.GetMethodBody();
+                if (body != null) yield return body.GetILAsByteArray();
+            }
+        }
+
         static readonly Dictionary<Type, HashSet<FieldInfo>> s_SetByOwnCode = new Dictionary<Type, HashSet<FieldInfo>>();
 
         // Whether a method of the class (not its constructor: that is the field's initializer)
@@ -126,11 +136,8 @@ namespace UnityEngine
             if (!s_SetByOwnCode.TryGetValue(owner, out set))
             {
                 set = new HashSet<FieldInfo>();
-                foreach (MethodInfo m in owner.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                foreach (byte[] il in MethodBodies(owner))
                 {
-                    MethodBody body = m.GetMethodBody();
-                    if (body == null) continue;
-                    byte[] il = body.GetILAsByteArray();
                     for (int i = 0; i + 4 < il.Length; i++)
                     {
                         if (il[i] != 0x7D && il[i] != 0x80) continue;
@@ -168,11 +175,8 @@ namespace UnityEngine
                 foreach (Type t in types)
                 {
                     if (t == null) continue;
-                    foreach (MethodBase m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    foreach (byte[] il in MethodBodies(t))
                     {
-                        MethodBody body = m.GetMethodBody();
-                        if (body == null) continue;
-                        byte[] il = body.GetILAsByteArray();
                         // ldfld F (or a local loaded from F); callvirt get_transform; callvirt get_parent
                         Dictionary<int, FieldInfo> locals = new Dictionary<int, FieldInfo>();
                         for (int i = 0; i + 5 <= il.Length; i++)
