@@ -1,5 +1,3 @@
-using System.IO;
-using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -61,12 +59,6 @@ tap LotteryShowBatter(Clone)/cancel
 tap LotteryShowOne(Clone)/buyonebuynextbtn
 wait 4
 tap LotteryShowBatter(Clone)/cancel");
-        }
-
-        static int Gold(HostRun host)
-        {
-            string file = Directory.GetFiles(Path.Combine(host.PersistentPath, "VirtualServer"), "1*.json")[0];
-            return (int)JsonNode.Parse(File.ReadAllText(file))["GoldCoin"];
         }
 
         [Fact]
@@ -138,7 +130,7 @@ show");
             // anything is sent.
             Assert.Contains("label=\"Not enough diamonds. Buy more?\"", shows[3]);
             Assert.DoesNotMatch(Ringing, shows[3]);
-            Assert.Equal(0, Gold(host));
+            Assert.Equal(0, (int)host.Account()["GoldCoin"]);
         }
 
         [Fact]
@@ -167,7 +159,7 @@ show");
             Assert.Matches(Ringing, shows[3]);
             Assert.Contains("sprite=F4_p200_c", shows[3]);
             Assert.DoesNotContain("F4_p200_b", shows[3]);
-            Assert.Equal(5, Gold(host));
+            Assert.Equal(5, (int)host.Account()["GoldCoin"]);
         }
 
         [Fact]

@@ -51,9 +51,7 @@ wait 2";
         /// <summary>The local server's saved record of the device's player.</summary>
         static JsonElement SavedPlayer(HostRun host)
         {
-            string folder = Path.Combine(host.PersistentPath, "VirtualServer");
-            string account = File.ReadAllText(Path.Combine(folder, "account.txt")).Trim();
-            return JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, account + ".json"))).RootElement;
+            return JsonDocument.Parse(File.ReadAllText(host.AccountFile())).RootElement;
         }
 
         static int Int(JsonElement player, string name)

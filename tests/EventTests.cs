@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
@@ -41,16 +40,6 @@ wait 3";
         const string Ranking = @"
 tap MenuPagePanel/RankBtnClick
 wait 3";
-
-        static JsonNode Account(HostRun host)
-        {
-            return JsonNode.Parse(File.ReadAllText(AccountFile(host)));
-        }
-
-        static string AccountFile(HostRun host)
-        {
-            return Directory.GetFiles(Path.Combine(host.PersistentPath, "VirtualServer"), "1*.json")[0];
-        }
 
         static string Screen(string output, int index)
         {
@@ -121,7 +110,7 @@ show");
         public void GivingAGiftRaisesTheIdolAndSendsTheRewards()
         {
             HostRun host = HostRun.PastTutorial();
-            JsonNode before = Account(host);
+            JsonNode before = host.Account();
             string output = host.Run(HostRun.LoginScript + Ranking + @"
 tap RankContent/2
 wait 3
@@ -145,7 +134,7 @@ wait 3");
             Assert.Contains("label=\"Not enough diamonds. Buy more?\"", given);
             Assert.Matches("Title  label=\"Talent\"\\s+Value  label=\"0\"", given);
 
-            JsonNode account = Account(host);
+            JsonNode account = host.Account();
             Assert.Equal(20, (int)account["GoldCoin"]);
             Assert.Equal(10, (int)account["Support"]["5"]["SupportValue"]);
             Assert.Equal(1, (int)account["Support"]["5"]["GiftSent"]);
@@ -176,7 +165,7 @@ show");
             Assert.Matches("PSupportValue  label=\"3\"\\s+OSupportValue  label=\"0\"\\s+PName  label=\"Ren Aoki\"\\s+OName  label=\"Kai Morita\"", Screen(output, 1));
             Assert.Matches("SupportValue0  label=\"3\"\\s+SupportValue1  label=\"0\"", Screen(output, 2));
 
-            JsonNode account = Account(host);
+            JsonNode account = host.Account();
             Assert.Equal(37, (int)account["GoldCoin"]);
             Assert.Equal(3, (int)account["Events"]["2"]["Idols"]["1"]["Support"]);
         }
@@ -192,7 +181,7 @@ show
 tap MainPagePanel(Clone)/BackBtn
 wait 3");
             // Past the first taps, fever counts a tap twice.
-            JsonNode account = Account(host);
+            JsonNode account = host.Account();
             JsonNode ren = account["Events"]["2"]["Idols"]["1"];
             Assert.Contains("PSupportValue  label=\"" + (int)ren["Support"] + "\"", Screen(output, 1));
             Assert.Contains("label=\"Not enough diamonds. Buy more?\"", Screen(output, 1));
@@ -234,7 +223,7 @@ show");
             Assert.Matches("CName  label=\"Leo Hayashi\"\\s+BottomBg\\s+RankValue  label=\"第1名\"", scored);
             Assert.Contains("label=\"You have already scored this idol.\\nThank you for taking part!\"", Screen(output, 5));
 
-            JsonNode account = Account(host);
+            JsonNode account = host.Account();
             Assert.Equal(30, (int)account["GoldCoin"]);
             Assert.Equal(110, (int)account["Events"]["1"]["Idols"]["3"]["Score"]);
         }
@@ -260,7 +249,7 @@ show");
             Assert.Contains("FTypeTitle  label=\"Your prediction: Leo Hayashi takes first place!\"", Screen(output, 2));
             Assert.Contains("FTypePercent0  label=\"100%\"", Screen(output, 2));
 
-            JsonNode account = Account(host);
+            JsonNode account = host.Account();
             Assert.True((bool)account["Events"]["3"]["Idols"]["3"]["Predicted"]);
             Assert.Equal(1, (int)account["Events"]["3"]["Idols"]["3"]["PredictionItem1"]);
 
@@ -343,7 +332,7 @@ show");
             Assert.Contains("infoLabel  label=\"Your idol moved up in the ranking!\"", rankUp);
             Assert.Matches("Name  label=\"Kai Morita\"\\s+Fance  label=\"Total: 135\"\\s+Lose  label=\"\"\\s+Rank  label=\"TOP1\"", rankUp);
             Assert.Contains("infoLabel  label=\"Tap here to visit the lottery!\"", Screen(output, -1));
-            Assert.Equal(40, (int)Account(host)["GoldCoin"]);
+            Assert.Equal(40, (int)host.Account()["GoldCoin"]);
 
             // The score and versus pages teach themselves on the first visit only.
             HostRun player = HostRun.PastTutorial();

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
+using System.Text.Json.Nodes;
 using System.IO;
 using System.Text;
 
@@ -197,6 +198,23 @@ wait 3";
         static string SourceFolder([CallerFilePath] string file = "")
         {
             return Path.GetDirectoryName(file);
+        }
+
+        /// <summary>The local server's saved record of the device's player.</summary>
+        public JsonNode Account()
+        {
+            return JsonNode.Parse(File.ReadAllText(AccountFile()));
+        }
+
+        /// <summary>Writes the player's record back: for what no repeatable play reaches.</summary>
+        public void SetAccount(JsonNode account)
+        {
+            File.WriteAllText(AccountFile(), account.ToJsonString());
+        }
+
+        public string AccountFile()
+        {
+            return Directory.GetFiles(Path.Combine(PersistentPath, "VirtualServer"), "1*.json")[0];
         }
 
         /// <summary>The output of each show, in order.</summary>

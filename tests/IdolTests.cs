@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -47,18 +46,16 @@ wait 2
 tap NewMainPagePanel/StarBtnClick
 wait 2";
 
-        /// <summary>The screens that the script's show commands printed, in order.</summary>
         /// <summary>
         /// One of each card into the local server's record of the player, for what play gives
         /// only by chance.
         /// </summary>
         static void GiveCards(HostRun host, params string[] cards)
         {
-            string file = Directory.GetFiles(Path.Combine(host.PersistentPath, "VirtualServer"), "1*.json")[0];
-            JsonNode account = JsonNode.Parse(File.ReadAllText(file));
+            JsonNode account = host.Account();
             foreach (string card in cards)
                 account["Cards"][card] = 1;
-            File.WriteAllText(file, account.ToJsonString());
+            host.SetAccount(account);
         }
 
         [Fact]

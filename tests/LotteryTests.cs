@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -29,21 +28,11 @@ wait 2
 tap IdolInfoPage(Clone)/OnBuyButtonClick
 wait 1";
 
-        static JsonNode Account(HostRun host)
-        {
-            return JsonNode.Parse(File.ReadAllText(AccountFile(host)));
-        }
-
-        static string AccountFile(HostRun host)
-        {
-            return Directory.GetFiles(Path.Combine(host.PersistentPath, "VirtualServer"), "1*.json")[0];
-        }
-
         static void SetAccount(HostRun host, string key, JsonNode value)
         {
-            JsonNode account = Account(host);
+            JsonNode account = host.Account();
             account[key] = value;
-            File.WriteAllText(AccountFile(host), account.ToJsonString());
+            host.SetAccount(account);
         }
 
         static int Card(JsonNode account, string id)
@@ -99,7 +88,7 @@ tap UIMessageBox(Clone)/OnOK
 tap Slot0/OnBuyButtonClick
 wait 2
 tap UIMessageBox(Clone)/OnOK");
-            JsonNode before = Account(host);
+            JsonNode before = host.Account();
             string output = host.Run(HostRun.LoginScript + CoinLottery + @"
 tap InLotteryPagePanel(Clone)/buyoneclick
 wait 3
@@ -118,7 +107,7 @@ show");
             Assert.Equal(11, drawn);
             Assert.Matches("InfoLabel  label=\"((Teddy bear|Scarf|Watch|Perfume|Headphones|Sneakers|Silver ring)  X\\d+\\\\n)+\"", LastScreen(output));
 
-            JsonNode after = Account(host);
+            JsonNode after = host.Account();
             Assert.Equal((int)before["SilverCoin"] - 2700, (int)after["SilverCoin"]);
             int added = 0;
             foreach (string id in new[] { "11", "12", "13", "14", "15", "16", "17" })
@@ -135,14 +124,14 @@ show");
         public void TenDrawRefusedWhenCoinsAreShort()
         {
             HostRun host = HostRun.WithPlayer();
-            JsonNode before = Account(host);
+            JsonNode before = host.Account();
             string output = host.Run(HostRun.LoginScript + CoinLottery + @"
 tap InLotteryPagePanel(Clone)/buytenclick
 wait 2
 show");
             Assert.Contains("2Message  label=\"金币不足!请购买!\"", LastScreen(output));
             Assert.DoesNotContain("LotteryShowTen", LastScreen(output));
-            JsonNode after = Account(host);
+            JsonNode after = host.Account();
             Assert.Equal((int)before["SilverCoin"], (int)after["SilverCoin"]);
             Assert.Equal(before["Cards"].ToJsonString(), after["Cards"].ToJsonString());
         }
@@ -169,7 +158,7 @@ show");
             Assert.Contains("Title  label=\"Already yours\"", LastScreen(output));
             Assert.Contains("Amount  label=\"10\"", LastScreen(output));
 
-            JsonNode after = Account(host);
+            JsonNode after = host.Account();
             Assert.Equal(1000 - 6 * 30 + repeats * 10, (int)after["GoldCoin"]);
             int media = 0;
             foreach (string id in new[] { "1000012", "1000022", "1000032", "2000001", "2000002", "2000003" })
@@ -206,7 +195,7 @@ show");
             Assert.Contains("2Message  label=\"Not enough coins. Buy more?\"", output);
             Assert.Contains("2Message  label=\"You bought Roulette ticket x2!\"", LastScreen(output));
             Assert.Contains("m_PlayerInfoMoneyAmount  label=\"700\"", LastScreen(output));
-            JsonNode after = Account(host);
+            JsonNode after = host.Account();
             Assert.Equal(700, (int)after["SilverCoin"]);
             Assert.Equal(2, Card(after, "19"));
         }
@@ -215,7 +204,7 @@ show");
         public void RouletteNeedsATicketTakesOneAndGivesThePrizeItStopsOn()
         {
             HostRun host = HostRun.WithPlayer();
-            JsonNode before = Account(host);
+            JsonNode before = host.Account();
             string output = host.Run(HostRun.LoginScript + @"
 tap MainPagePanel(Clone)/RouletteButtonClick
 wait 1
@@ -238,7 +227,7 @@ wait 20
 show");
             Assert.Contains("2Message  label=\"You have no roulette tickets. Open your gifts to find one?\"", output);
             string result = LastScreen(output);
-            JsonNode after = Account(host);
+            JsonNode after = host.Account();
             Assert.Equal(0, Card(after, "19"));
 
             // What changed besides the ticket bought for 200 coins is the prize shown.
@@ -294,7 +283,7 @@ show");
             Match list = Regex.Match(opened, "GiftListBox\\(Clone\\)[\\s\\S]*?InfoLabel  label=\"([^\"]+)\"");
             Assert.True(list.Success);
             Assert.Matches("^(.+ x \\d+ \\\\n)+$", list.Groups[1].Value);
-            Assert.Equal(0, Card(Account(host), "18"));
+            Assert.Equal(0, Card(host.Account(), "18"));
         }
 
         [Fact]
@@ -329,7 +318,7 @@ show");
             int[] diamonds = { 0, 5, 0, 0, 0, 10 };
             Assert.Contains("Spend " + missed * 100 + " diamonds to collect the login gifts of the " + missed + " days you missed?", today);
             Assert.Contains("2Message  label=\"Not enough diamonds. Buy more?\"", LastScreen(today));
-            Assert.Equal(50 + (day == DayOfWeek.Sunday ? 0 : diamonds[missed]), (int)Account(host)["GoldCoin"]);
+            Assert.Equal(50 + (day == DayOfWeek.Sunday ? 0 : diamonds[missed]), (int)host.Account()["GoldCoin"]);
 
             SetAccount(host, "GoldCoin", 1000);
             string bought = host.Run(HostRun.LoginScript + @"
@@ -341,7 +330,7 @@ tap UIMessageBox(Clone)/OnOK
 wait 2
 show");
             Assert.Contains("m_LoginRewardUntakeAmountLabel  label=\"0\"", LastScreen(bought));
-            JsonNode after = Account(host);
+            JsonNode after = host.Account();
             int expected = 1000 - missed * 100;
             for (int i = 0; i < missed; i++)
             {
@@ -386,7 +375,7 @@ show");
             Assert.Contains("infoLabel  label=\"His heart level is too low for this story.\"", screens[1]);
             Assert.Contains("infoLabel  label=\"Tap the heart to give him a teddy bear.\"", screens[2]);
             Assert.Matches("CountText  label=\"X3\"\\s+GiftIcon  sprite=teddy", screens[2]);
-            JsonNode account = Account(host);
+            JsonNode account = host.Account();
             Assert.Equal(new int[] { 5, 3, 3, 2, 2 }, new int[] { Card(account, "16"), Card(account, "11"), Card(account, "15"), Card(account, "13"), Card(account, "14") });
         }
 
@@ -424,7 +413,7 @@ show");
             Assert.Contains("5Title  label=\"Promo code\"", screens[2]);
             Assert.Contains("2Message  label=\"Your reward has been sent to your mailbox.\"", screens[3]);
             Assert.Contains("2Message  label=\"This code has already been used.\"", screens[4]);
-            JsonNode mail = Account(host)["Mails"][1];
+            JsonNode mail = host.Account()["Mails"][1];
             Assert.Equal("IDOLSTART", (string)mail["Context"]);
             Assert.Equal(30, (int)mail["Attachment"]);
         }

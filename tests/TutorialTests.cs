@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Tests
@@ -16,12 +14,6 @@ namespace Tests
         const string FirstAnswer = "tap MeetEventPagePanel/OnSelectOption0\nwait 2\ntap MeetEventPagePanel/OnNextContentButtonClick\nwait 1";
 
         const string SecondStory = "m_DialogContentLabel  label=\"A week later, Kai Morita calls you to the studio.\\n\"I've got something to show you. Ready?\"";
-
-        static int SavedStep(HostRun host)
-        {
-            string file = Directory.GetFiles(Path.Combine(host.PersistentPath, "VirtualServer"), "1*.json")[0];
-            return (int)JsonNode.Parse(File.ReadAllText(file))["NewbieTutorialStep"];
-        }
 
         /// <summary>The script with a show before the tap of each of the given parts.</summary>
         static string ShowBefore(string script, params string[] parts)
@@ -50,7 +42,7 @@ namespace Tests
             Assert.Contains("infoLabel  label=\"This is your idol's chat window.\"", screens[6]);
             Assert.Contains("TalkwindowPagePanel(Clone)", screens[7]);
             Assert.DoesNotContain("TalkwindowTutorial(Clone)", screens[7]);
-            Assert.Equal(21, SavedStep(host));
+            Assert.Equal(21, (int)host.Account()["NewbieTutorialStep"]);
 
             // Past the tutorial, the game starts on the main page with no hint.
             string again = host.Run(HostRun.LoginScript + "\nshow");
@@ -69,10 +61,10 @@ namespace Tests
 
             // Quit once the free draw is shown: the game starts again with the second story.
             host.Run(HostRun.LoginScript + "\n" + tutorial.Substring(0, draw));
-            Assert.Equal(14, SavedStep(host));
+            Assert.Equal(14, (int)host.Account()["NewbieTutorialStep"]);
             string second = host.Run(HostRun.LoginScript + "\n" + ShowBefore(tutorial.Substring(story, gifts - story), FirstAnswer));
             Assert.Contains(SecondStory, HostRun.Screens(second)[0]);
-            Assert.Equal(18, SavedStep(host));
+            Assert.Equal(18, (int)host.Account()["NewbieTutorialStep"]);
 
             // Quit after the story: the game starts on the main page and the talk list has its hint.
             string list = host.Run(HostRun.LoginScript + @"
