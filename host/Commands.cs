@@ -9,8 +9,8 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// The typed commands: show, tap PATH, type PATH TEXT, android OBJECT METHOD TEXT, back, pause,
-    /// wait SECONDS, quit.
+    /// The typed commands: show, tap PATH, type PATH TEXT, drag PATH DX DY, android OBJECT METHOD
+    /// TEXT, back, pause, wait SECONDS, quit.
     /// After each command a few frames run, so that replies and short animations arrive.
     /// A PATH is an object's name or the end of its a/b/c path. A button's wiring to its panel is
     /// prefab data that nobody wrote, so a PATH may also end with the name of a method of one of
@@ -22,6 +22,7 @@ namespace Host
     public class Commands
     {
         public const int FramesAfterCommand = 5;
+        public const float DragStep = 20f;
 
         static readonly string[] UIRoots = { "UI Root (2D)", "UI Root (2D)_2" };
         static readonly HashSet<string> EngineMessages = new HashSet<string>
@@ -57,6 +58,12 @@ namespace Host
                         {
                             string[] pathText = arg.Split(new char[] { ' ' }, 2);
                             Type(pathText[0], pathText.Length > 1 ? pathText[1] : string.Empty);
+                            break;
+                        }
+                    case "drag":
+                        {
+                            string[] pathDelta = arg.Split(' ');
+                            Drag(pathDelta[0], new Vector3(float.Parse(pathDelta[1], CultureInfo.InvariantCulture), float.Parse(pathDelta[2], CultureInfo.InvariantCulture), 0f));
                             break;
                         }
                     case "android":
@@ -166,6 +173,26 @@ namespace Host
                     return i;
             }
             return path.Length - 1;
+        }
+
+        /// <summary>
+        /// A finger on a draggable panel: it presses, moves the panel by delta at most DragStep a
+        /// frame, as the panel follows the finger, and lifts. The panel's contents, which pass the
+        /// finger on to it, are prefab data that nobody wrote, so the finger is put on the panel.
+        /// </summary>
+        public void Drag(string path, Vector3 delta)
+        {
+            UIDraggablePanel panel = Find(path).GetComponent<UIDraggablePanel>();
+            if (panel == null)
+                throw new HostException("no draggable panel at " + path);
+            panel.Press(true);
+            int steps = Mathf.CeilToInt(delta.magnitude / DragStep);
+            for (int i = 0; i < steps; i++)
+            {
+                panel.MoveRelative(Vector3.Scale(delta / steps, panel.scale));
+                Engine.Step(Engine.FrameTime);
+            }
+            panel.Press(false);
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ tap LotteryShowBatter(Clone)/cancel");
         }
 
         [Fact]
-        public void ChosenCallersAreKeptAfterRestart()
+        public void ChosenCallersAndHoursAreKeptAfterRestart()
         {
             HostRun host = HostRun.PastTutorial();
             string locked = host.Run(HostRun.LoginScript + @"
@@ -74,6 +74,11 @@ show");
             DrawCallVoices(host);
             string chosen = host.Run(HostRun.LoginScript + Tutorial + @"
 tap IdolCallSettingPagePanel(Clone)/TimeSettingClick
+drag IdolCallTimeSettingPagePanel(Clone)/TimeList1/DragPanel 0 2000
+tap IdolCallTimeSettingPagePanel(Clone)/BackBtnClick
+show
+tap UIMessageBox(Clone)/OnOK
+drag IdolCallTimeSettingPagePanel(Clone)/TimeList2/DragPanel 0 -600
 tap IdolCallTimeSettingPagePanel(Clone)/BackBtnClick
 tap IdolCallSettingPagePanel(Clone)/CallingListClick
 tap IdolCallListPagePanel(Clone)/CheckBtnClick(CallList/3)
@@ -91,19 +96,21 @@ tap CallList/2
 tap IdolCallListPagePanel(Clone)/CheckBtnCheck(true)
 tap IdolCallListPagePanel(Clone)/BackBtnClick
 show");
+            string[] shows = chosen.Split("> show");
+            // Ten rows up turn the start from 22:00 to 08:00, the end's hour: refused, the page stays.
+            Assert.Contains("label=\"Start and end time cannot be the same.\"", shows[1]);
+            Assert.Contains("IdolCallTimeSettingPagePanel", shows[1]);
             Assert.Contains("CallPeopleNumber  label=\"来电人数0人\"", chosen);
             Assert.Contains("label=\"Choose at least one idol.\"", chosen);
             Assert.Contains("CallPeopleNumber  label=\"1人\"", chosen);
-            // The hour wheels keep the saved hours (22 to 8), so the time page saves and closes.
-            Assert.DoesNotContain("Start and end time cannot be the same.", chosen);
-            Assert.DoesNotContain("IdolCallTimeSettingPagePanel", chosen.Split("> show")[1]);
+            Assert.DoesNotContain("IdolCallTimeSettingPagePanel", shows[2]);
 
             string again = host.Run(HostRun.LoginScript + @"
 tap MainPagePanel(Clone)/IdolCallButtonClick
 show");
             Assert.Contains("CallPeopleNumber  label=\"1人\"", again);
-            Assert.Contains("Time1  label=\"22:00\"", again);
-            Assert.Contains("Time2  label=\"08:00\"", again);
+            Assert.Contains("Time1  label=\"08:00\"", again);
+            Assert.Contains("Time2  label=\"05:00\"", again);
             Assert.Contains("label=\"Set the time when your idols may call you.\"", again);
             Assert.DoesNotContain("label=\"Idols can call you on the phone!\"", again);
         }
