@@ -1,6 +1,6 @@
 using System.IO;
 using System.Linq;
-using System.Text.Json;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Tests
@@ -48,20 +48,9 @@ wait 2";
                 + "\ntap TalkwindowPagePanel(Clone)/EnterClick\nwait " + wait;
         }
 
-        /// <summary>The local server's saved record of the device's player.</summary>
-        static JsonElement SavedPlayer(HostRun host)
+        static string[] SavedChatGifts(JsonNode player)
         {
-            return JsonDocument.Parse(File.ReadAllText(host.AccountFile())).RootElement;
-        }
-
-        static int Int(JsonElement player, string name)
-        {
-            return player.GetProperty(name).GetInt32();
-        }
-
-        static string[] SavedChatGifts(JsonElement player)
-        {
-            return player.GetProperty("ChatGifts").EnumerateArray().Select(gift => gift.GetProperty("Data").GetString()).ToArray();
+            return player["ChatGifts"].AsArray().Select(gift => (string)gift["Data"]).ToArray();
         }
 
         [Fact]
@@ -91,7 +80,7 @@ show");
             Assert.Contains("Tipcount  label=\"1\"", screens[2]);
             // Adding an idol needs an idol card, which the new player does not have.
             Assert.Contains("label=\"You have no idol card.\"", screens[3]);
-            Assert.Equal(new int[] { 2 }, SavedPlayer(host).GetProperty("UnlockIdols").EnumerateArray().Select(id => id.GetInt32()));
+            Assert.Equal(new int[] { 2 }, host.Account()["UnlockIdols"].AsArray().Select(id => (int)id));
         }
 
         [Fact]
@@ -110,9 +99,9 @@ show");
             Assert.Contains("Text  label=\"The beach was amazing today.\"", screens[2]);
             Assert.Contains("Text  label=\"Do you like the sea?\"", screens[2]);
             Assert.Contains("NowTime  label=\"Energy 3\"", screens[2]);
-            JsonElement player = SavedPlayer(host);
-            Assert.Equal(3, Int(player, "Stamina"));
-            Assert.Equal(1, Int(player.GetProperty("Idols")[0], "HeartExp"));
+            JsonNode player = host.Account();
+            Assert.Equal(3, (int)player["Stamina"]);
+            Assert.Equal(1, (int)player["Idols"][0]["HeartExp"]);
         }
 
         [Fact]
@@ -122,7 +111,7 @@ show");
             string first = host.Run(OpenChat + Answer(3) + @"
 show");
             Assert.Contains("NowTime  label=\"Next energy in ", first);
-            Assert.Equal(2, Int(SavedPlayer(host), "Stamina"));
+            Assert.Equal(2, (int)host.Account()["Stamina"]);
 
             string again = host.Run(OpenChat + @"
 show");
@@ -147,8 +136,8 @@ show");
             Assert.Contains("label=\"Waiting for his reply...\"", screens[1]);
             Assert.Contains("Cost  label=\"5\"", screens[1]);
             Assert.Contains("Text  label=\"Do you like the sea?\"", screens[2]);
-            JsonElement player = SavedPlayer(host);
-            Assert.Equal(45, Int(player, "GoldCoin"));
+            JsonNode player = host.Account();
+            Assert.Equal(45, (int)player["GoldCoin"]);
             Assert.StartsWith("L,", Assert.Single(SavedChatGifts(player)));
         }
 
@@ -164,8 +153,8 @@ show");
             Assert.Contains("HeartText  label=\"40%\"", screens[1]);
             Assert.Contains("GiftSprite  label=\"\"  sprite=teddy", screens[2]);
             Assert.Contains("HeartText  label=\"60%\"", screens[2]);
-            JsonElement player = SavedPlayer(host);
-            Assert.Equal(0, Int(player.GetProperty("Cards"), "20"));
+            JsonNode player = host.Account();
+            Assert.Equal(0, (int)player["Cards"]["20"]);
             Assert.Equal(new string[] { "S,rose", "IS,teddy" }, SavedChatGifts(player));
 
             string again = host.Run(OpenChat + @"
@@ -194,12 +183,12 @@ show");
             Assert.Contains("CountText  label=\"X5\"", screens[2]);
             Assert.Contains("NoCostText  label=\"Not enough diamonds\"", screens[3]);
             Assert.Contains("label=\"Not enough diamonds. Buy more?\"", screens[3]);
-            JsonElement player = SavedPlayer(host);
-            Assert.Equal(10, Int(player, "GoldCoin"));
-            Assert.Equal(5, Int(player.GetProperty("Cards"), "20"));
-            JsonElement chat = player.GetProperty("Chats").EnumerateArray().Last();
-            Assert.Equal(10200030, Int(chat, "ChatID"));
-            Assert.Equal(string.Empty, chat.GetProperty("PlayerAns").GetString());
+            JsonNode player = host.Account();
+            Assert.Equal(10, (int)player["GoldCoin"]);
+            Assert.Equal(5, (int)player["Cards"]["20"]);
+            JsonNode chat = player["Chats"].AsArray().Last();
+            Assert.Equal(10200030, (int)chat["ChatID"]);
+            Assert.Equal(string.Empty, (string)chat["PlayerAns"]);
         }
 
         [Fact]
@@ -219,11 +208,11 @@ show");
             Assert.Contains("label=\"Replay this chapter for 5 diamonds?\"", screens[1]);
             Assert.Contains("Text  label=\"I was practising new moves all morning.\"", screens[2]);
             Assert.DoesNotContain("Text  label=\"Maybe not.\"", screens[2]);
-            JsonElement player = SavedPlayer(host);
-            Assert.Equal(45, Int(player, "GoldCoin"));
-            JsonElement chat = Assert.Single(player.GetProperty("Chats").EnumerateArray());
-            Assert.Equal(10200010, Int(chat, "ChatID"));
-            Assert.Equal(string.Empty, chat.GetProperty("PlayerAns").GetString());
+            JsonNode player = host.Account();
+            Assert.Equal(45, (int)player["GoldCoin"]);
+            JsonNode chat = Assert.Single(player["Chats"].AsArray());
+            Assert.Equal(10200010, (int)chat["ChatID"]);
+            Assert.Equal(string.Empty, (string)chat["PlayerAns"]);
         }
 
         [Fact]
@@ -246,9 +235,9 @@ show");
             Assert.Contains("label=\"Replay this story for 10 diamonds?\"", screens[1]);
             Assert.Contains("Text  label=\"Yo! Kai here. Nice to meet you!\"", screens[2]);
             Assert.DoesNotContain("Text  label=\"Good night!\"", screens[2]);
-            JsonElement player = SavedPlayer(host);
-            Assert.Equal(40, Int(player, "GoldCoin"));
-            Assert.Equal(10200010, Int(Assert.Single(player.GetProperty("Chats").EnumerateArray()), "ChatID"));
+            JsonNode player = host.Account();
+            Assert.Equal(40, (int)player["GoldCoin"]);
+            Assert.Equal(10200010, (int)Assert.Single(player["Chats"].AsArray())["ChatID"]);
         }
 
         [Fact]
@@ -273,9 +262,9 @@ show");
             Assert.Contains("NowTime  label=\"Energy 3\"", screens[2]);
             Assert.Contains("label=\"Not enough diamonds. Buy more?\"", screens[2]);
             Assert.Contains("Text  label=\"Talk tomorrow.\"", screens[2]);
-            JsonElement player = SavedPlayer(host);
-            Assert.Equal(0, Int(player, "GoldCoin"));
-            Assert.Equal(3, Int(player, "Stamina"));
+            JsonNode player = host.Account();
+            Assert.Equal(0, (int)player["GoldCoin"]);
+            Assert.Equal(3, (int)player["Stamina"]);
         }
 
         [Fact]
@@ -298,9 +287,9 @@ show");
             Assert.Contains("m_BuyStoneWindowPrefab(Clone)", screens[2]);
             Assert.Contains("Text  label=\"Story event 1\"", screens[3]);
             Assert.Contains("Text  label=\"That was fun. See you tomorrow!\"", screens[3]);
-            JsonElement player = SavedPlayer(host);
-            Assert.Equal(1000, Int(player, "SilverCoin"));
-            Assert.Equal(50, Int(player, "GoldCoin"));
+            JsonNode player = host.Account();
+            Assert.Equal(1000, (int)player["SilverCoin"]);
+            Assert.Equal(50, (int)player["GoldCoin"]);
         }
 
         /// <summary>
@@ -341,13 +330,13 @@ show");
         {
             HostRun host = new HostRun();
             string data = Path.Combine(host.PersistentPath, "server");
-            RunOnline(host, data, HostRun.NewPlayerScript);
+            host.RunOnline(data, HostRun.NewPlayerScript, "--mail");
             string file = Directory.GetFiles(Path.Combine(data, "VirtualServer"), "1*.json")[0];
-            System.Text.Json.Nodes.JsonNode account = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(file));
+            JsonNode account = JsonNode.Parse(File.ReadAllText(file));
             account["Cards"]["9"] = 1;
             File.WriteAllText(file, account.ToJsonString());
 
-            string[] screens = RunOnline(host, data, OpenTalkList + @"
+            string[] screens = host.RunOnline(data, OpenTalkList + @"
 tap TalkObjectBlank/OnSelectNewIdol
 wait 2
 tap m_AreaIdolParentList0/Ele0/OnToggleClick
@@ -364,47 +353,18 @@ show
 tap ShowBox(Clone)/OnOkClick
 tap TalkwindowPagePanel(Clone)/TalkLineClick(TalkLine_Mail(Clone)/BCollider)
 wait 2
-show").Split("> show");
+show", "--mail").Split("> show");
             Assert.Contains("NameLabel  label=\"Official\"", screens[1]);
             Assert.Contains("TalkLabel  label=\"Welcome to the agency!\"", screens[1]);
             Assert.Contains("Text  label=\"Welcome to the agency!\\n\\nWe're glad you're here.", screens[2]);
             Assert.Contains("Child0  label=\"Gift attached\"", screens[2]);
             Assert.Contains("Message  label=\"Diamonds x 10\"", screens[2]);
             Assert.DoesNotContain("ShowBox(Clone)", screens[3]);
-            JsonElement player = JsonDocument.Parse(File.ReadAllText(file)).RootElement;
-            JsonElement mail = Assert.Single(player.GetProperty("Mails").EnumerateArray());
-            Assert.True(mail.GetProperty("TimeRead").GetInt64() > 0);
-            Assert.Equal(2, Int(mail, "AttachmentGot"));
-            Assert.Equal(60, Int(player, "GoldCoin"));
-        }
-
-        /// <summary>
-        /// Runs the script online with the mail switch on, against the stand-in game server
-        /// keeping its data in the folder, and stops the server after it.
-        /// </summary>
-        static string RunOnline(HostRun host, string data, string script)
-        {
-            System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("dotnet");
-            info.ArgumentList.Add(Path.Combine(System.AppContext.BaseDirectory, "GameServer.dll"));
-            info.ArgumentList.Add("--port");
-            info.ArgumentList.Add("0");
-            info.ArgumentList.Add("--data");
-            info.ArgumentList.Add(data);
-            info.WorkingDirectory = HostRun.RepoRoot;
-            info.RedirectStandardOutput = true;
-            using (System.Diagnostics.Process server = System.Diagnostics.Process.Start(info))
-            {
-                try
-                {
-                    string url = server.StandardOutput.ReadLine().Split(' ')[3];
-                    return host.Run(script, "--mode", "Online", "--portal", "--portal-url", url, "--mail");
-                }
-                finally
-                {
-                    server.Kill();
-                    server.WaitForExit();
-                }
-            }
+            JsonNode player = JsonNode.Parse(File.ReadAllText(file));
+            JsonNode mail = Assert.Single(player["Mails"].AsArray());
+            Assert.True((long)mail["TimeRead"] > 0);
+            Assert.Equal(2, (int)mail["AttachmentGot"]);
+            Assert.Equal(60, (int)player["GoldCoin"]);
         }
     }
 }

@@ -226,6 +226,39 @@ wait 3";
             return screens;
         }
 
+        /// <summary>
+        /// Runs the host online on the script, against the stand-in game server keeping its data in
+        /// the folder, and stops the server after it.
+        /// </summary>
+        public string RunOnline(string data, string script, params string[] options)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("dotnet");
+            info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "GameServer.dll"));
+            info.ArgumentList.Add("--port");
+            info.ArgumentList.Add("0");
+            info.ArgumentList.Add("--data");
+            info.ArgumentList.Add(data);
+            info.WorkingDirectory = RepoRoot;
+            info.RedirectStandardOutput = true;
+            using (Process server = Process.Start(info))
+            {
+                try
+                {
+                    string url = server.StandardOutput.ReadLine().Split(' ')[3];
+                    string[] online = { "--mode", "Online", "--portal", "--portal-url", url };
+                    string[] all = new string[online.Length + options.Length];
+                    online.CopyTo(all, 0);
+                    options.CopyTo(all, online.Length);
+                    return Run(script, all);
+                }
+                finally
+                {
+                    server.Kill();
+                    server.WaitForExit();
+                }
+            }
+        }
+
         /// <summary>Runs the host on the given commands, one a line, and returns its output.</summary>
         public string Run(string script, params string[] options)
         {

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -17,27 +16,14 @@ namespace Tests
         public void LoginAndPlayOverHttpAndADeadPortShowsTheRetryDialog()
         {
             HostRun host = new HostRun();
-            ProcessStartInfo info = new ProcessStartInfo("dotnet");
-            info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "GameServer.dll"));
-            info.ArgumentList.Add("--port");
-            info.ArgumentList.Add("0");
-            info.ArgumentList.Add("--data");
-            info.ArgumentList.Add(Path.Combine(host.PersistentPath, "server"));
-            info.WorkingDirectory = HostRun.RepoRoot;
-            info.RedirectStandardOutput = true;
-            using (Process server = Process.Start(info))
-            {
-                try
-                {
-                    string url = server.StandardOutput.ReadLine().Split(' ')[3];
-                    string[] online = { "--mode", "Online", "--portal", "--portal-url", url };
-                    string first = host.Run(HostRun.NewPlayerScript + @"
+            string data = Path.Combine(host.PersistentPath, "server");
+            string first = host.RunOnline(data, HostRun.NewPlayerScript + @"
 tap MainPagePanel(Clone)/ShowSideBar(true)
-show", online);
-                    Assert.Contains("SidebarPlayerNameLabel  label=\"Yuki\"", first);
+show");
+            Assert.Contains("SidebarPlayerNameLabel  label=\"Yuki\"", first);
 
-                    // A returning player; the second draw of the coin lottery costs 300 coins.
-                    string again = host.Run(HostRun.LoginScript + @"
+            // A returning player; the second draw of the coin lottery costs 300 coins.
+            string again = host.RunOnline(data, HostRun.LoginScript + @"
 tap MainPagePanel(Clone)/SidePurchaseGiftButtonClick
 wait 2
 tap LotteryObj(Clone)/Buy
@@ -51,15 +37,9 @@ tap LotteryShowOne(Clone)/cancel
 tap InLotteryPage(Clone)/BackBtn
 wait 1
 tap MainPagePanel(Clone)/ShowSideBar(true)
-show", online);
-                    Assert.DoesNotContain("CreateRolePagePanel", again);
-                    Assert.Contains("SidebarCoinLabel  label=\"800\"", again);
-                }
-                finally
-                {
-                    server.Kill();
-                }
-            }
+show");
+            Assert.DoesNotContain("CreateRolePagePanel", again);
+            Assert.Contains("SidebarCoinLabel  label=\"800\"", again);
 
             // A port where nothing listens.
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
