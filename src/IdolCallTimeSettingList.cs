@@ -79,9 +79,9 @@ public class IdolCallTimeSettingList : MonoBehaviour {
 			Timelbl.Add(Grid.transform.FindChild(i.ToString() + "Label").GetComponent<UILabel>());
 		}
 		
-		SetTimeTo(defaultTime);
 		TimelblSizeX = Timelbl[0].transform.localScale.x;
 		TimelblSizeY = Timelbl[0].transform.localScale.y;
+		SetTimeTo(defaultTime);
 	}
 	
 	void Update()

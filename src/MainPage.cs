@@ -1609,8 +1609,6 @@ public class MainPage : UIPageManager.UIPage
             SideBarStartPostitionX = -(Screen.width * 1280 / Screen.height) / 2;
             panel.GetComponent<MainPagePanel>().SideBar.transform.localPosition = new Vector3(SideBarStartPostitionX, 0f, -200f);
         }
-        // The side bar starts closed, so its Blocks, which HideSideBar reads, start hidden.
-        panel.GetComponent<MainPagePanel>().SideBar.transform.FindChild("Blocks").gameObject.SetActive(false);
 
         // && binds tighter than ||, so each test reads "(iOS without the iOS flag) or (Android
         // without the Android flag)". On any other platform every sidebar entry stays visible.

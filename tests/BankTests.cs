@@ -36,7 +36,7 @@ show";
         public void BankPagesAndPopUpsListTheirProducts()
         {
             HostRun host = HostRun.WithPlayer();
-            string[] screens = HostRun.Screens(host.Run(HostRun.LoginScript + OpenStonePage + @"
+            string output = host.Run(HostRun.LoginScript + OpenStonePage + @"
 show
 tap BankReceiveStonePagePanel/OnBackButtonClick
 wait 1
@@ -55,10 +55,14 @@ tap BankBuyStoneSubWindow(Clone)/OnCloseButtonClick
 tap MainPagePanel(Clone)/ShowSideBar(true)
 tap MainPagePanel(Clone)/BuyGoldClick
 wait 2
-show"));
+show");
+            string[] screens = HostRun.Screens(output);
 
+            Assert.DoesNotContain("Exception", output);
             Assert.Contains("BankReceiveStonePagePanel", screens[0]);
             Assert.Contains("m_PlayerStoneAmountLabel  label=\"50\"", screens[0]);
+            // Yuki has bought no stones: VIP 1, 300 short of the next level.
+            Assert.Contains("m_PlayerNextLevelLabel0  label=\"Buy 300 more diamonds to reach the next VIP level.\"", screens[0]);
             Assert.Equal(6, Count(screens[0], "m_StoneAmountLabel"));
             Assert.Contains("m_StoneAmountLabel  label=\"6480\"", screens[0]);
 

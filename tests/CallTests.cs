@@ -97,6 +97,7 @@ tap IdolCallListPagePanel(Clone)/CheckBtnCheck(true)
 tap IdolCallListPagePanel(Clone)/BackBtnClick
 show");
             string[] shows = chosen.Split("> show");
+            Assert.DoesNotContain("Exception", chosen);
             // Ten rows up turn the start from 22:00 to 08:00, the end's hour: refused, the page stays.
             Assert.Contains("label=\"Start and end time cannot be the same.\"", shows[1]);
             Assert.Contains("IdolCallTimeSettingPagePanel", shows[1]);
@@ -150,8 +151,8 @@ wait 12
 tap IdolCallPagePanel(Clone)/CancelClick
 tap IdolCallSettingPagePanel(Clone)/CallingRecordClick
 show
-tap IdolCallRecordPagePanel(Clone)/RecallBtnClick(Grid/2/Button)
-tap IdolCallRecordPagePanel(Clone)/RecallBtnClick(Grid/3/Button)
+tap IdolCallRecordPagePanel(Clone)/RecallBtnClick(Grid/2/4RecallButton)
+tap IdolCallRecordPagePanel(Clone)/RecallBtnClick(Grid/3/4RecallButton)
 show
 tap UIMessageBox(Clone)/OnOK
 wait 1
@@ -160,11 +161,12 @@ show");
             // The demo calls (the tutorial's and the settings') were answered, the scheduled one
             // declined: one row still to call back.
             Assert.Contains("sprite=F4_p200\n", shows[1]);
-            Assert.Matches("sprite=F4_p200_b\\s+IdolName  label=\"[^\"]+\"\\s+GetCallDate  label=\"[0-9/]+\"\\s+GetCallTime  label=\"[0-9:]+\"\\s+Button  \\[tap\\]", shows[1]);
+            Assert.Matches("sprite=F4_p200_b\\s+IdolName  label=\"[^\"]+\"\\s+GetCallDate  label=\"[0-9/]+\"\\s+GetCallTime  label=\"[0-9:]+\"\\s+4RecallButton  \\[tap\\]", shows[1]);
             // Today's one call is used, so calling back costs 5 of the 10 diamonds left.
             Assert.Contains("label=\"Call him back for diamonds?\"", shows[2]);
             Assert.Matches(Ringing, shows[3]);
-            Assert.Contains("sprite=F4_p200_c", shows[3]);
+            // The called-back row shows no recall button.
+            Assert.Matches("sprite=F4_p200_c\\s+IdolName  label=\"[^\"]+\"\\s+GetCallDate  label=\"[0-9/]+\"\\s+GetCallTime  label=\"[0-9:]+\"\\s+HideingCallTimeInfo", shows[3]);
             Assert.DoesNotContain("F4_p200_b", shows[3]);
             Assert.Equal(5, (int)host.Account()["GoldCoin"]);
         }

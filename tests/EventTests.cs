@@ -244,6 +244,7 @@ tap IdolPredictionPagePanel(Clone)/OnItem0Click
 tap IdolPredictionPagePanel(Clone)/OKClick
 wait 3
 show");
+            Assert.DoesNotContain("Exception", output);
             // OK with nothing picked does nothing.
             Assert.Contains("PredictTip1  label=\"Who will win? Make your prediction!\"", Screen(output, 1));
             Assert.Contains("FTypeTitle  label=\"Your prediction: Leo Hayashi takes first place!\"", Screen(output, 2));

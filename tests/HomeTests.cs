@@ -161,6 +161,12 @@ show");
         {
             HostRun host = HostRun.PastTutorial();
             string output = host.Run(HostRun.LoginScript + @"
+tap ShowSideBarCheckbox
+wait 1
+show
+back
+wait 1
+show
 tap MenuPagePanel/StoreBtnClick
 wait 1
 back
@@ -173,12 +179,16 @@ tap UIMessageBox(Clone)/OnOK
 wait 1
 show");
             string[] screens = HostRun.Screens(output);
-            Assert.Contains("MenuPagePanel", screens[0]);
-            Assert.DoesNotContain("BankMainPagePanel", screens[0]);
-            Assert.Contains("2Message  label=\"Quit the game?\"", screens[1]);
+            // The open side bar's Blocks go with it on the first back, which asks nothing.
+            Assert.Contains("Blocks", screens[0]);
+            Assert.DoesNotContain("Blocks", screens[1]);
+            Assert.DoesNotContain("Quit the game?", screens[1]);
+            Assert.Contains("MenuPagePanel", screens[2]);
+            Assert.DoesNotContain("BankMainPagePanel", screens[2]);
+            Assert.Contains("2Message  label=\"Quit the game?\"", screens[3]);
             // OK quits the game: nothing after it runs.
             Assert.Contains("the game has quit", output);
-            Assert.Equal(2, screens.Length);
+            Assert.Equal(4, screens.Length);
         }
 
         [Fact]
@@ -236,9 +246,10 @@ show
 tap GameSettingPagePanel/OnShowHideMusicPressOn
 wait 1
 show"));
-            // The main page fades its music in; a button's click is a short effect.
+            // The main page fades its music in; a click is a short effect (the side bar's checkbox
+            // reports its closed start, which clicks).
             Assert.Contains("_ManagerMusicPlayer  audio=Main volume=0.285 playing", screens[0]);
-            Assert.Contains("_ManagerSoundPlayer  audio=Click volume=0.3 stopped", screens[0]);
+            Assert.Contains("_ManagerSoundPlayer  audio=Click03 volume=0.3 stopped", screens[0]);
             Assert.Contains("_ManagerMusicPlayer  audio=Main volume=0 playing", screens[1]);
             Assert.Contains("_ManagerSoundPlayer  audio=Click volume=0 stopped", screens[1]);
             Assert.Contains("_ManagerMusicPlayer  audio=Main volume=0.3 playing", screens[2]);

@@ -2,17 +2,20 @@
 // here): a placeholder prefab stands for content nobody wrote. On it and on whatever is copied or
 // made from it, GetComponent<T>() adds a missing T, Find/FindChild make a missing child, and a
 // script's public or [SerializeField] object fields left null get new children named after them
-// (or, for a game script the scene itself holds, that scene object).
+// (or, for a game script the scene itself holds, that scene object). The few values the game reads
+// from its prefabs are given in src/Resources/PrefabData.txt (see Resources.PrefabData).
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 
 namespace UnityEngine
 {
     internal static class Placeholders
     {
-        // One length for every filled array or list, above the highest index the code uses.
+        // One length for every filled array or list, above the highest index the code uses, unless
+        // the prefab data gives its size.
         internal const int ArrayLength = 16;
         // Filled children may carry scripts with fields of their own: stop that many levels down.
         const int MaxDepth = 3;
@@ -83,6 +86,16 @@ namespace UnityEngine
                             field.SetValue(c, field.FieldType.IsArray ? Array.CreateInstance(field.FieldType.GetElementType(), 0) : Activator.CreateInstance(field.FieldType));
                         continue;
                     }
+                    string key = t.Name + "." + field.Name;
+                    string values = Data(key, "values");
+                    if (values != null)
+                    {
+                        IList given = (IList)Activator.CreateInstance(field.FieldType);
+                        foreach (string v in values.Split(','))
+                            given.Add(Convert.ChangeType(v, field.FieldType.GetGenericArguments()[0], CultureInfo.InvariantCulture));
+                        field.SetValue(c, given);
+                        continue;
+                    }
                     object current = field.GetValue(c);
                     Array array = current as Array;
                     if (array != null && array.Length > 0 && array.Rank == 1)
@@ -101,8 +114,46 @@ namespace UnityEngine
                         field.SetValue(c, Activator.CreateInstance(field.FieldType));
                         continue;
                     }
-                    object value = Make(go, c.GetType(), field.FieldType, field.Name);
-                    if (value != null) field.SetValue(c, value);
+                    string size = Data(key, "size");
+                    object value = Make(go, c.GetType(), field.FieldType, Data(key, "name") ?? field.Name, size == null ? ArrayLength : int.Parse(size));
+                    if (value == null) continue;
+                    field.SetValue(c, value);
+                    if (value is Object) SetState(go, key, (Object)value);
+                }
+            }
+        }
+
+        // The prefab data's value of that kind for a script's field ("Script.field"), or null.
+        static string Data(string key, string what)
+        {
+            foreach (string[] line in Resources.PrefabData())
+            {
+                if (line[0] == key && line[1] == what) return line[2];
+            }
+            return null;
+        }
+
+        // Applies the prefab data on the object just made for a script's field, or on a child of
+        // it: its rows (children), whether it starts active, a checkbox's start state (checked)
+        // and the function it sends to the script's object when it changes (receiver).
+        static void SetState(GameObject go, string key, Object made)
+        {
+            foreach (string[] line in Resources.PrefabData())
+            {
+                if (line[0] != key && !line[0].StartsWith(key + "/")) continue;
+                GameObject target = made is Component ? ((Component)made).gameObject : (GameObject)made;
+                if (line[0] != key) target = target.transform.Find(line[0].Substring(key.Length + 1)).gameObject;
+                if (line[1] == "children")
+                {
+                    foreach (string child in line[2].Split(','))
+                        target.transform.Find(child);
+                }
+                else if (line[1] == "active") target.SetActive(bool.Parse(line[2]));
+                else if (line[1] == "checked") made.GetType().GetField("startsChecked").SetValue(made, bool.Parse(line[2]));
+                else if (line[1] == "receiver")
+                {
+                    made.GetType().GetField("eventReceiver").SetValue(made, go);
+                    made.GetType().GetField("functionName").SetValue(made, line[2]);
                 }
             }
         }
@@ -232,14 +283,14 @@ namespace UnityEngine
             }
         }
 
-        static object Make(GameObject go, Type owner, Type type, string name)
+        static object Make(GameObject go, Type owner, Type type, string name, int length)
         {
             if (type.IsArray && type.GetArrayRank() == 1)
             {
                 Type element = type.GetElementType();
                 if (!Fillable(owner, element)) return null;
-                Array array = Array.CreateInstance(element, ArrayLength);
-                for (int i = 0; i < ArrayLength; i++)
+                Array array = Array.CreateInstance(element, length);
+                for (int i = 0; i < length; i++)
                     array.SetValue(MakeOne(go, owner, element, name + i), i);
                 return array;
             }
@@ -248,7 +299,7 @@ namespace UnityEngine
                 Type element = type.GetGenericArguments()[0];
                 if (!Fillable(owner, element)) return null;
                 IList list = (IList)Activator.CreateInstance(type);
-                for (int i = 0; i < ArrayLength; i++)
+                for (int i = 0; i < length; i++)
                     list.Add(MakeOne(go, owner, element, name + i));
                 return list;
             }

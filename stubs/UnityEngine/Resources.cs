@@ -42,6 +42,7 @@ namespace UnityEngine
     {
         static string s_Root;
         static Dictionary<string, string> s_PrefabComponents;
+        static List<string[]> s_PrefabData;
         static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
 
         static readonly string[] s_TextExtensions = { ".txt", ".bytes", ".json", ".xml", ".csv", ".html", ".htm", ".yaml" };
@@ -167,18 +168,37 @@ namespace UnityEngine
             if (s_PrefabComponents == null)
             {
                 s_PrefabComponents = new Dictionary<string, string>();
-                string list = Root.Length == 0 ? null : Path.Combine(Root, "PrefabComponents.txt");
-                if (list != null && File.Exists(list))
-                {
-                    foreach (string line in File.ReadAllLines(list))
-                    {
-                        string[] parts = line.Split('\t');
-                        if (parts.Length >= 2 && parts[0].Trim().Length > 0) s_PrefabComponents[parts[0].Trim()] = parts[1].Trim();
-                    }
-                }
+                foreach (string[] parts in ReadList("PrefabComponents.txt", 2))
+                    s_PrefabComponents[parts[0]] = parts[1];
             }
             string component;
             return s_PrefabComponents.TryGetValue(path, out component) ? component : null;
+        }
+
+        // The few values that scripts read from their prefabs (PrefabData.txt), a line each: where
+        // ("Script.field", or "Script.field/child path" below the field's object), what (values,
+        // size, name, children, active, checked, receiver) and the value.
+        internal static List<string[]> PrefabData()
+        {
+            if (s_PrefabData == null) s_PrefabData = ReadList("PrefabData.txt", 3);
+            return s_PrefabData;
+        }
+
+        // A tab-separated list of the Resources folder: its lines of at least that many parts.
+        static List<string[]> ReadList(string name, int parts)
+        {
+            List<string[]> lines = new List<string[]>();
+            string list = Root.Length == 0 ? null : Path.Combine(Root, name);
+            if (list == null || !File.Exists(list)) return lines;
+            foreach (string line in File.ReadAllLines(list))
+            {
+                string[] split = line.Split('\t');
+                if (split.Length < parts || split[0].Trim().Length == 0) continue;
+                for (int i = 0; i < split.Length; i++)
+                    split[i] = split[i].Trim();
+                lines.Add(split);
+            }
+            return lines;
         }
 
         public static void UnloadAsset(Object assetToUnload)
@@ -202,6 +222,7 @@ namespace UnityEngine
             s_Loaded.Clear();
             Placeholders.Reset();
             s_PrefabComponents = null;
+            s_PrefabData = null;
             s_Root = null;
         }
     }
