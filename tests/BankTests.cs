@@ -62,7 +62,8 @@ show");
             Assert.Contains("BankReceiveStonePagePanel", screens[0]);
             Assert.Contains("m_PlayerStoneAmountLabel  label=\"50\"", screens[0]);
             // Yuki has bought no stones: VIP 1, 300 short of the next level.
-            Assert.Contains("m_PlayerNextLevelLabel0  label=\"Buy 300 more diamonds to reach the next VIP level.\"", screens[0]);
+            Assert.Contains("m_PlayerNextLevelLabel0  label=\"Buy 300 more diamonds\"", screens[0]);
+            Assert.Contains("m_PlayerNextLevelLabel1  label=\"to reach the next VIP level.\"", screens[0]);
             Assert.Equal(6, Count(screens[0], "m_StoneAmountLabel"));
             Assert.Contains("m_StoneAmountLabel  label=\"6480\"", screens[0]);
 
