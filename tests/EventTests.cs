@@ -98,9 +98,9 @@ tap RightTabBtn
 wait 2
 show");
             // The first tab ranks by total (ties by id, the higher first); a move left of it is
-            // ignored. The first row was Kai's, with the tutorial's beauty gift; this one was a
-            // fashion one.
-            Assert.Matches("Name  label=\"Kai Morita\"\\s+Fance  label=\"Total: 20\"\\s+Lose  label=\"\"\\s+Rank  label=\"TOP1\"", Screen(output, 1));
+            // ignored. The first row was Kai's, with the tutorial's beauty gift (5, not doubled);
+            // this one was a fashion one.
+            Assert.Matches("Name  label=\"Kai Morita\"\\s+Fance  label=\"Total: 15\"\\s+Lose  label=\"\"\\s+Rank  label=\"TOP1\"", Screen(output, 1));
             Assert.Matches("Name  label=\"Hiro Tanaka\"\\s+Fance  label=\"Total: 0\"\\s+Lose  label=\"\"\\s+Rank  label=\"TOP2\"", Screen(output, 1));
             Assert.Matches("Name  label=\"Kai Morita\"\\s+Fance  label=\"Fashion: 10\"\\s+Lose  label=\"\"\\s+Rank  label=\"TOP1\"", Screen(output, 2));
             Assert.Matches("Name  label=\"Hiro Tanaka\"\\s+Fance  label=\"Vitality: 0\"\\s+Lose  label=\"\"\\s+Rank  label=\"TOP1\"", Screen(output, 3));
@@ -288,7 +288,8 @@ show");
             Assert.Contains("RankLabel  label=\"Weekly rank: 1\"", summary);
             Assert.Contains("FansInfo  label=\"Fan title: New fan\\nFan rank: 1\\nSupport points: 10\"", summary);
             Assert.Contains("GiftValue  label=\"Gifts sent: 1\"", summary);
-            Assert.Contains("TotalValue  label=\"Total value: 10\"", Screen(output, 2));
+            // The first row, Kai's, opens his gift page: the tutorial's gift, not doubled.
+            Assert.Contains("TotalValue  label=\"Total value: 5\"", Screen(output, 2));
         }
 
         [Fact]

@@ -19,8 +19,8 @@ namespace Tests
     /// <summary>
     /// The rules the jobs rest on, in process, through the game's own classes: the table text,
     /// a message's text there and back, the compressed ranking, the session cookie, the local
-    /// server's rolls. They share the engine's statics, so they stay in this one class (xunit runs
-    /// the tests of a class one after another).
+    /// server's rolls, the day's shares and the tutorial's gift. They share the engine's statics,
+    /// so they stay in this one class (xunit runs the tests of a class one after another).
     /// </summary>
     public class RulesTests
     {
@@ -264,6 +264,54 @@ namespace Tests
                 rateTotal += int.Parse(rates[item + 2]);
             for (int item = 1; item <= 18; item++)
                 AssertNear(int.Parse(rates[item + 2]) / (double)rateTotal, items[item], Draws, "gift box item " + item);
+        }
+
+        [Fact]
+        public void SharesEarnNothingOnceTheDaysTenAreUsedUpUntilANewDay()
+        {
+            NewDevice();
+            VirtualServerApp.AccountRecord account = VirtualServerApp.Instance.GetAccount(VirtualServerApp.Instance.DeviceAccount);
+            GetRandomReward[] shares = new GetRandomReward[11];
+            for (int i = 0; i < shares.Length; i++)
+            {
+                shares[i] = new GetRandomReward();
+                shares[i].rewardID = 3;
+            }
+            Send(shares[..10]);
+            int coins = account.SilverCoin + account.GoldCoin;
+
+            // The eleventh: refused, with the empty list the reader needs, and nothing credited.
+            string reply = VirtualServerApp.Instance.Handle(account.Account, "vote/GetRandomReward", "{\"rewardID\":3}");
+            Assert.Contains("\"errorcode\":2", reply);
+            GetRandomReward refused = new GetRandomReward();
+            refused.Serialize(new GUtJsSerializeRead(new JSONObject(reply)));
+            Assert.Empty(refused.m_RewardList);
+            Assert.Equal(coins, account.SilverCoin + account.GoldCoin);
+
+            // A new day gives them back.
+            account.DailyDate = "20000101";
+            Send(shares[10]);
+            Assert.Single(shares[10].m_RewardList);
+        }
+
+        [Fact]
+        public void TheTutorialsBeautyGiftIsNotDoubledOnAGatherUpDay()
+        {
+            NewDevice();
+            VirtualServerApp.AccountRecord account = VirtualServerApp.Instance.GetAccount(VirtualServerApp.Instance.DeviceAccount);
+            account.GoldCoin = 20;
+            // Every day doubles goods 1 (Vote row 7, GatherUp row 1); it is worth 5.
+            SendMultiGift gift = new SendMultiGift();
+            gift.activityId = 1;
+            gift.competitorId = 1;
+            gift.itemId.Add(1);
+            gift.itemCount.Add(1);
+            account.NewbieTutorialStep = 3;
+            Send(gift);
+            Assert.Equal(5, account.Support["1"].SupportValue);
+            account.NewbieTutorialStep = 21;
+            Send(gift);
+            Assert.Equal(15, account.Support["1"].SupportValue);
         }
 
         /// <summary>

@@ -19,6 +19,10 @@ namespace Game
         /// The roulette ticket item; DrawRouletteReward spends one.
         /// </summary>
         private const int RouletteTicketItemID = 19;
+        /// <summary>
+        /// The day's shares that earn a reward, as ShareView counts them down ("ShareGiftPerDay").
+        /// </summary>
+        private const int SharesPerDay = 10;
 
         /// <summary>
         /// One product of the bank: what the real server's product list held.
@@ -575,13 +579,14 @@ namespace Game
 
         /// <summary>
         /// One roll of the RandomReward row asked for (3 sharing, 11 a duplicate voice), credited
-        /// here as the client credits the first entry. A share counts toward the day's shares.
+        /// here as the client credits the first entry. A share counts toward the day's shares;
+        /// once they are used up a share gets nothing, ErrorCode.Logical.
         /// </summary>
         private int _GetRandomReward(AccountRecord account, JsonData request, JsonData reply)
         {
             int rewardID = _ReadInt(request, "rewardID", 0);
             List<RewardRecord> rewards = new List<RewardRecord>();
-            RewardRecord reward = _RollRandomReward(rewardID);
+            RewardRecord reward = rewardID == 3 && account.DailyShareCount >= SharesPerDay ? null : _RollRandomReward(rewardID);
             if (reward == null)
             {
                 reply["rewardList"] = _RewardListJson(rewards);
