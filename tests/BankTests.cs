@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -106,6 +107,14 @@ show"));
 
             string again = host.Run(HostRun.LoginScript + ShowSideBar);
             Assert.Contains("SidebarDiamondLabel  label=\"50\"", again);
+
+            // Online the store's own refusal reaches the stone page.
+            HostRun online = new HostRun();
+            string refused = online.RunOnline(Path.Combine(online.PersistentPath, "server"), HostRun.NewPlayerScript + OpenStonePage + @"
+tap Slot5/OnBuyButtonClick
+wait 2
+show");
+            Assert.Contains("2Message  label=\"The purchase did not go through.\"", refused);
         }
 
         [Fact]

@@ -226,6 +226,20 @@ show");
             JsonNode account = host.Account();
             Assert.Equal(30, (int)account["GoldCoin"]);
             Assert.Equal(110, (int)account["Events"]["1"]["Idols"]["3"]["Score"]);
+
+            // The summer festival, with its five idols, takes its own score.
+            string summer = host.Run(HostRun.LoginScript + Events + @"
+tap VoteListBtn03/OnBtnClick
+wait 3
+tap 02CompetitorPic
+wait 2" + Taps("RScoreBtn", 10) + @"
+tap ScendBtn
+wait 1
+tap ScoreCheckBox(Clone)/OKBtn
+wait 7
+show");
+            Assert.Contains("MyScore  label=\"70\"", summer);
+            Assert.Equal(70, (int)host.Account()["Events"]["5"]["Idols"]["3"]["Score"]);
         }
 
         [Fact]

@@ -114,6 +114,9 @@ wait 1
 tap OfficialWebsitePagePanel/OnItem2Click
 wait 1
 show
+tap OfficialWebsitePagePanel/OnItem4Click
+wait 1
+show
 tap BackBtn
 wait 2
 tap DefultWebSiteBar
@@ -127,6 +130,7 @@ wait 1");
             Assert.Contains("RaffleView(Clone)", screens[2]);
             Assert.Contains("WebViewObject  url=\"http://127.0.0.1/weibo\"", screens[2]);
             Assert.Contains("connect to: http://127.0.0.1/weibo", output);
+            Assert.Contains("WebViewObject  url=\"http://127.0.0.1/help\"", screens[3]);
             Assert.Contains("connect to: http://127.0.0.1/official", output);
         }
 
