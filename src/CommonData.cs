@@ -1041,7 +1041,8 @@ public class CommonData
         _MakeAssociation();
 
         _cachedDataLoaded = true;
-        Game.VirtualServerApp.Instance.Initialize();
+        // Finishes as the download path does: the virtual server, then the asset bundle lists.
+        _OnLoadTableFinish();
         // runSCFun is skipped when Main has not been created.
         if (Main.Instance != null)
         {

@@ -11,7 +11,8 @@ namespace Tests
     {
         /// <summary>
         /// From the main page into the call settings, through the tutorial's seven steps, its demo
-        /// call (answered) and the two notes after it, back on the settings page.
+        /// call (answered, over with its voice's 5 seconds) and the two notes after it, back on the
+        /// settings page.
         /// </summary>
         const string Tutorial = @"
 tap MainPagePanel(Clone)/IdolCallButtonClick
@@ -24,7 +25,7 @@ tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background
 tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background
 wait 1
 tap IdolCallPagePanel(Clone)/OKClick
-wait 1
+wait 5
 tap IdolCallTutorial0(Clone)/TeachingInfoBox(Clone)
 tap IdolCallTutorial0(Clone)/TeachingInfoBox(Clone)
 tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background";
@@ -114,6 +115,24 @@ show");
             Assert.Contains("Time2  label=\"05:00\"", again);
             Assert.Contains("label=\"Set the time when your idols may call you.\"", again);
             Assert.DoesNotContain("label=\"Idols can call you on the phone!\"", again);
+        }
+
+        [Fact]
+        public void AnsweredCallPlaysItsVoiceAndEndsWithIt()
+        {
+            HostRun host = PlayerWithCalls();
+            string answer = "tap IdolCallPagePanel(Clone)/OKClick";
+            string[] shows = HostRun.Screens(host.Run(HostRun.LoginScript + Tutorial.Substring(0, Tutorial.IndexOf(answer) + answer.Length) + @"
+show
+wait 4
+show
+wait 1
+show"));
+            // The demo call's voice comes from the asset server stand-in and lasts 5 seconds.
+            Assert.Matches("IdolCallState  label=\"00:00\"[\\s\\S]*_ManagerMusicPlayer  audio=[23]-1 volume=[0-9.]+ playing", shows[0]);
+            Assert.Matches("IdolCallState  label=\"00:04\"[\\s\\S]*audio=[23]-1 volume=[0-9.]+ playing", shows[1]);
+            Assert.DoesNotContain("IdolCallState", shows[2]);
+            Assert.Matches("audio=[23]-1 volume=[0-9.]+ stopped", shows[2]);
         }
 
         [Fact]
@@ -211,7 +230,7 @@ tap IdolCallSettingPagePanel(Clone)/TeachingInfoBox(Clone)/Background
 wait 1
 show
 tap IdolCallPagePanel(Clone)/OKClick
-wait 1
+wait 5
 show");
             string[] shows = first.Split("> show");
             Assert.Contains("infoLabel  label=\"Idols can call you on the phone!\"", shows[1]);

@@ -1,13 +1,18 @@
 // Stand-in for Unity 4's UnityEngine.AssetBundle and AssetBundleRequest (the engine is not
 // available here): a bundle is the file that was fetched; what it holds is a blank placeholder of
-// the type asked for (a TextAsset holds the file's bytes, a texture takes the image's size).
+// the type asked for (a TextAsset holds the file's bytes, a texture takes the image's size, a sound
+// lasts the seconds that a sound bundle of the stand-in asset server, the text "AudioClip 5", gives).
 using System;
+using System.Globalization;
 using System.IO;
+using System.Text;
 
 namespace UnityEngine
 {
     public sealed class AssetBundle : Object
     {
+        const string ClipPrefix = "AudioClip ";
+
         readonly byte[] m_Bytes;
         Object m_MainAsset;
 
@@ -60,6 +65,15 @@ namespace UnityEngine
                 GameObject prefab = Placeholders.Prefab(name);
                 return type == typeof(GameObject) ? (Object)prefab : prefab.GetComponent(type);
             }
+            if (type == typeof(AudioClip))
+            {
+                AudioClip clip = (AudioClip)Assets.Blank(type, name);
+                float length;
+                string text = Encoding.ASCII.GetString(m_Bytes);
+                if (text.StartsWith(ClipPrefix) && float.TryParse(text.Substring(ClipPrefix.Length), NumberStyles.Float, CultureInfo.InvariantCulture, out length))
+                    clip.length = length;
+                return clip;
+            }
             return Assets.Blank(type, name);
         }
 
@@ -93,6 +107,7 @@ namespace UnityEngine
             if (b.Length >= 4 && ((b[0] == 'O' && b[1] == 'g' && b[2] == 'g' && b[3] == 'S') || (b[0] == 'R' && b[1] == 'I' && b[2] == 'F' && b[3] == 'F')
                 || (b[0] == 'I' && b[1] == 'D' && b[2] == '3') || (b[0] == 0xFF && (b[1] & 0xE0) == 0xE0)))
                 return typeof(AudioClip);
+            if (Encoding.ASCII.GetString(b).StartsWith(ClipPrefix)) return typeof(AudioClip);
             return typeof(GameObject);
         }
     }

@@ -1,12 +1,14 @@
 // Stand-in for Unity 4's UnityEngine.WWW, WWWForm and Caching (the engine is not available here):
 // file:// URLs are read from disk at once; http:// goes through the framework's HttpClient in the
-// background, to loopback hosts only (any other host answers as unreachable).
+// background, to loopback hosts only (any other host answers as unreachable). A bundle loaded
+// through the cache is kept, by URL and version, in a folder under the persistent path.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -23,6 +25,7 @@ namespace UnityEngine
         Dictionary<string, string> m_Headers = new Dictionary<string, string>();
         AssetBundle m_AssetBundle;
         Texture2D m_Texture;
+        string m_CachePath;
 
         public WWW(string url) : this(url, null, null)
         {
@@ -40,6 +43,14 @@ namespace UnityEngine
         {
             m_Url = url;
             Begin(postData, headers);
+        }
+
+        WWW(string url, string cachePath)
+        {
+            m_Url = url;
+            m_CachePath = cachePath;
+            if (File.Exists(cachePath)) Finish(File.ReadAllBytes(cachePath), null);
+            else Begin(null, null);
         }
 
         public string url { get { return m_Url; } }
@@ -111,8 +122,10 @@ namespace UnityEngine
         {
             if (m_Url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
             {
-                // As on a device, what follows file:// is a plain path ("file:////tmp/x" too).
-                string path = Uri.UnescapeDataString(m_Url.Substring("file://".Length));
+                // As on a device, what follows file:// is a plain path ("file:////tmp/x" too); a query
+                // after it (the time that AssetModel adds to its lists' URLs) is left out, as a
+                // web server leaves it.
+                string path = Uri.UnescapeDataString(m_Url.Substring("file://".Length).Split('?')[0]);
                 while (path.StartsWith("//")) path = path.Substring(1);
                 if (File.Exists(path)) Finish(File.ReadAllBytes(path), null);
                 else Finish(null, "Couldn't open file " + path);
@@ -179,6 +192,11 @@ namespace UnityEngine
         {
             m_Bytes = body ?? new byte[0];
             m_Error = error;
+            if (m_CachePath != null && error == null && !File.Exists(m_CachePath))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(m_CachePath));
+                File.WriteAllBytes(m_CachePath, m_Bytes);
+            }
             m_Done = true;
         }
 
@@ -202,15 +220,15 @@ namespace UnityEngine
             return WebUtility.UrlDecode(s);
         }
 
-        // Nothing is cached here: the bundle is fetched each time.
+        // Read from the cache when this version of the URL is there, else fetched and kept there.
         public static WWW LoadFromCacheOrDownload(string url, int version)
         {
-            return new WWW(url);
+            return new WWW(url, Caching.PathOf(url, version));
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version, uint crc)
         {
-            return new WWW(url);
+            return LoadFromCacheOrDownload(url, version);
         }
     }
 
@@ -316,7 +334,14 @@ namespace UnityEngine
 
         public static bool IsVersionCached(string url, int version)
         {
-            return false;
+            return File.Exists(PathOf(url, version));
+        }
+
+        // <temporaryCachePath>/UnityCache/<MD5 of the URL>/<version>, as Unity keeps one folder a URL.
+        internal static string PathOf(string url, int version)
+        {
+            byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(url));
+            return Path.Combine(Application.temporaryCachePath, "UnityCache", Convert.ToHexString(hash).ToLowerInvariant(), version.ToString());
         }
     }
 }
