@@ -104,6 +104,9 @@ public class TalkListPage : UIPageManager.UIPage
 
 	private void SetupUI(GameObject parent)
 	{
+		// As the other pages do, the list closes the waiting box: a paid replay in the chat window
+		// pops back here with the box of its purchase still up.
+		manager.CloseWaitingBox();
 		GameObject go = Resources.Load("UI/Prefabs/talkPrefabs/TalkListPagePanel") as GameObject;
 		panel = NGUITools.AddChild(parent, go);
 		panel.transform.localPosition = new Vector3(0f, 0f, -50f);

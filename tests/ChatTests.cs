@@ -201,13 +201,15 @@ wait 1
 show
 tap UIMessageBox(Clone)/OnOK
 wait 3
+show
 tap TalkObject2/OnTalk
 wait 3
 show");
             string[] screens = output.Split("> show");
             Assert.Contains("label=\"Replay this chapter for 5 diamonds?\"", screens[1]);
-            Assert.Contains("Text  label=\"I was practising new moves all morning.\"", screens[2]);
-            Assert.DoesNotContain("Text  label=\"Maybe not.\"", screens[2]);
+            Assert.DoesNotContain("WaitingBox(Clone)", screens[2]);
+            Assert.Contains("Text  label=\"I was practising new moves all morning.\"", screens[3]);
+            Assert.DoesNotContain("Text  label=\"Maybe not.\"", screens[3]);
             JsonNode player = host.Account();
             Assert.Equal(45, (int)player["GoldCoin"]);
             JsonNode chat = Assert.Single(player["Chats"].AsArray());
