@@ -16,11 +16,13 @@ public class TalkwindowVoice : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// True once a voice time has been scheduled for the idol. MinValue means none ever was.
+	/// True once a voice time has been scheduled for the idol. MinValue means none ever was. A
+	/// closed chat window asks for idol -1, which has none.
 	/// </summary>
 	public bool CheckVoicePassTime(int idolid)
 	{
-		return Game.GameApp.Instance.SelfData.SelectIdol(idolid).GetVoicePassTime != DateTime.MinValue;
+		Game.IdolTalkData idol = Game.GameApp.Instance.SelfData.SelectIdol(idolid);
+		return idol != null && idol.GetVoicePassTime != DateTime.MinValue;
 	}
 
 	/// <summary>

@@ -63,6 +63,7 @@ tap TalkObject2/OnTalk
 wait 3" + Answer(1, 0) + @"
 tap TalkwindowPagePanel(Clone)/BackBtnClick
 wait 12
+pause
 show
 tap TalkObjectBlank/OnSelectNewIdol
 wait 2
@@ -81,6 +82,8 @@ show");
             // Adding an idol needs an idol card, which the new player does not have.
             Assert.Contains("label=\"You have no idol card.\"", screens[3]);
             Assert.Equal(new int[] { 2 }, host.Account()["UnlockIdols"].AsArray().Select(id => (int)id));
+            // Leaving the game and coming back on the list, with the chat window closed.
+            Assert.DoesNotContain("Exception", output);
         }
 
         [Fact]
