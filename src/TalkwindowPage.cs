@@ -2614,10 +2614,10 @@ public class TalkwindowPage : UIPageManager.UIPage
         if (temp.resultCode == 0 && (int)Msg.ErrorCode == 0)
         {
             int NowHeartLv = IdolData.GetHeartLv;
-            Add_TalkGift(CommonData.Instance.favorpicTable.Get_SpriteName(statGiftId));
             // The heart is raised on the idol named in the reply, with the amount for the gift
-            // sent.
+            // sent, before Add_TalkGift saves the idol.
             Game.GameApp.Instance.SelfData.SelectIdol(temp.m_IdolID).HeartUP(CommonData.Instance.favorpicTable.Get_Amount(statGiftId));
+            Add_TalkGift(CommonData.Instance.favorpicTable.Get_SpriteName(statGiftId));
             SetHeart();
             CheckHearValue();
             Instantiate(F4_sfx_love_big, new Vector3(0, 0, -5), new Quaternion(0, 0, 0, 1));

@@ -160,11 +160,22 @@ show");
             Assert.Equal(0, (int)player["Cards"]["20"]);
             Assert.Equal(new string[] { "S,rose", "IS,teddy" }, SavedChatGifts(player));
 
-            string again = host.Run(OpenChat + @"
+            // The chocolate, given last before a restart, raises him to level 2; the favor is
+            // saved on the device and on the server.
+            string again = host.Run(OpenChat + OpenGifts + @"
+tap picture(Clone)#2
+tap picture(Clone)#2
+wait 2
 show");
             string log = again.Substring(again.LastIndexOf("> show"));
             Assert.Contains("GiftSprite  label=\"\"  sprite=rose", log);
             Assert.Contains("GiftSprite  label=\"\"  sprite=teddy", log);
+            Assert.Contains("HeartText  label=\"10%\"", log);
+            Assert.Contains("IdolData2\t{\"Id\":2,\"Heart\":1,\"HeartLv\":2,", File.ReadAllText(Path.Combine(host.PersistentPath, "PlayerPrefs.txt")));
+            string restarted = host.Run(OpenChat + @"
+show");
+            Assert.Contains("HeartText  label=\"10%\"", restarted);
+            Assert.Contains("HeartLevel  label=\"LV2\"", restarted);
         }
 
         [Fact]

@@ -281,8 +281,9 @@ namespace Game
 
         /// <summary>
         /// Gives an idol gifts from the album: they are taken from the album and the amount left is
-        /// returned, which the client then holds. resultCode 1: the album holds fewer than asked,
-        /// nothing taken.
+        /// returned, which the client then holds. The idol's favor rises as the client's
+        /// IdolTalkData.HeartUP raises it (one level at most), as the client reports favor only with
+        /// its next answer. resultCode 1: the album holds fewer than asked, nothing taken.
         /// </summary>
         private int _UseGift(AccountRecord account, JsonData request, JsonData reply)
         {
@@ -320,6 +321,14 @@ namespace Game
                         gift.Data = "S," + picture.m_SpriteName;
                         gift.PassTime = _Now;
                         account.ChatGifts.Add(gift);
+
+                        IdolRecord idol = _GetIdol(account, idolID);
+                        idol.HeartExp += picture.m_Amount;
+                        if (idol.HeartLv < 10 && idol.HeartExp >= CommonData.Instance.favorcTable.Get_Amount(idol.HeartLv))
+                        {
+                            idol.HeartExp -= CommonData.Instance.favorcTable.Get_Amount(idol.HeartLv);
+                            idol.HeartLv++;
+                        }
                     }
                 }
             }
