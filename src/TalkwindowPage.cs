@@ -1596,7 +1596,6 @@ public class TalkwindowPage : UIPageManager.UIPage
         if (IdolData.GetDelayEnd < ServerTime.Now.DateTime && NowType==PassType.Talk)
         {
             SaveTalkEvent();
-            IdolData.SaveChatToServer(Game.IdolTalkData.SaveType.Player);
         }
         else if(NowType==PassType.Wait)
         {
@@ -1868,6 +1867,8 @@ public class TalkwindowPage : UIPageManager.UIPage
         SetEnergy();
         SetHeart();
         CheckHearValue();
+        // The answer is sent before the event check, which may add the event as the latest.
+        IdolData.SaveChatToServer(Game.IdolTalkData.SaveType.Player);
         // A next chat of type 2 leads to the event check. Any other type schedules the idol's
         // reply.
         if (CommonData.Instance.talkDataTable.Get_Type(IdolData.GetBestNewTalkEvent().GetNextChatId) == 2)

@@ -306,6 +306,8 @@ show");
             JsonNode player = host.Account();
             Assert.Equal(1000, (int)player["SilverCoin"]);
             Assert.Equal(50, (int)player["GoldCoin"]);
+            // The answer that led into the event is saved under its own chat, which LoadChat hands back.
+            Assert.Equal("1", (string)player["Chats"].AsArray().Single(chat => (int)chat["ChatID"] == 10200030)["PlayerAns"]);
         }
 
         /// <summary>
