@@ -140,6 +140,15 @@ public class TalkListPage : UIPageManager.UIPage
 		GameObject talkList = panel.GetComponent<TalkListPagePanel>().TalkList;
 		GameObject prefab = Resources.Load("UI/Prefabs/talkPrefabs/TalkObject") as GameObject;
 
+		// Online with the mail switch on, the official account joins the talk with the player's
+		// second idol (IdolInfoPage adds it then). The talk a restart reads back holds idols only,
+		// so the list adds it again; its mails came with the login.
+		PlayerData self = GameApp.Instance.SelfData;
+		if (GameApp.Instance.Mode != "Standalone" && self.OfficialActive && self.UnlockIdolList.Count > 1 && self.SelectIdol(self.OfficialId) == null)
+		{
+			self.GetIdolTalk.Add(self.GetOfficial);
+		}
+
 		foreach (IdolTalkData idol in GameApp.Instance.SelfData.GetIdolTalk)
 		{
 			GameObject obj = NGUITools.AddChild(talkList, prefab);

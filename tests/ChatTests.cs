@@ -383,6 +383,14 @@ show", "--mail").Split("> show");
             Assert.True((long)mail["TimeRead"] > 0);
             Assert.Equal(2, (int)mail["AttachmentGot"]);
             Assert.Equal(60, (int)player["GoldCoin"]);
+
+            string again = host.RunOnline(data, OpenTalkList + @"
+show", "--mail");
+            Assert.Contains("NameLabel  label=\"Official\"", again);
+            Assert.Contains("TalkLabel  label=\"Welcome to the agency!\"", again);
+            // Its mail is read: its entry, up to the blank one, shows no count.
+            string official = again.Substring(again.IndexOf("TalkObject-1000"));
+            Assert.DoesNotContain("Quantity", official.Substring(0, official.IndexOf("TalkObjectBlank")));
         }
     }
 }
