@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 namespace Tests
@@ -30,6 +31,15 @@ show");
             Assert.DoesNotContain("CreateRolePagePanel", again);
             Assert.DoesNotContain("MeetEventPagePanel", again);
             Assert.Contains("SidebarPlayerNameLabel  label=\"Yuki\"", again);
+        }
+
+        [Fact]
+        public void NewPlayerReachesMainPageWithTablesFromAssetServer()
+        {
+            HostRun host = new HostRun();
+            string output = host.Run("wait 10\n" + HostRun.NewPlayerScript + "\nshow", "--bundles");
+            Assert.Contains("MarqueeLabel  label=\"Welcome to the idol club!\"", output);
+            Assert.True(File.Exists(Path.Combine(host.PersistentPath, "Tables", "UI_content.unity3d")));
         }
     }
 }
