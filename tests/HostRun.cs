@@ -15,6 +15,19 @@ namespace Tests
     {
         public readonly string PersistentPath;
 
+        /// <summary>
+        /// Runs the tests, and the hosts and servers that they start, at noon: in the zone whose
+        /// local time now reads 12:xx, whatever the machine's. The game sets its calls, its days
+        /// and its weeks by the local clock, so the tests would go another way near 22:00.
+        /// </summary>
+        [ModuleInitializer]
+        internal static void AtNoon()
+        {
+            int offset = 12 - DateTime.UtcNow.Hour;
+            Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (offset > 0 ? "-" : "+") + Math.Abs(offset));
+            TimeZoneInfo.ClearCachedData();
+        }
+
         public HostRun()
         {
             PersistentPath = Path.Combine(Path.GetTempPath(), "idol-tests", Guid.NewGuid().ToString("N"));
