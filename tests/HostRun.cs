@@ -188,6 +188,7 @@ wait 3";
                 {
                     HostRun first = new HostRun();
                     first.Run(script);
+                    first.TakeBackWeekdayGift();
                     template = first.PersistentPath;
                 }
             }
@@ -201,6 +202,29 @@ wait 3";
                 File.Copy(file, target);
             }
             return run;
+        }
+
+        /// <summary>
+        /// Takes back the first gift of the day's login reward, which Monday to Saturday give on
+        /// top of the 100 coins that every day gives, so that a template holds the same on any day.
+        /// </summary>
+        void TakeBackWeekdayGift()
+        {
+            int weekday = ((int)DateTime.Now.DayOfWeek + 6) % 7;   // Monday 0 ... Sunday 6
+            if (weekday == 6)
+                return;
+            string[] entry = File.ReadAllLines(Path.Combine(RepoRoot, "src", "Resources", "Table", "LoginReward.txt"))[weekday].Split(',');
+            int amount = int.Parse(entry[2]);
+            JsonNode account = Account();
+            if (entry[1] == "1")
+                account["SilverCoin"] = (int)account["SilverCoin"] - amount;
+            else if (entry[1] == "2")
+                account["GoldCoin"] = (int)account["GoldCoin"] - amount;
+            else if ((int)account["Cards"][entry[1]] == amount)
+                account["Cards"].AsObject().Remove(entry[1]);
+            else
+                account["Cards"][entry[1]] = (int)account["Cards"][entry[1]] - amount;
+            SetAccount(account);
         }
 
         public static string RepoRoot

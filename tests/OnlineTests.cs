@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Tests
@@ -23,6 +24,7 @@ show");
             Assert.Contains("SidebarPlayerNameLabel  label=\"Yuki\"", first);
 
             // A returning player; the second draw of the coin lottery costs 300 coins.
+            JsonNode account = JsonNode.Parse(File.ReadAllText(Directory.GetFiles(Path.Combine(data, "VirtualServer"), "1*.json")[0]));
             string again = host.RunOnline(data, HostRun.LoginScript + @"
 tap MainPagePanel(Clone)/SidePurchaseGiftButtonClick
 wait 2
@@ -39,7 +41,7 @@ wait 1
 tap MainPagePanel(Clone)/ShowSideBar(true)
 show");
             Assert.DoesNotContain("CreateRolePagePanel", again);
-            Assert.Contains("SidebarCoinLabel  label=\"800\"", again);
+            Assert.Contains("SidebarCoinLabel  label=\"" + ((int)account["SilverCoin"] - 300) + "\"", again);
 
             // A port where nothing listens.
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
