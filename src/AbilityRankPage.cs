@@ -600,7 +600,10 @@ public class AbilityRankPage : UIPageManager.UIPage
         idolData = new List<Game.idolAbilityInfo>();
 
         if (recvMsg.m_CompetitorInfo == null)
-            yield return null;
+        {
+            manager.CloseWaitingBox();
+            yield break;
+        }
 
         for (int i = 0; i < recvMsg.m_CompetitorInfo.Count; i++)
         {
@@ -902,7 +905,7 @@ public class AbilityRankPage : UIPageManager.UIPage
             temp.Rank = idolData[i].tRank;
             temp.LostNumber = idolData[i].tLose;
             temp.FanceNumber = idolData[i].TotalValue;
-            temp.RankChang = idolData[i].RankChangVital;
+            temp.RankChang = idolData[i].RankChangTotalValue;
             ComprehensiveRank.RankList.Add(temp);
         }
         #endregion
@@ -1399,7 +1402,7 @@ public class AbilityRankPage : UIPageManager.UIPage
                 {
                     // Rows ranked 1 to 3 use the large prefab; the rest use the compact one. With
                     // ties, more than three rows can land in the top grid.
-                    if (Data.RankList[i].Rank <= 3)
+                    if (Data.TotalRankList[i].Rank <= 3)
                         CreatRankObj(Data.TotalRankList[i]);
                     else
                         CreatRankOutOf3(Data.TotalRankList[i]);
