@@ -53,7 +53,7 @@ public class AcceptGiftBtn : MonoBehaviour {
 
     void Update() {
         // "0" is treated as empty so the badge hides instead of showing zero.
-        count.text = CountDownFinish ? (int.Parse(count.text) + 1).ToString() : count.text == "0" ? string.Empty : count.text;
+        count.text = count.text == "0" ? string.Empty : count.text;
         if (NumberBG != null) {
             if (count.text == string.Empty) {
                 NumberBG.SetActive(false);
