@@ -261,11 +261,22 @@ public class AssetModel : MonoBehaviour
 
     public void InceptTask(List<string> desiredTask, OnTaskFinished callback)
     {
+        if (taskExists)
+        {
+            StartCoroutine(_InceptWhenIdle(desiredTask, callback));
+            return;
+        }
         iatIdx = 0;
         inceptedAssetTask = desiredTask;
         inceptedCallback = callback;
         if (!taskExists)
             StartCoroutine(StartCaching(new List<string>(), new Dictionary<string, int>()));
+    }
+    private IEnumerator _InceptWhenIdle(List<string> desiredTask, OnTaskFinished callback)
+    {
+        while (taskExists)
+            yield return null;
+        InceptTask(desiredTask, callback);
     }
     // Coroutine variant of InceptTask that can be yielded on.
     public IEnumerator InceptTask(List<string> desiredTask)
@@ -346,6 +357,7 @@ public class AssetModel : MonoBehaviour
                             if (previousProgress - www.progress < -1e-6)
                             {
                                 lastTime = Time.realtimeSinceStartup;
+                                previousProgress = www.progress;
                             }
                             else if (Time.realtimeSinceStartup - lastTime >= 60)
                             {
