@@ -27,7 +27,7 @@ public class AutoSetPosition : MonoBehaviour {
 			    }
 			    break;
 			case 2:
-				if(Target.localScale.y !=  - this.gameObject.transform.localPosition.y)
+				if(Target.localScale.y !=  - this.gameObject.transform.localPosition.y + SpaceY)
 				{
 					// y becomes minus Target's scale y plus SpaceY, and x is shifted by SpaceX.
 					this.gameObject.transform.localPosition = new Vector3(this.gameObject.transform.localPosition.x + SpaceX,  -Target.localScale.y + SpaceY, this.gameObject.transform.localPosition.z);
