@@ -137,6 +137,7 @@ public class BDMediator : CDaemon<BDMediator>
                 Debug.Log("BDMediator Initialize Exception.");
                 Debug.Log(e.ToString());
                 Debug.Log("BDMediator Initialize Exception.");
+                return;
             }
         }
         _mjMediatorObj.Call("TestPlugin");
@@ -146,6 +147,7 @@ public class BDMediator : CDaemon<BDMediator>
     public void Login()
     {
         if (_PrintDebug) { Debug.Log("BDMediator Login."); }
+        if (null == _mjMediatorObj) { return; }
         _mjMediatorObj.Call("Login", new object[0]);
     }
 
@@ -299,6 +301,7 @@ public class BDMediator : CDaemon<BDMediator>
     public void ExitApp()
     {
         if (_PrintDebug) { Debug.Log("BDMediator ExitApp."); }
+        if (null == _mjMediatorObj) { return; }
         _mjMediatorObj.Call("ExitApp");
     }
 
