@@ -95,6 +95,10 @@ public class BankMainPagePanel : MonoBehaviour
 
 	void _RandCharacter()
 	{
+		if ( m_IdolInfoList.Count == 0 )
+		{
+			return;
+		}
 		// Sorts a copy so m_IdolInfoList keeps its arrival order.
 		List<idolAbilityInfo> TempIdol = new List<idolAbilityInfo>();
 		
@@ -138,7 +142,7 @@ public class BankMainPagePanel : MonoBehaviour
 			Debug.Log("Random error!");
 			break;
 		}
-		// Expects at least one competitor in the list, because the first entry is read here.
+		// The list is not empty here (checked at the top), so the first entry can be read.
 		m_CharacterTexture.mainTexture = Resources.Load("Picture/" + CommonData.Instance.boysDataTable.Data[TempIdol[0].id].m_BodyPic) as Texture;
 		m_CharacterName.text = CommonData.Instance.boysDataTable.Data[TempIdol[0].id].m_Name;
 		
