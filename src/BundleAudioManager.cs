@@ -61,6 +61,7 @@ public class BundleAudioManager : CDaemon<BundleAudioManager>
     private float m_MusicPitch = 1f;
 	private bool m_MusicLoop = false;
 	private List<string> m_MusicClipNames = new List<string>();
+	private bool m_MusicLoading = false;
 
 	enum FadeType
 	{
@@ -369,6 +370,7 @@ public class BundleAudioManager : CDaemon<BundleAudioManager>
         {
 			MusicAudio.Stop();
 	        PlayingMusicName = string.Empty;
+	        m_NowPlayingMusic = string.Empty;
         }
 	}
 	
@@ -429,6 +431,7 @@ public class BundleAudioManager : CDaemon<BundleAudioManager>
             PlayingMusicName = fileOnly;
             m_MusicPitch = pitch;
             m_MusicLoop = loop;
+            m_MusicLoading = true;
             StartCoroutine(AssetModel.Instance.GetAsset(fileName, MusicAssetCallBack));
         }
     }
@@ -459,6 +462,7 @@ public class BundleAudioManager : CDaemon<BundleAudioManager>
 
     public void MusicAssetCallBack(Object asset)
     {
+        m_MusicLoading = false;
         AudioClip clip = (asset as AudioClip);
         // A clip whose name differs from PlayingMusicName is dropped. A load that finishes after a
         // newer PlayMusic request therefore cannot replace the newer track.
@@ -692,6 +696,7 @@ public class BundleAudioManager : CDaemon<BundleAudioManager>
 					// silent.
 					MusicAudio.Stop();
                     PlayingMusicName = string.Empty;
+                    m_NowPlayingMusic = string.Empty;
                     MusicAudio.volume = MusicVolume;
 				}
 				else if(m_Fading == FadeType.FadeTo)
@@ -706,7 +711,7 @@ public class BundleAudioManager : CDaemon<BundleAudioManager>
 
         // isPlaying is also false while paused, so pausing a non-looping track clears its name as
         // well.
-        if (MusicAudio != null && !MusicAudio.loop && !MusicAudio.isPlaying)
+        if (!m_MusicLoading && MusicAudio != null && !MusicAudio.loop && !MusicAudio.isPlaying)
             PlayingMusicName = string.Empty;
 	}
 
