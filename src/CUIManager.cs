@@ -237,7 +237,7 @@ public class CUIManager : CDaemon<CUIManager>
 
         // Null when the prefab lacks CUIBuyingMessageBox; the cost, name, title and tip labels are
         // then left unset.
-        CUIBuyingMessageBox buyingMessageBox = messageBox.GetComponent<CUIBuyingMessageBox>();
+        CUIBuyingMessageBox buyingMessageBox = messageBox != null ? messageBox.GetComponent<CUIBuyingMessageBox>() : null;
 
         if (buyingMessageBox != null)
         {
@@ -443,7 +443,7 @@ public class CUIManager : CDaemon<CUIManager>
         }
 
         CUIHeartMessageBox Heart = null;
-        Heart = go.GetComponent<CUIHeartMessageBox>();
+        Heart = go != null ? go.GetComponent<CUIHeartMessageBox>() : null;
         if (Heart != null)
         {
             // "%Name" in text 1106 is the placeholder that idolName replaces.
