@@ -1043,12 +1043,12 @@ public class CommonData
         _cachedDataLoaded = true;
         // Finishes as the download path does: the virtual server, then the asset bundle lists.
         _OnLoadTableFinish();
-        // runSCFun is skipped when Main has not been created.
+        // runSCFun and RunCansExitFun are skipped when Main has not been created.
         if (Main.Instance != null)
         {
             Main.Instance.myLogin.runSCFun();
+            Main.Instance.RunCansExitFun();
         }
-        Main.Instance.RunCansExitFun();
 
     }
     #endregion
