@@ -81,11 +81,12 @@ public class CompetitorScorePagePanel : MonoBehaviour {
 		if(v3.x > BtnGridCellWidth / 2.0f){
 			GameAudioManager.PlaySound("Sound/SE/Slide");
 			GameObject go = CompetitorBtn[CompetitorBtn.Count - 1];
+			float goAlpha = go.GetComponent<CompetitorPic>().black.alpha;
 			for(int i = CompetitorBtn.Count - 1 ; i > 0; i--){
 				CompetitorBtn[i].GetComponent<CompetitorPic>().black.alpha = 
 				CompetitorBtn[i-1].GetComponent<CompetitorPic>().black.alpha;
 			}
-			CompetitorBtn[0].GetComponent<CompetitorPic>().black.alpha = go.GetComponent<CompetitorPic>().black.alpha;
+			CompetitorBtn[0].GetComponent<CompetitorPic>().black.alpha = goAlpha;
 			
 			v3.x = v3.x - BtnGridCellWidth;
 			Vector4 v4 = DragPanel.GetComponent<UIPanel>().clipRange;
@@ -99,12 +100,13 @@ public class CompetitorScorePagePanel : MonoBehaviour {
 		}else if(v3.x < -BtnGridCellWidth / 2.0f){
 			GameAudioManager.PlaySound("Sound/SE/Slide");
 			GameObject go = CompetitorBtn[0];
+			float goAlpha = go.GetComponent<CompetitorPic>().black.alpha;
 			for(int i = 0 ; i < CompetitorBtn.Count - 1; i++){
 				CompetitorBtn[i].GetComponent<CompetitorPic>().black.alpha = 
 				CompetitorBtn[i+ 1].GetComponent<CompetitorPic>().black.alpha;
 			}
 			CompetitorBtn[CompetitorBtn.Count - 1].GetComponent<CompetitorPic>().black.alpha 
-				= go.GetComponent<CompetitorPic>().black.alpha;
+				= goAlpha;
 			
 			v3.x = v3.x + BtnGridCellWidth;
 			Vector4 v4 = DragPanel.GetComponent<UIPanel>().clipRange;
