@@ -706,6 +706,24 @@ public class CreateRolePage : UIPageManager.UIPage
                             adjustCount = -1;
                         }
                     }
+                    else if (dPanel.dragItem[2].infoCount == 30)
+                    {
+                        if (dPanel.dragItem[2].index <= 28)
+                        {
+                            dPanel.dragItem[2].LabelInfo.RemoveRange(28 - dPanel.dragItem[2].index, 2);
+                            if (intDay <= 3)
+                            {
+                                adjustCount = -2;
+                            }
+                        }
+                        else
+                        {
+                            dPanel.dragItem[2].LabelInfo.RemoveRange(29, 1);
+                            dPanel.dragItem[2].LabelInfo.RemoveRange(0, 1);
+                            dPanel.dragItem[2].index = 28;
+                            adjustCount = -1;
+                        }
+                    }
                     else if (dPanel.dragItem[2].infoCount == 31)
                     {
                         // In a common-year February, days 29–31 must go. When index is 29 or 30
