@@ -42,6 +42,21 @@ public class DoubleClickPreventer : MonoBehaviour {
 
         //等待秒数（可更改）
         yield return new WaitForSeconds(0.3f);
+
+        if (btn != null)
+        {
+            if (btn.GetComponent<BoxCollider> () != null)
+                btn.GetComponent<BoxCollider> ().enabled = true;
+
+            if (btn.GetComponent<UIButtonKeyBinding>() != null)
+                btn.GetComponent<UIButtonKeyBinding>().enabled = true;
+
+            if (btn.GetComponent<UIButtonMessage>() != null)
+                btn.GetComponent<UIButtonMessage>().enabled = true;
+
+            if (btn.GetComponent<UIButtonMessageEx>() != null)
+                btn.GetComponent<UIButtonMessageEx>().enabled = true;
+        }
     }
 
 	void OnDestroy()
