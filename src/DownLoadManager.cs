@@ -173,6 +173,7 @@ public class DownLoadManager : MonoBehaviour {
         }
 
         List<DownloadItem> tempFileList = new List<DownloadItem>();
+        List<DownloadItem> currentFileList = new List<DownloadItem>(fileList);
 
         string itemName = string.Empty;
         bool isChanageFileList = false;
@@ -181,7 +182,9 @@ public class DownLoadManager : MonoBehaviour {
 
         foreach (string reload in reloadList)
         {
-            foreach (DownloadItem tempItem in fileList)
+            checkChangeFile = false;
+            tempFileList = new List<DownloadItem>();
+            foreach (DownloadItem tempItem in currentFileList)
             {
                 // Records are matched by the part of NAME before the first '.', so "a.unity3d" and
                 // "a.jpg" both match "a".
@@ -202,6 +205,8 @@ public class DownLoadManager : MonoBehaviour {
                     }
                 }
             }
+
+            currentFileList = tempFileList;
 
             // With no matching download record, the file is looked for on disk by folder and
             // extension in the order Jpg, Png, Voice, Table, Obj, Other. Only the first one found
@@ -305,7 +310,8 @@ public class DownLoadManager : MonoBehaviour {
             File.Delete(deletePath);
         }
 
-        RemoveDicData(item.NAME, item.TYPE);
+        int extIndex = item.NAME.LastIndexOf('.');
+        RemoveDicData(extIndex != -1 ? item.NAME.Substring(0, extIndex) : item.NAME, item.TYPE);
     }
 
     public void DeleteLocalFile(string check, string fileName, WebAsync.DType dType)
