@@ -102,8 +102,8 @@ public class DownloadAgent : MonoBehaviour {
 					if(BatchType == WebAsync.DType.Jpg || BatchType == WebAsync.DType.Png) {
 						if(tex != null) {
 							obj = CUIManager.Instance.UIWaiting(tex.transform, "Loading", 1);
-							BatchUIWaitList.Add(obj);
 						}
+						BatchUIWaitList.Add(obj);
 					}
 				}
 			}
@@ -156,6 +156,9 @@ public class DownloadAgent : MonoBehaviour {
 		// A cached item goes straight to OnBatchComplete without waiting, so a run of cached items
 		// advances through nested calls in the same frame.
 		if(hasLoad) {
+			if(BatchDownloadIndex < BatchUIWaitList.Count && BatchUIWaitList[BatchDownloadIndex] != null) {
+				GameObject.Destroy(BatchUIWaitList[BatchDownloadIndex]);
+			}
 			OnBatchComplete(checkName);
 		} else {
 			BatchDownload();
@@ -420,6 +423,8 @@ public class DownloadAgent : MonoBehaviour {
 		
 		string pageName = "Url";
 		string fileName = string.Empty;
+		listCount = sendList.Count;
+		finishCount = 0;
 		for(int i = 0; i < sendList.Count; i++) {
 			fileName = CheckFile(sendList[i], senderType);
 			DownloadList.Clear();
@@ -746,10 +751,11 @@ public class DownloadAgent : MonoBehaviour {
 						if(!TableList.Contains(url)){ TableList.Add(url); }
 						break;
 					// Other has no loader. It reports the full file name, extension included, and
-					// does not call CheckRunEnd.
+					// then calls CheckRunEnd.
 					case WebAsync.DType.Other:
 						if(!OtherList.Contains(url)){ OtherList.Add(url); }
 						if(OnComplete != null) { OnComplete(webAsync.fileName); }
+						CheckRunEnd();
 						break;
 					}
 					
@@ -859,20 +865,23 @@ public class DownloadAgent : MonoBehaviour {
 				}
 				CheckRunEnd();
 			} else {
+				if(OnError != null) { OnError(fileName); }
 				CheckRunEnd();
 			}
 		} else {
 			// On a load error the local file is deleted so the next request fetches it again.
-			// OnError is not called here; only the end count advances.
+			// OnError is called and the end count advances.
 			if(File.Exists(outFile))
 				DownLoadManager.Instance.DeleteLocalFile(outFile, fileName, WebAsync.DType.Jpg);
 			
+			if(OnError != null) { OnError(www.error); }
 			CheckRunEnd();
 		}
 		} else {
-			// When the image is already cached, completion is reported without loading the file
-			// and without touching sendTexture.
+			// When the image is already cached, completion is reported without loading the file,
+			// and the cached image is applied to sendTexture.
 			DownLoadManager.Instance.JpgDic.TryGetValue(check, out end);
+			if(sendTexture != null) { sendTexture.mainTexture = end; if(OnTalkFunc != null) { OnTalkFunc(end); } }
 			
 			if(OnComplete != null) { OnComplete(check); }
 			CheckRunEnd();
@@ -895,6 +904,7 @@ public class DownloadAgent : MonoBehaviour {
 			if(bundle != null) {
 				Texture getTX = bundle.Load(fileName, typeof(Texture)) as Texture;
 				Texture2D tex = (Texture2D)getTX;
+				bundle.Unload(false);
 				
 				if(sendTexture != null) {
 					sendTexture.mainTexture = tex;
@@ -940,19 +950,23 @@ public class DownloadAgent : MonoBehaviour {
 					if(OnComplete != null) { OnComplete(check); }
 					CheckRunEnd();
 				} else {
+					if(OnError != null) { OnError(fileName); }
 					CheckRunEnd();
 				}
 			} else {
+				if(OnError != null) { OnError(fileName); }
 				CheckRunEnd();
 			}
 		} else {
 			if(File.Exists(outFile))
 				DownLoadManager.Instance.DeleteLocalFile(outFile, fileName, WebAsync.DType.Png);
 			
+			if(OnError != null) { OnError(fileName); }
 			CheckRunEnd();
 		}
 		} else {
 			DownLoadManager.Instance.PngDic.TryGetValue(check, out end);
+			if(sendTexture != null) { sendTexture.mainTexture = end; if(OnTalkFunc != null) { OnTalkFunc(end); } }
 			
 			if(OnComplete != null) { OnComplete(check); }
 			CheckRunEnd();
@@ -985,14 +999,19 @@ public class DownloadAgent : MonoBehaviour {
 					
 				 	if(OnComplete != null) { OnComplete(check); }
 				 	CheckRunEnd();
+				} else {
+					if(OnError != null) { OnError(fileName); }
+					CheckRunEnd();
 				}
 			} else {
+				if(OnError != null) { OnError(fileName); }
 				CheckRunEnd();
 			}
 		} else {
 			if(File.Exists(outFile))
 				DownLoadManager.Instance.DeleteLocalFile(outFile, fileName, WebAsync.DType.Voice);
 			
+			if(OnError != null) { OnError(fileName); }
 			CheckRunEnd();
 		}
 		} else {
@@ -1020,12 +1039,14 @@ public class DownloadAgent : MonoBehaviour {
                 if(OnComplete != null) { OnComplete(check); }
                 CheckRunEnd();
 			} else {
+				if(OnError != null) { OnError(fileName); }
 				CheckRunEnd();
 			}
 		} else {
 			if(File.Exists(outFile))
 				DownLoadManager.Instance.DeleteLocalFile(outFile, fileName, WebAsync.DType.Obj);
 			
+			if(OnError != null) { OnError(fileName); }
 			CheckRunEnd();
 		}
 		} else {
@@ -1059,6 +1080,7 @@ public class DownloadAgent : MonoBehaviour {
                 }
                 else
                 {
+                    if (OnError != null) { OnError(fileName); }
                     CheckRunEnd();
                 }
             }
@@ -1067,6 +1089,7 @@ public class DownloadAgent : MonoBehaviour {
                 if (File.Exists(outFile))
                     DownLoadManager.Instance.DeleteLocalFile(outFile, fileName, WebAsync.DType.Table);
 
+                if (OnError != null) { OnError(fileName); }
                 CheckRunEnd();
             }
         }
