@@ -152,8 +152,8 @@ public class DragPanel : MonoBehaviour {
         if (dragItem[idx].index < 0) {
             dragItem[idx].index = 0;
         }
-        if (dragItem[idx].index > dragItem[idx].infoCount) {
-            dragItem[idx].index = dragItem[idx].infoCount;
+        if (dragItem[idx].index > dragItem[idx].infoCount - 1) {
+            dragItem[idx].index = dragItem[idx].infoCount - 1;
         }
     }
 
