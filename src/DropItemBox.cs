@@ -427,7 +427,7 @@ public class DropItemBox : MonoBehaviour
 		
 		// TryGetValue always overwrites this; on a missing key it becomes null and the material
 		// keeps its current texture.
-		Texture2D mat = new Texture2D(0, 0);
+		Texture2D mat = null;
 		DownLoadManager.Instance.PngDic.TryGetValue("F4_RankIconAtlas", out mat);
 		if(mat != null){
 			newAtlas.spriteMaterial.mainTexture = mat;
