@@ -11,7 +11,7 @@ public class Even_Item : MonoBehaviour {
 
     void OnClick()
     {
-        if (GoToEvent != null)
+        if (GoToEvent != null && !IsInvoking("TransInCompleted"))
         {
             GameAudioManager.PlaySound("Sound/SE/Click");
 
