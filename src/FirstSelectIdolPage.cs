@@ -94,7 +94,7 @@ public class FirstSelectIdolPage : UIPageManager.UIPage {
 	}
 	
 	void OnGoToStep4() { // from TypeSelect to IdolPK
-		TweenPosition.Begin(panel.GetComponent<FirstSelectIdolPagePanel>().Step1, 0.30f, new Vector3(-900f, 0f, 0f));
+		TweenPosition.Begin(panel.GetComponent<FirstSelectIdolPagePanel>().Step3, 0.30f, new Vector3(-900f, 0f, 0f));
 		TweenPosition.Begin(panel.GetComponent<FirstSelectIdolPagePanel>().Step4, 0.30f, new Vector3(0f, 0f, 0f));
 		SetStep4Title();
 		// The pair is built after 0.5s, once the 0.3s slide has finished.
@@ -202,6 +202,7 @@ public class FirstSelectIdolPage : UIPageManager.UIPage {
 	}
 	
 	void InitialIdolPK() {
+		_PKCount = 0;
 		_SelectIdolList = GetSelectIdolList();
 		SetIdolPKPicture1();
 		SetIdolPKPicture2();
@@ -315,7 +316,7 @@ public class FirstSelectIdolPage : UIPageManager.UIPage {
 	/// <summary>
 	/// Both colliders are turned off so only one choice counts while the animations play. The loser
 	/// is replaced at 1.5s, and the Reset call at 2s clears the winner mark and turns input back
-	/// on.
+	/// on while both portraits are there.
 	/// </summary>
 	void OnIdolChoose(GameObject btn) {
 		switch (btn.name) {
@@ -352,7 +353,7 @@ public class FirstSelectIdolPage : UIPageManager.UIPage {
 	void ResetPlayer01() {
 		if (_IdolPKPlayer01 != null) {
 			_IdolPKPlayer01.transform.FindChild("WinPic").gameObject.SetActive(false);
-			_IdolPKPlayer01.GetComponent<BoxCollider>().enabled = true;
+			if (_IdolPKPlayer02 != null) _IdolPKPlayer01.GetComponent<BoxCollider>().enabled = true;
 			
 		}
 		if (_IdolPKPlayer02 != null) _IdolPKPlayer02.GetComponent<BoxCollider>().enabled = true;
@@ -361,7 +362,7 @@ public class FirstSelectIdolPage : UIPageManager.UIPage {
 	void ResetPlayer02() {
 		if (_IdolPKPlayer02 != null) {
 			_IdolPKPlayer02.transform.FindChild("WinPic").gameObject.SetActive(false);
-			_IdolPKPlayer02.GetComponent<BoxCollider>().enabled = true;
+			if (_IdolPKPlayer01 != null) _IdolPKPlayer02.GetComponent<BoxCollider>().enabled = true;
 		}
 		if (_IdolPKPlayer01 != null) _IdolPKPlayer01.GetComponent<BoxCollider>().enabled = true;
 	}
