@@ -88,6 +88,7 @@ namespace Game
             else
             {
                 CultureInfo provider = CultureInfo.InvariantCulture;
+                int startIndex = rowIndex;
                 try
                 {
                     // The text has no offset, so "+08:00" is appended and the format is
@@ -100,6 +101,7 @@ namespace Game
                     // rowIndex already points at the column that failed. The times keep their
                     // defaults.
                     Debug.LogError(string.Format("{0} is not in the correct format.", row[rowIndex]));
+                    rowIndex = startIndex + 2;
                 }
             }
 
