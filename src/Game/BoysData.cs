@@ -193,16 +193,16 @@ namespace Game
 
         public DateTime Get_JoinTime(int id)
         {
-            // Parsed with the device's current culture, whose time separator and calendar apply to
-            // ':' and the year. Other shapes throw FormatException.
-            return DateTime.ParseExact(m_BoysData[id].m_JoinTime, "yyyy-MM-dd HH:mm", CultureInfo.CurrentCulture);
+            // Parsed with the invariant culture, so ':' and the year are read the same on every
+            // device. Other shapes throw FormatException.
+            return DateTime.ParseExact(m_BoysData[id].m_JoinTime, "yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
         }
 
         public DateTime Get_OutTime(int id)
         {
             // "0" means no leave time, returned as DateTime.MinValue.
             if (m_BoysData[id].m_OutTime != "0")
-                return DateTime.ParseExact(m_BoysData[id].m_OutTime, "yyyy-MM-dd HH:mm", CultureInfo.CurrentCulture);
+                return DateTime.ParseExact(m_BoysData[id].m_OutTime, "yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
             return DateTime.MinValue;
         }
 
