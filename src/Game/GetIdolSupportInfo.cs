@@ -36,7 +36,7 @@ namespace Game
                 // Unlike most replies here, these fields are JSON numbers read through .n and
                 // truncated by the int cast, e.g. 12.9 becomes 12. Rows are appended to a list
                 // created once per instance.
-                for (int i = 0; i < idolList.list.Count; i++)
+                for (int i = 0; idolList != null && i < idolList.list.Count; i++)
                 {
                     IdolSupportInfo info = new IdolSupportInfo();
                     info.IdolID = (int)idolList[i].GetField("idolId").n;
