@@ -122,9 +122,9 @@ namespace Game
 				
 				foreach(var f in flags)
 				{
-					// A non-string entry becomes null through "as". The HashSet keeps a single
+					// Numeric entries are kept as their invariant text form. A null entry stays
 					// null.
-					m_Flags.Add(f as string);
+					m_Flags.Add(f != null ? Convert.ToString(f, System.Globalization.CultureInfo.InvariantCulture) : null);
 				}
 			}
 
