@@ -104,8 +104,8 @@ namespace Game
 			}
 			
 			// 補充解鎖該偶像的1通電話
-			string PhoneName1Voice = VoiceID.Substring(0, 1) + "-1";
-			// Here the prefix is only the first character, e.g. "3-4" adds "3-1". The New lists
+			string PhoneName1Voice = VoiceID.Substring(0, VoiceID.IndexOf('-')) + "-1";
+			// Here the prefix is everything before the dash, e.g. "12-4" adds "12-1". The New lists
 			// are untouched, so nothing shows as new.
 			if(!m_UnLockVoiceList.Contains(PhoneName1Voice))
 			{
