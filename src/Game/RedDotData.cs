@@ -449,6 +449,8 @@ namespace Game
         /// </summary>
         public void HeartUP(int AddCount)
         {
+            int PrevHeart = m_Heart;
+            int PrevHeartLv = m_HeartLv;
             int OldHeart = m_HeartLv * CommonData.Instance.favorcTable.Get_Amount(m_HeartLv) + m_Heart;//算出舊有好感數值
             OldHeart += AddCount;
             m_Heart += AddCount;
@@ -467,9 +469,9 @@ namespace Game
             GetBestNewTalkEvent().GetHeart = m_Heart;
             GetBestNewTalkEvent().GetHeartLv = m_HeartLv;
 
-            // Both checks see the values after any level-up.
+            // The voice check sees the values after any level-up; the photo check gets the values from before the gain.
             CheckOpenVoice(m_Heart, m_HeartLv);
-            CheckNewPhoto(m_Heart, m_HeartLv);
+            CheckNewPhoto(PrevHeart, PrevHeartLv);
         }
 
         public bool CheckChatId(int ChatId)
