@@ -39,6 +39,7 @@ namespace Game
 			// default. The hide flag is always read from the ninth column either way.
 			if (row[++iBase].Length == 0)
 			{
+				m_HasDate = false;
 				++iBase;
 			}
 			else
