@@ -178,6 +178,12 @@ namespace Game
 				serializer.Serialize("resultCode", ref m_ResultCode);
 				serializer.Serialize("ranking", ref ranking);
 				
+				if (ranking == null)
+				{
+					this.m_CompetitorInfo = new List<CompetitorSupInfo>();
+					return true;
+				}
+				
 				ArrayList data = ranking.list;
 				
 				this.m_CompetitorInfo = new List<CompetitorSupInfo>();
