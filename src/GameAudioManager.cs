@@ -373,6 +373,7 @@ public class GameAudioManager : MonoBehaviour
         {
             MusicAudio.Stop();
             PlayingMusicName = string.Empty;
+            m_NowPlayingMusic = string.Empty;
         }
     }
 
@@ -557,12 +558,12 @@ public class GameAudioManager : MonoBehaviour
     {
         if (string.IsNullOrEmpty(clipName) || NowPlayingMusic == clipName)
             return;
-        m_NowPlayingMusic = clipName;
         if (duration <= 0)//随即没必要有过度动画了，直接PlayMusic就OK了
         {
             PlayMusic(clipName, loop, pitch);
             return;
         }
+        m_NowPlayingMusic = clipName;
         if (MusicAudio != null && _IsAvailable())
         {
             if (!m_MusicClipNames.Contains(clipName))
@@ -775,6 +776,7 @@ public class GameAudioManager : MonoBehaviour
                     MusicAudio.Stop();
 
                     PlayingMusicName = string.Empty;
+                    m_NowPlayingMusic = string.Empty;
                     MusicAudio.volume = MusicVolume;
                 }
                 else if (m_Fading == EMFadeType.FadeTo)
