@@ -206,9 +206,9 @@ public class GameAudioPlayer : MonoBehaviour
         set
         {
             m_Loop = value;
-            if (Listener.audio)
+            if (Audio)
             {
-                Listener.audio.loop = m_Loop;
+                Audio.loop = m_Loop;
             }
         }
     }
