@@ -40,6 +40,7 @@ public class GiveGiftPage : UIPageManager.UIPage
 	private float sendServerTime = 15.0f;
 	private int[] costCount = new int[4];
 	private int snedSeverItemCount = 0;
+	private int[] sentCount = new int[4];
 	private bool IsStartSendServer = false;
 	private Color[] ItemBgColor = new Color[]{new Color(254f/255f,101f/255f,180f/255f,1.0f)
 											  ,new Color(79f/255f,157f/255f,254f/255f,1.0f)
@@ -809,12 +810,12 @@ public class GiveGiftPage : UIPageManager.UIPage
 			GGPPanel.giftItem[i].SetBarLength(idolCategory[i]);
 			GGPPanel.giftItem[i].RankNo.text = "  " + idolRank[i].ToString();
 			
-			// The gap to the next rank is the value stored at sorted position rank-1 minus the
+			// The gap to the next rank is the value of the rank above minus the
 			// idol's own value. With next 480 and own 400, " 80" is shown in the item colour and
 			// pulses. A gap over 100 is shown smaller, in grey, with the pulse off.
 			if(idolRank[i] != 1)
 			{
-				if(RankDicList[i+1][idolRank[i]-1] - idolCategory[i] > 100)
+				if(ValueAtRank(RankDicList[i+1],idolRank[i]-1) - idolCategory[i] > 100)
 				{
 					GGPPanel.giftItem[i].RankDistance.gameObject.GetComponent<TweenScale>().enabled = false;
 					GGPPanel.giftItem[i].RankDistance.color = ItemBgColor[4];
@@ -826,7 +827,7 @@ public class GiveGiftPage : UIPageManager.UIPage
 					GGPPanel.giftItem[i].RankDistance.color = ItemBgColor[i];
 					GGPPanel.giftItem[i].RankDistance.gameObject.transform.localScale = new Vector3( 50f , 50f , 1f);
 				}
-				GGPPanel.giftItem[i].RankDistance.text = " " + (RankDicList[i+1][idolRank[i]-1] - idolCategory[i]).ToString();
+				GGPPanel.giftItem[i].RankDistance.text = " " + (ValueAtRank(RankDicList[i+1],idolRank[i]-1) - idolCategory[i]).ToString();
 				GGPPanel.giftItem[i].SetTopRankValue(false);
 			}
 			else
@@ -1192,11 +1193,11 @@ public class GiveGiftPage : UIPageManager.UIPage
 				manager.mainPage.ClientidolData[selectIdolData.id].TotalRankBeauty += CommonData.Instance.GatherGoodsTable.Data[1].m_Value;
 			}
 			
-			// Rank-up is detected by beating the value at the position just above.
-			// ResetAbilityRank then climbs as many positions as the new value passes.
+			// Rank-up is detected by beating the value of the rank just above.
+			// ResetAbilityRank then climbs as many ranks as the new value passes.
 			// ShowGiveGiftResult must run before ShowSpecialRParticle, which uses
 			// giveGiftResultBox.
-			if(selectIdolData!=null && selectIdolData.bRank!=1 && selectIdolData.Beauty > idolBRankDataDic[selectIdolData.bRank-1])
+			if(selectIdolData!=null && selectIdolData.bRank!=1 && selectIdolData.Beauty > ValueAtRank(idolBRankDataDic,selectIdolData.bRank-1))
 			{
 				ShowGiveGiftResult(clickItemID);
 				ShowSpecialRParticle();
@@ -1224,7 +1225,7 @@ public class GiveGiftPage : UIPageManager.UIPage
 				manager.mainPage.ClientidolData[selectIdolData.id].Fashion += CommonData.Instance.GatherGoodsTable.Data[2].m_Value;
 				manager.mainPage.ClientidolData[selectIdolData.id].TotalRankFashion += CommonData.Instance.GatherGoodsTable.Data[2].m_Value;
 			}
-			if(selectIdolData.fRank!=1 && selectIdolData.Fashion > idolFRankDataDic[selectIdolData.fRank -1])
+			if(selectIdolData.fRank!=1 && selectIdolData.Fashion > ValueAtRank(idolFRankDataDic,selectIdolData.fRank -1))
 			{
 				ShowGiveGiftResult(clickItemID);
 				ShowSpecialRParticle();
@@ -1253,7 +1254,7 @@ public class GiveGiftPage : UIPageManager.UIPage
 				manager.mainPage.ClientidolData[selectIdolData.id].TotalRankVital += CommonData.Instance.GatherGoodsTable.Data[3].m_Value;
 			}
 
-			if(selectIdolData.vRank!=1 && selectIdolData.Vital > idolVRankDataDic[selectIdolData.vRank-1])
+			if(selectIdolData.vRank!=1 && selectIdolData.Vital > ValueAtRank(idolVRankDataDic,selectIdolData.vRank-1))
 			{
 				ShowGiveGiftResult(clickItemID);
 				ShowSpecialRParticle();
@@ -1282,7 +1283,7 @@ public class GiveGiftPage : UIPageManager.UIPage
 				manager.mainPage.ClientidolData[selectIdolData.id].TotalRankAction += CommonData.Instance.GatherGoodsTable.Data[4].m_Value;
 			}
 			
-			if(selectIdolData.aRank!=1 && selectIdolData.Action > idolARankDataDic[selectIdolData.aRank-1])
+			if(selectIdolData.aRank!=1 && selectIdolData.Action > ValueAtRank(idolARankDataDic,selectIdolData.aRank-1))
 			{
 				ShowGiveGiftResult(clickItemID);
 				ShowSpecialRParticle();
@@ -1302,7 +1303,7 @@ public class GiveGiftPage : UIPageManager.UIPage
 			selectIdolData.TotalValue = selectIdolData.Beauty+selectIdolData.Fashion+selectIdolData.Vital+selectIdolData.Action;
 			// The total rank moves up at most one step per gift, unlike the ability ranks, which
 			// use ResetAbilityRank.
-			if(selectIdolData.tRank!=1 && selectIdolData.TotalValue > idolTRankDataDic[selectIdolData.tRank -1])
+			if(selectIdolData.tRank!=1 && selectIdolData.TotalValue > ValueAtRank(idolTRankDataDic,selectIdolData.tRank -1))
 			{
 				selectIdolData.tRank--;
 			}
@@ -1352,7 +1353,7 @@ public class GiveGiftPage : UIPageManager.UIPage
 	}
 	
 	/// <summary>
-	/// Climbs while the value beats the value at the position above. Example: with the dictionary
+	/// Climbs while the value beats the value of the rank above. Example: with the dictionary
 	/// {1:900, 2:700, 3:500}, a value of 800 at rank 3 moves to rank 2 and stops, because 800 does
 	/// not exceed 900. Rank 1 is never passed.
 	/// </summary>
@@ -1362,7 +1363,7 @@ public class GiveGiftPage : UIPageManager.UIPage
 		
 		while(Isended == true)
 		{
-			if(nowRank != 1 && abilityValue > DataDic[nowRank-1])
+			if(nowRank != 1 && abilityValue > ValueAtRank(DataDic,nowRank-1))
 			{
 				nowRank--;
 			}
@@ -1373,6 +1374,25 @@ public class GiveGiftPage : UIPageManager.UIPage
 		}
 		
 		return nowRank;
+	}
+	
+	private int ValueAtRank(Dictionary<int,int> DataDic,int rank)
+	{
+		int r = 0;
+		int last = 0;
+		for(int i=1;i<=DataDic.Count;i++)
+		{
+			if(i==1 || DataDic[i]!=last)
+			{
+				r++;
+				last = DataDic[i];
+			}
+			if(r==rank)
+			{
+				return last;
+			}
+		}
+		return last;
 	}
 	
 	/// <summary>
@@ -1447,8 +1467,8 @@ public class GiveGiftPage : UIPageManager.UIPage
 	/// <summary>
 	/// Batches the per-item counts into one SendMultiGift call. It is skipped while a send is in
 	/// flight, and costCount then keeps growing, so the next call includes those gifts. The counts
-	/// are zeroed before the request, and IsStartSendServer is cleared only by a response with
-	/// ErrorCode 0.
+	/// are zeroed before the request. IsStartSendServer is cleared by any response, and a response
+	/// with a nonzero ErrorCode puts the sent counts back.
 	/// </summary>
 	private void SendServerCost()
 	{
@@ -1464,6 +1484,7 @@ public class GiveGiftPage : UIPageManager.UIPage
 			{
 				itemID.Add(i+1);
 				amount.Add(costCount[i]);
+				sentCount[i] = costCount[i];
 				if(costCount[i]>0)
 				{
 					flag = true;
@@ -1493,6 +1514,7 @@ public class GiveGiftPage : UIPageManager.UIPage
 		{
 			itemID.Add(i+1);
 			amount.Add(costCount[i]);
+			sentCount[i] = costCount[i];
 			if(costCount[i]>0)
 			{
 				flag = true;
@@ -1510,6 +1532,7 @@ public class GiveGiftPage : UIPageManager.UIPage
 	private void OnClickSendServerCost(WebMsg msg)
 	{
 		manager.CloseWaitingBox();
+		IsStartSendServer = false;
 		if (msg.ErrorCode == 0)
 		{
 			IsStartSendServer = false;
@@ -1524,7 +1547,14 @@ public class GiveGiftPage : UIPageManager.UIPage
 			{
 				AGBtn.ShowGiftBoxOpen();
 			}
-		}	
+		}
+		else
+		{
+			for(int i=0;i<4;i++)
+			{
+				costCount[i] += sentCount[i];
+			}
+		}
 	}
 	
 	public void BackBtnClick()
@@ -1539,6 +1569,7 @@ public class GiveGiftPage : UIPageManager.UIPage
 		{
 			itemID.Add(i+1);
 			amount.Add(costCount[i]);
+			sentCount[i] = costCount[i];
 			if(costCount[i]>0)
 			{
 				flag = true;
@@ -1559,6 +1590,7 @@ public class GiveGiftPage : UIPageManager.UIPage
 	
 	private void OnBackBtnClick(WebMsg msg)
 	{
+		IsStartSendServer = false;
 		if (msg.ErrorCode == 0)
 		{
 			SendMultiGift Info = (SendMultiGift)msg;
@@ -1570,7 +1602,14 @@ public class GiveGiftPage : UIPageManager.UIPage
 			GameAudioManager.PlaySound("Sound/SE/Return");
 			PlayLeaveAnimation("BackLeaveAniDone");
 			Debug.Log("SendGiftCostItemFinish!");
-		}	
+		}
+		else
+		{
+			for(int i=0;i<4;i++)
+			{
+				costCount[i] += sentCount[i];
+			}
+		}
 	}
 	
 	private void OnBackBtnClick()
