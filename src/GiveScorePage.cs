@@ -255,8 +255,9 @@ public class GiveScorePage : UIPageManager.UIPage
 			cost=0;
 		// Gold is taken locally at confirm, before the server answers.
 		Game.GameApp.Instance.SelfData.GoldCoin-=cost;
-		// Once the request is sent, Cancel no longer closes the box.
+		// Once the request is sent, Cancel no longer closes the box and OK no longer sends.
 		CheckSendScoreBox.GetComponent<ScoreCheckBox>().CancelBtn.GetComponent<UIButtonMessage>().functionName=string.Empty;
+		CheckSendScoreBox.GetComponent<ScoreCheckBox>().OKBtn.GetComponent<UIButtonMessage>().functionName=string.Empty;
 		Game.GameApp.Instance.MsgHandler.SendScore(manager.m_ActivityInfo.ActivityID ,this.idolID, GiveScore);
 	}
 
