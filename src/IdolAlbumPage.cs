@@ -38,6 +38,8 @@ public class IdolAlbumPage : UIPageManager.UIPage
 		{
 
 			SetupUI(p.PagePanel.gameObject);
+			manager.mainPage.OnBackBtnClick = BackBtnClick;
+			manager.SetBackFunction(this.gameObject,"BackBtnClick");
 		}
 	}
 	
