@@ -217,7 +217,7 @@ public class IdolCallListPage : UIPageManager.UIPage
             Btn.GetComponent<UICheckbox>().eventReceiver = panel;
             Btn.GetComponent<UIButtonMessage>().target = panel;
 
-            if (t.CanCatchCall)
+            if ((t.CanCatchCall || AddCatchCallList.Contains(t.IdolID)) && !DeleteCatchCallList.Contains(t.IdolID))
             {
                 // The count is raised directly here, since the check event from isChecked is
                 // dropped.
