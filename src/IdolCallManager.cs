@@ -718,6 +718,8 @@ public class IdolCallManager : CDaemon<IdolCallManager>
         int MaxCallingTimes = GameApp.Instance.SelfData.MaxCallingTimes;
         if (TodayCalledTimes >= MaxCallingTimes)
         {
+            PlayerPrefs.DeleteKey(GameApp.Instance.SelfData.AccountID + "LastMissIdolCallTime");
+            SetMissingCallInRecord();
             return;
         }
 
