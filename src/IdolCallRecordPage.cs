@@ -43,7 +43,7 @@ public class IdolCallRecordPage : UIPageManager.UIPage
     {
         if (panel != null)
         {
-            Contents.SetActive(true);
+            panel.SetActive(true);
         }
         else
         {
