@@ -66,6 +66,7 @@ public class IdolCallTimeSettingPage : UIPageManager.UIPage
 
         UnityEngine.Object prefab = Resources.Load("UI/Prefabs/IdolCallTimeSettingPagePanel") as GameObject;
         panel = NGUITools.AddChild(parent, (GameObject) prefab);
+        Contents = panel;
         panel.transform.localPosition = new Vector3(0, 0, -50);
 
         CIdolCallTimeSettingPagePanel = panel.GetComponent<IdolCallTimeSettingPagePanel>();
