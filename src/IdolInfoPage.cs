@@ -1144,9 +1144,9 @@ public class IdolInfoPage : UIPageManager.UIPage
 	{
 		manager.CheckBundleDownloadStatus(Name + "Video");
 
-		// This reads the Mov entry of id 1, not _IdolID, so the video page shows the same set
-		// whichever idol is open.
-		string[] mov = CommonData.Instance.boysDataTable.Get_Mov(1).Split(',');
+		// This reads the Mov entry of _IdolID, so the video page shows the set of the idol that is
+		// open.
+		string[] mov = CommonData.Instance.boysDataTable.Get_Mov(_IdolID).Split(',');
 		
 		ABAssetModel asset = new ABAssetModel();
  
