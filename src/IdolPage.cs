@@ -220,7 +220,7 @@ public class IdolPage : UIPageManager.UIPage
                 if (pair.Value.m_OutTime.CompareTo("0") == 0
                     && pair.Value.m_Zone == 3)
                 {
-                    IdolTextureName.Add(Sort(Sort(pair.Value.m_ID)));
+                    IdolTextureName.Add(Sort(pair.Value.m_ID));
                 }
             }
             panel.GetComponent<IdolPagePanel>().OnInitComplete = new IdolPagePanel.InitComplete(this.InitComplete);
