@@ -950,7 +950,7 @@ public class InLotteryPage : UIPageManager.UIPage {
 		{
 			if(GiftID != null)
 			{
-				StartCoroutine(CheckGacha(GiftID[count]));
+				StartCoroutine("CheckGacha", GiftID[count]);
 			}
 		}
 	}
