@@ -52,7 +52,7 @@ public class Loading : MonoBehaviour {
         if (controlTime >= 0.03f)
         {
             FakeSetBarLength();
-            if (NowDownloadNum == bundleNum)
+            if (NowDownloadNum >= bundleNum)
             {
                 IsFinishLoading = true;
                 Invoke("LoadingFinsh", 1.5f);
@@ -87,7 +87,7 @@ public class Loading : MonoBehaviour {
         Vector3 V3 = LoadingBar.transform.localScale;
 
         // Fixed denominator: each step adds 1%, e.g. 50 steps gives BarMaxLength * 0.5. Finishing
-        // needs the count to equal exactly 100.
+        // needs the count to reach 100.
         bundleNum = 100;
         NowDownloadNum++;
 
