@@ -196,7 +196,7 @@ public class LocalNotificationController : UnityEngine.MonoBehaviour
         }
     }
 
-    private void AWake()
+    private void Awake()
     {
         UnityEngine.Object.DontDestroyOnLoad(this);
 
