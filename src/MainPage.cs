@@ -520,6 +520,7 @@ public class MainPage : UIPageManager.UIPage
     private void GetGiftInfo()
     {
         GiftItemInfo gift;
+        GiftInfoDic.Clear();
         foreach (KeyValuePair<int, Game.GiftList> kv in CommonData.Instance.GiftListTable.Data)
         {
             gift = new GiftItemInfo();
@@ -1897,7 +1898,7 @@ public class MainPage : UIPageManager.UIPage
     private GameObject _LastBackGameobject = null;
     
     /// <summary>
-    /// Restores the saved back function name on this page's object when one was saved; otherwise
+    /// Restores the saved back object and function name when one was saved; otherwise
     /// clears the back function.
     /// </summary>
     private void OnAboutInfoBoxClose()
@@ -1905,7 +1906,7 @@ public class MainPage : UIPageManager.UIPage
         AboutInfoBox = null;
         if (_LastBackGameobject != null)
         {
-            manager.SetBackFunction(gameObject, _LastBackFunctionName);
+            manager.SetBackFunction(_LastBackGameobject, _LastBackFunctionName);
             _LastBackFunctionName = string.Empty;
             _LastBackGameobject = null;
         }
@@ -2035,7 +2036,7 @@ public class MainPage : UIPageManager.UIPage
                     {
                         if (SendTime <= kv.Value.m_EndTime && UnityEngine.PlayerPrefs.GetInt(GameApp.Instance.SelfData.AccountID.ToString() + "UserAutoNotificationPresseFlag", 1) == 1)
                         {
-                            LocalTimeSpan = SendTime.Subtract(kv.Value.m_StartTime.DateTime);
+                            LocalTimeSpan = SendTime.Subtract(System.DateTime.Now);
                             LocalNotificationController.Instance.Send(code, CommonData.Instance.uiContentTable.FindString(6509), (int)LocalTimeSpan.TotalSeconds);
                             code++;
                             SendTime = SendTime.AddDays(1);
@@ -2078,7 +2079,7 @@ public class MainPage : UIPageManager.UIPage
                     {
                         if (SendTime <= kv.Value.m_EndTime && UnityEngine.PlayerPrefs.GetInt(GameApp.Instance.SelfData.AccountID.ToString() + "UserAutoNotificationPresseFlag", 1) == 1)
                         {
-                            LocalTimeSpan = SendTime.Subtract(kv.Value.m_StartTime.DateTime);
+                            LocalTimeSpan = SendTime.Subtract(System.DateTime.Now);
                             LocalNotificationController.Instance.Send(code, CommonData.Instance.uiContentTable.FindString(6511), (int)LocalTimeSpan.TotalSeconds);
                             code++;
                             SendTime = SendTime.AddDays(1);
@@ -2134,7 +2135,7 @@ public class MainPage : UIPageManager.UIPage
                 {
                     for (int i = 0; i < 3; i++)
                     {
-                        LocalTimeSpan = SendTime.Subtract(kv.Value.m_StartTime.DateTime);
+                        LocalTimeSpan = SendTime.Subtract(System.DateTime.Now);
                         string GatherItem = string.Empty;
                         for (int j = 0; j < 4; j++)
                         {
