@@ -415,7 +415,7 @@ public class MainPagePanel : MonoBehaviour
 			case 1:
 			{
 				if( OnMyPage != null )
-					OnShowMenuPage();
+					OnMyPage();
 			}
 			break;
 			case 2:

@@ -37,6 +37,10 @@ tap MenuPagePanel/StoreBtnClick
 wait 1
 tap BankMainPagePanel/OnTopBarBackButtonClick
 wait 2
+show
+tap MainPagePanel(Clone)/OnTopHeadingButton1Click
+tap MainPagePanel(Clone)/OnTopHeadingPositionBarTweenEnd
+wait 2
 show"));
 
             Assert.Contains("SidebarPlayerNameLabel  label=\"Yuki\"", screens[0]);
@@ -54,6 +58,9 @@ show"));
             Assert.DoesNotContain("OptionPagePanel", screens[3]);
             Assert.DoesNotContain("NewMainPagePanel", screens[3]);
             Assert.DoesNotContain("BankMainPagePanel", screens[3]);
+
+            // The heading's second tab is the player's own page.
+            Assert.Contains("MyPagePanel(Clone)", screens[4]);
         }
 
         [Fact]
