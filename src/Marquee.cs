@@ -85,9 +85,11 @@ public class Marquee : MonoBehaviour
             ArrowIcon.transform.localEulerAngles = new Vector3(0, 0, -90);
 
             MarqueeLabel.lineWidth = 610;
+            ShowAllMarqueeInfo();
             // Expanding is offered only when the label's relative height exceeds 1, after
             // lineWidth is set to 610.
             LabelSizeY = MarqueeLabel.relativeSize.y;
+            HideSubMarqueeInfo();
             MarqueeLabel.gameObject.transform.localPosition = CMarqueeLabelPos;
 
             if (LabelSizeY > 1.0f)
