@@ -323,7 +323,7 @@ public class MeetEventPagePanel : MonoBehaviour
 		
 		//------------------------------------------------------------------------
 		//!!!升一級音效
-		m_CurFavorableLevel += LevelUpCnt;
+		m_CurFavorableLevel = PreHeartLv + LevelUpCnt;
 		// Level is capped at 5. The level-up effects below cover levels 2 to 5.
 		if ( m_CurFavorableLevel > 5 ) {
 			m_CurFavorableLevel = 5;

@@ -311,6 +311,24 @@ show");
         }
 
         /// <summary>
+        /// An event option whose hearts fill level 1 raises Kai by one level, and the level is saved.
+        /// </summary>
+        [Fact]
+        public void MeetEventOptionThatFillsTheLevelRaisesItByOne()
+        {
+            HostRun host = HostRun.WithPlayer();
+            JsonNode account = host.Account();
+            account["GoldCoin"] = 100;
+            host.SetAccount(account);
+            string output = host.Run(OpenChat + Answer(1) + Answer(1) + Answer(1, 3) + ReadEvent + @"
+tap MeetEventPagePanel/OnSelectOption2
+wait 5
+show");
+            Assert.Contains("HeartLevel  label=\"LV2\"", output.Substring(output.LastIndexOf("> show")));
+            Assert.Contains("IdolData2\t{\"Id\":2,\"Heart\":0,\"HeartLv\":2,", File.ReadAllText(Path.Combine(host.PersistentPath, "PlayerPrefs.txt")));
+        }
+
+        /// <summary>
         /// Heart level 2 with a heart over it opens Kai's voices: he schedules his voice, and once
         /// its time has come it is in the chat log. The player is past the tutorial (Kai at 4 of
         /// the 5 hearts of level 1), as the game keeps its own log over a restart only then; the
