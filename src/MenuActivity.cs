@@ -67,10 +67,7 @@ public class MenuActivity : MonoBehaviour {
 		}
 
 		System.Comparison<GameObject> comparison = new System.Comparison<GameObject>((x,y)=>{
-			if(-x.GetComponent<ActivityBtn>().m_activityID > y.GetComponent<ActivityBtn>().m_activityID)
-				return 1;
-			else
-				return -1;
+			return y.GetComponent<ActivityBtn>().m_activityID.CompareTo(x.GetComponent<ActivityBtn>().m_activityID);
 		});
 
 		ActiviryBtnList.Sort(comparison);
