@@ -71,6 +71,8 @@ public class MenuPage : UIPageManager.UIPage
         if (panel != null)
         {
             PageContents.SetActive(true);
+            if (MPPanel.ParticleObj[0] == null)
+                SetParticle();
         }
         else
         {
@@ -98,7 +100,7 @@ public class MenuPage : UIPageManager.UIPage
         MPPanel.MenuheadingBarRef.mainTexture = MPPanel.MenuheadingBarDefultPic;
         // The default heading picture is assigned first, so it stays unless a texture downloaded
         // under "F4_menu_title_02" is found.
-        Texture2D temp = new Texture2D(0, 0);
+        Texture2D temp = null;
         DownLoadManager.Instance.PngDic.TryGetValue("F4_menu_title_02",out temp);
         if (temp != null)
         {
