@@ -1254,8 +1254,15 @@ public class MessageHandler
         _SendMsg(msg, (CWebServiceResult rslt) =>
         {
             GetUnlockIdolList gmsg = _ProcessReceiveMsg(rslt) as GetUnlockIdolList;
-            // The list is replaced without checking ErrorCode, so a failed reply stores whatever
-            // the message holds.
+            if (gmsg.ErrorCode != ErrorCode.None)
+            {
+                if (HandleErrorByCallback == true)
+                    callback(gmsg);
+                else
+                    HandleErrors(gmsg);
+                return;
+            }
+            // The list is replaced only after an error-free reply.
             Game.GameApp.Instance.SelfData.UnlockIdolList = gmsg.m_UnlockIdolList;
 
             // For tutorial steps 2 to 21 inclusive, the first unlocked idol is remembered per
