@@ -882,9 +882,8 @@ public class NewMainPagePanel : MonoBehaviour
 
         int lastSelectIdol = PlayerPrefs.GetInt(GameApp.Instance.SelfData.AccountID + "UserLastSelectIdol", -1);
 
-        // A saved idol that is no longer in the list makes SetUpDisplayIdol return without
-        // changing the current index.
-        if (lastSelectIdol >= 0)
+        // A saved idol that is no longer in the list falls back to the first idol.
+        if (lastSelectIdol >= 0 && m_IdolIDList.Contains(lastSelectIdol))
         {
             SetUpDisplayIdol(lastSelectIdol);
         }
