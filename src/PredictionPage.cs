@@ -155,6 +155,7 @@ public class PredictionPage : UIPageManager.UIPage {
 	}
 	
 	public Dictionary<int,bool> IsShowResult;
+	private int showResultActivityID = -1;
 	public override void Hide () {
 		GameObject.DestroyImmediate(panel);
 		GameObject.DestroyImmediate(PPPanel);
@@ -187,10 +188,10 @@ public class PredictionPage : UIPageManager.UIPage {
 	public void PanelInit(int id,WebMsg msg){
 		GetPredictionIdolData MsgHandler = (GetPredictionIdolData)msg;
 		mIdolData = new List<idolData>();
-		for(int i =0;i < PredictionInfo.MAX_IDOL_SIZE;i++){
+		for(int i =0;i <= PredictionInfo.MAX_IDOL_SIZE;i++){
 			// Table slots are filled up to the first zero ID. The rest of the setup runs in the
-			// branch for that first empty slot, and the break then ends the loop.
-			if(CommonData.Instance.PredictionTable.Data[id].m_idolID[i] != 0){
+			// branch for that first empty slot, or after the last slot, and the break then ends the loop.
+			if(i < PredictionInfo.MAX_IDOL_SIZE && CommonData.Instance.PredictionTable.Data[id].m_idolID[i] != 0){
 				idolData tempData = new idolData();
 				tempData.id = CommonData.Instance.PredictionTable.Data[id].m_idolID[i];
 				tempData.name = CommonData.Instance.boysDataTable.Data[tempData.id].m_Name;
@@ -220,9 +221,10 @@ public class PredictionPage : UIPageManager.UIPage {
 				PPPanel.Tip.text = CommonData.Instance.uiContentTable.FindString(TID);
 				
 				SetSelectItem(id);
-				// Created only once, so the shown-result flags (and the streak rule that depends
-				// on them) survive the page being rebuilt.
-				if(IsShowResult == null){
+				// Created again only for another activity, so the shown-result flags (and the
+				// streak rule that depends on them) survive the page being rebuilt.
+				if(IsShowResult == null || showResultActivityID != activityID){
+					showResultActivityID = activityID;
 					IsShowResult = new Dictionary<int, bool>();
 					for(int j = 0; j < mIdolData.Count;j++)
 						IsShowResult.Add(mIdolData[j].id,false);
@@ -365,31 +367,31 @@ public class PredictionPage : UIPageManager.UIPage {
 	/// requested again. The Contents check stops this once FakeHiding has destroyed the contents.
 	/// </summary>
 	private void SetIdolPic1(string s){
-		if(PPPanel.Contents != null)
+		if(PPPanel != null && PPPanel.Contents != null)
 			if(mIdolData[0].picName != PPPanel.idolPicList[0].GetComponent<CompetitorPic>().CPic.GetComponent<UITexture>().GetComponent<UITexture>().mainTexture.name )
 				DownloadAgent.Instance.DownloadWithTexture(PPPanel.idolPicList[0].GetComponent<CompetitorPic>().CPic.GetComponent<UITexture>(),mIdolData[0].picName
 			,new DownloadAgent.CompleteCallBack( SetIdolPic1 ),null,WebAsync.DType.Png,"PredictionPage");
 	}
 	private void SetIdolPic2(string s){
-		if(PPPanel.Contents != null)
+		if(PPPanel != null && PPPanel.Contents != null)
 			if(mIdolData[1].picName != PPPanel.idolPicList[1].GetComponent<CompetitorPic>().CPic.GetComponent<UITexture>().GetComponent<UITexture>().mainTexture.name )
 				DownloadAgent.Instance.DownloadWithTexture(PPPanel.idolPicList[1].GetComponent<CompetitorPic>().CPic.GetComponent<UITexture>(),mIdolData[1].picName
 			,new DownloadAgent.CompleteCallBack( SetIdolPic2 ),null,WebAsync.DType.Png,"PredictionPage");
 	}
 	private void SetIdolPic3(string s){
-		if(PPPanel.Contents != null)
+		if(PPPanel != null && PPPanel.Contents != null)
 			if(mIdolData[2].picName != PPPanel.idolPicList[2].GetComponent<CompetitorPic>().CPic.GetComponent<UITexture>().GetComponent<UITexture>().mainTexture.name )
 				DownloadAgent.Instance.DownloadWithTexture(PPPanel.idolPicList[2].GetComponent<CompetitorPic>().CPic.GetComponent<UITexture>(),mIdolData[2].picName
 			,new DownloadAgent.CompleteCallBack( SetIdolPic3 ),null,WebAsync.DType.Png,"PredictionPage");
 	}
 	private void SetIdolPic4(string s){
-		if(PPPanel.Contents != null)
+		if(PPPanel != null && PPPanel.Contents != null)
 			if(mIdolData[3].picName != PPPanel.idolPicList[3].GetComponent<CompetitorPic>().CPic.GetComponent<UITexture>().GetComponent<UITexture>().mainTexture.name )
 				DownloadAgent.Instance.DownloadWithTexture(PPPanel.idolPicList[3].GetComponent<CompetitorPic>().CPic.GetComponent<UITexture>(),mIdolData[3].picName
 			,new DownloadAgent.CompleteCallBack( SetIdolPic4 ),null,WebAsync.DType.Png,"PredictionPage");
 	}
 	private void SetIdolPic5(string s){
-		if(PPPanel.Contents != null)
+		if(PPPanel != null && PPPanel.Contents != null)
 			if(mIdolData[4].picName != PPPanel.idolPicList[4].GetComponent<CompetitorPic>().CPic.GetComponent<UITexture>().GetComponent<UITexture>().mainTexture.name )
 				DownloadAgent.Instance.DownloadWithTexture(PPPanel.idolPicList[4].GetComponent<CompetitorPic>().CPic.GetComponent<UITexture>(),mIdolData[4].picName
 			,new DownloadAgent.CompleteCallBack( SetIdolPic5 ),null,WebAsync.DType.Png,"PredictionPage");
