@@ -17,7 +17,7 @@ public class ProxyObject : MonoBehaviour {
 	
 	private void _RunAsyncMethod()
 	{
-		if( (m_AsyncMethod != null) && (_m_InstanceObj != null) )
+		if( m_AsyncMethod != null )
 		{
 			m_AsyncMethod(this.gameObject);
 		}
