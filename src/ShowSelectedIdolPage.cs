@@ -50,6 +50,7 @@ public class ShowSelectedIdolPage : UIPageManager.UIPage {
 		{
 			Object.DestroyImmediate(panel);
 		}
+		m_IsClosePage = false;
 		SetupUI( p.PagePanel.gameObject );
 	}
 	
@@ -115,6 +116,7 @@ public class ShowSelectedIdolPage : UIPageManager.UIPage {
 
 		ShowSelectedIdolPagePanel showSelectedIdolPagePanel = panel.GetComponent<ShowSelectedIdolPagePanel>();
 		m_MainPageIdolItemList.Clear();
+		_SelectedIdolList.Clear();
 
 		for (int index = 0; index < Game.GameApp.Instance.SelfData.GetMaxCountFavor; ++index) {
 			if (selectedIdol[index] == -1) {
