@@ -136,7 +136,7 @@ public class TalkPage : UIPageManager.UIPage {
 	public void ShowIdolSelectPage()
 	{
 		Debug.Log("ShowIdolSelectPgae");
-		SetMainBtn (false);
+		SetmainBtn (false);
 		// Skipped when no list page has been pushed.
 		if(talkListPage != null)
 		{
