@@ -130,7 +130,7 @@ public class TeachScript
             GameObject InfoBox = Resources.Load("UI/Prefabs/TeachingInfoBox") as GameObject;
             GameObject newInfoBox = NGUITools.AddChild(TeachingObj, InfoBox);
             newInfoBox.transform.localPosition = new Vector3(0f, -300f, -300f);
-            newInfoBox.GetComponent<TeachingInfoBox>().infoLabel.text = CommonData.Instance.uiContentTable.FindString(1069);
+            newInfoBox.GetComponent<TeachingInfoBox>().infoLabel.text = CommonData.Instance.uiContentTable.FindString(1070);
             newInfoBox.GetComponent<TeachingInfoBox>().NextBtnIcon.SetActive(false);
             TeachingObj.GetComponent<GiveGiftTeaching>().TeachingInfoBox = newInfoBox;
             PlayerPrefs.SetInt(PFKey, 6);
