@@ -108,6 +108,23 @@ public class TweenPanel : MonoBehaviour {
                 panel.alpha = AlphaFrom;
             }
         }
+        else if (Style == PlayStyle.loop)
+        {
+            if (rate >= 1.0f)
+            {
+                rate = 0.0f;
+                AlphaControlTime = 0.0f;
+            }
+
+            if (IsPlayAlpha)
+            {
+                panel.alpha = AlphaFrom + (AlphaTo - AlphaFrom) * rate;
+            }
+            else
+            {
+                panel.alpha = AlphaTo + (AlphaFrom - AlphaTo) * rate;
+            }
+        }
     }
 
     public void PlayAlpha(bool b)
