@@ -65,7 +65,7 @@ public class TypewriterEffectEx : IgnoreTimeScale {
                 mNextChar = Time.realtimeSinceStartup + delay;
 
                 // If the next character is encoded symbol, skip past it entirely
-                if (mText.Substring(mOffset, 1) == "[")
+                if (mText.Substring(mOffset, 1) == "[" && mOffset + 1 < mText.Length)
                 {
                     if (mText.Substring(mOffset, 2) != "[-")
                     {
