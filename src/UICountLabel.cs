@@ -29,6 +29,7 @@ public class UICountLabel : MonoBehaviour {
         set
         {
             this._targetLabel = value;
+            this._targetUILabel = value != null ? value.GetComponent<UILabel>() : null;
         }
     }
 
@@ -150,6 +151,7 @@ public class UICountLabel : MonoBehaviour {
             yield return null;
         } while (timePassed < _timeTotal);
 
+        CountAndPrint(_timeTotal);
         CountEnd();
     }
 
