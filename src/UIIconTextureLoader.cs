@@ -47,6 +47,8 @@ public class UIIconTextureLoader : MonoBehaviour {
 		var shaderName			= ((m_bGrayScaled = value) ? "NGUICustom/GrayScale" : "Unlit/Transparent Colored");
 		Material material		= null;
 		UITexture widget		= UIIconTexture;
+		if (widget==null)
+			return;
 		// A new Material is built in both branches, so the material already on the widget is never
 		// edited in place. Its settings are copied only when it already uses the wanted shader.
 		if (widget.material==null || widget.material.shader.name!=shaderName)
@@ -116,6 +118,10 @@ public class UIIconTextureLoader : MonoBehaviour {
             {
                 _OnTextureDownloaded((Texture2D)asset);
             }
+            else
+            {
+                _OnTextureDownloaded(null);
+            }
         }));
     }
 
@@ -134,7 +140,7 @@ public class UIIconTextureLoader : MonoBehaviour {
 		}
 
 		Material material		= null;
-		var shaderName			= "Unlit/Transparent Colored";
+		var shaderName			= (m_bGrayScaled ? "NGUICustom/GrayScale" : "Unlit/Transparent Colored");
 		if (widget.material==null || widget.material.shader.name!=shaderName)
 			material			= new Material (Shader.Find (shaderName));
 		else
