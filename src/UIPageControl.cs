@@ -11,7 +11,10 @@ public class UIPageControl : MonoBehaviour, UIPageAnimation
 
     void OnDisable()
     {
-        SelfDestroy(0f);
+        if (destroyAct)
+        {
+            SelfDestroy(0f);
+        }
     }
     
     //離開_此頁面
