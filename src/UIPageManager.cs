@@ -714,6 +714,7 @@ public class UIPageManager : MonoBehaviour
     {
         StopCoroutine("Delay");
         StopCoroutine("FailConnect");
+        CancelInvoke("failConnect2");
         // Clearing the callback here means a normal close drops the failure handler set for this
         // wait.
         OnDealWithFailConnect = null;
@@ -864,7 +865,7 @@ public class UIPageManager : MonoBehaviour
     public void SetGiftItemAtlas()
     {
         UIAtlas atlasIcon = SetAtlasReference("F4_RankIconAtlas");
-        Texture2D RankIconAtlas = new Texture2D(0, 0);
+        Texture2D RankIconAtlas = null;
         // TryGetValue sets the texture to null when the key is absent, so the atlas keeps its
         // current texture.
         DownLoadManager.Instance.PngDic.TryGetValue("F4_RankIconAtlas", out RankIconAtlas);
@@ -877,7 +878,7 @@ public class UIPageManager : MonoBehaviour
         for (int i = 0; i < AtlasName.Count; i++)
         {
             UIAtlas atlas = SetAtlasReference(AtlasName[i]);
-            Texture2D TempTex = new Texture2D(0, 0);
+            Texture2D TempTex = null;
             DownLoadManager.Instance.PngDic.TryGetValue(AtlasName[i], out TempTex);
             if (TempTex != null && atlas != null)
                 atlas.spriteMaterial.mainTexture = TempTex;
