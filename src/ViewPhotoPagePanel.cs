@@ -136,9 +136,9 @@ public class ViewPhotoPagePanel : MonoBehaviour
 	{
 		_PhotoNumber = photoCount;
 		// Scroll value per page is 1/(n-1), e.g. 5 photos gives 0.25 per page; a drag past a tenth
-		// of a page turns it. One photo divides by zero.
-		_ContentCellWidth = 1.0f / (_PhotoNumber - 1);
-		_ContentMoveEdge = 0.1f / (_PhotoNumber - 1);
+		// of a page turns it. One photo uses a divisor of 1.
+		_ContentCellWidth = 1.0f / Mathf.Max(1, _PhotoNumber - 1);
+		_ContentMoveEdge = 0.1f / Mathf.Max(1, _PhotoNumber - 1);
 
 		// The preview strip scrolls over n - 4 positions since about five thumbnails are visible
 		// at once.
