@@ -129,12 +129,7 @@ namespace UnityEngine
             Coroutine child = wait as Coroutine;
             if (child != null) return child.m_Done;
             WWW www = wait as WWW;
-            if (www != null)
-            {
-                // The loop runs faster than real time: a frame waits for a loopback reply.
-                System.Threading.SpinWait.SpinUntil(() => www.isDone, 30000);
-                return www.isDone;
-            }
+            if (www != null) return www.isDone;
             AsyncOperation op = wait as AsyncOperation;
             if (op != null) return op.isDone;
             return true;

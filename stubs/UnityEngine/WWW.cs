@@ -26,6 +26,7 @@ namespace UnityEngine
         AssetBundle m_AssetBundle;
         Texture2D m_Texture;
         string m_CachePath;
+        readonly int m_Frame = Time.frameCount;
 
         public WWW(string url) : this(url, null, null)
         {
@@ -54,7 +55,16 @@ namespace UnityEngine
         }
 
         public string url { get { return m_Url; } }
-        public bool isDone { get { return m_Done; } }
+        // The loop runs faster than real time: asking, in a later frame, whether a request is done
+        // waits for a loopback reply, up to 30 s.
+        public bool isDone
+        {
+            get
+            {
+                if (Time.frameCount > m_Frame) System.Threading.SpinWait.SpinUntil(() => m_Done, 30000);
+                return m_Done;
+            }
+        }
         public float progress { get { return m_Done ? 1f : 0f; } }
         public float uploadProgress { get { return m_Done ? 1f : 0f; } }
         public string error { get { return m_Done ? m_Error : null; } }
