@@ -206,6 +206,13 @@ namespace Tests
                     Assert.False(result.IsError, result.Error);
                 }
                 Assert.Equal(new[] { "", "sid=s1", "sid=s1", "sid=s2", "" }, sent.ToArray());
+
+                // Three answers whose callbacks throw still make room for the request queued after them.
+                for (int i = 0; i < 3; i++)
+                    CWebService.Request("player/getPlayer", "{}", delegate(CWebServiceResult r) { throw new InvalidOperationException("callback"); });
+                CWebServiceResult queued = null;
+                CWebService.Request("player/getPlayer", "{}", delegate(CWebServiceResult r) { queued = r; });
+                StepUntil(delegate { return queued != null; });
             }
             finally
             {

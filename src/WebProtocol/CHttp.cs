@@ -135,25 +135,30 @@ public class CHttp : CDaemon<CHttp> {
 		var http = t.Key;
 		var www = t.Value;
 
-		// System.Threading.Timer fires on a thread-pool thread. On expiry, the WWW is disposed and
-		// flagged, so DoRespond reports "Timeout".
+		// System.Threading.Timer fires on a thread-pool thread. On expiry, the request is only
+		// flagged, the coroutine stops waiting and DoRespond reports "Timeout".
 		http.StartTimer(state => {
-			http.Close();
 			http.setTimeout();
 		});
-		yield return www;
-		http.DoRespond(www);
+		float deadline = Time.realtimeSinceStartup + http.timeout / 1000f;
+		while (!www.isDone && Time.realtimeSinceStartup < deadline)
+			yield return null;
+		if (!www.isDone)
+			http.setTimeout();
+		try {
+			http.DoRespond(www);
+		} finally {
+			mRunningList.Remove(t);
+			http.Close();
 
-		mRunningList.Remove(t);
-		http.Close();
-
-		// Each finished request starts at most one queued request, keeping the running count at or
-		// below KeepRunning.
-		if (mRunningList.Count < KeepRunning && mQueryList.Count > 0) {
-			KeyValuePair<CHttpImp_WWW, WWW> item = mQueryList[0];
-			mQueryList.Remove(item);
-			mRunningList.Add(item);
-			StartCoroutine(_doWWW(item));
+			// Each finished request starts at most one queued request, keeping the running count at or
+			// below KeepRunning.
+			if (mRunningList.Count < KeepRunning && mQueryList.Count > 0) {
+				KeyValuePair<CHttpImp_WWW, WWW> item = mQueryList[0];
+				mQueryList.Remove(item);
+				mRunningList.Add(item);
+				StartCoroutine(_doWWW(item));
+			}
 		}
 	}
 }
@@ -326,12 +331,16 @@ public class CHttpImp_HttpWebRequest : CHttpImp {
 				StartTimer(state => request.Abort());
 				if ( isPost ) // HTTP request message entity body only exists in POST method.
 					request.BeginGetRequestStream( strmResult => {
-						using ( Stream strm = request.EndGetRequestStream( strmResult ) )
-							strm.Write( byteArray, 0, byteArray.Length );
+						try {
+							using ( Stream strm = request.EndGetRequestStream( strmResult ) )
+								strm.Write( byteArray, 0, byteArray.Length );
 
-						request.BeginGetResponse( result => {
-							DoRespond( request, result );
-						}, null );
+							request.BeginGetResponse( result => {
+								DoRespond( request, result );
+							}, null );
+						} catch ( Exception e ) {
+							DoRespond( e );
+						}
 					}, null );
 				else
 					request.BeginGetResponse( result => {
@@ -426,8 +435,8 @@ public class CHttpImp_WWW : CHttpImp {
 			// has to append form data to URL manually when method == "GET"
 			// because WWW class doesn't support it.
 			string query = CWebCommon.BuildQueryString(data);
-			// "?" is always added: "a/b" with data x=1 becomes "a/b?x=1".
-			url = url + "?" + query;
+			// "?" is added when the url has no query, else "&": "a/b" with data x=1 becomes "a/b?x=1".
+			url = url + (url.IndexOf("?") == -1 ? "?" : "&") + query;
 		}
 
 		// Headers, including Cookie, are passed only with a form, so GET sends none of them.
@@ -442,7 +451,6 @@ public class CHttpImp_WWW : CHttpImp {
 			// Blocks the calling thread until the download finishes or the timer marks it as timed
 			// out.
 			StartTimer(state => { 
-				www.Dispose();
 				hasTimedOut = true;
 			});
 			while ( !hasTimedOut && !www.isDone ) {
@@ -557,7 +565,7 @@ public class CHttpImp_Browser : CHttpImp {
 			   MiniJSON.Json.Serialize(headers), MiniJSON.Json.Serialize(data),
 			   strAsync, timeout, requestID
 		);
-		// On timeout, the text "Timeout" lands in respText, and error stays empty.
+		// On timeout, the text "Timeout" lands in respText and in error.
 		this.StartTimer( state => {
 			DoRespond( "Timeout" );
 			requestList.Remove( requestID );
@@ -596,6 +604,7 @@ public class CHttpImp_Browser : CHttpImp {
 		}
 		else if ( response[ 0 ] is string ) {
 			respText = response[ 0 ] as string;
+			error = respText;
 		}
 
 		OnComplete();
