@@ -188,7 +188,7 @@ public class WeiboAPI : CDaemon<WeiboAPI>
 		
 		Texture2D tex = new Texture2D(width, height, TextureFormat.RGB24, false);
 		//Create a new Texture2D
-		tex.ReadPixels(new Rect(ObjectViwe.x, ObjectViwe.y, width, height), 0,0,true);//Put pixels from screen into the Texture2D
+		tex.ReadPixels(new Rect(Mathf.Clamp(ObjectViwe.x, 0, Screen.width - width), Mathf.Clamp(ObjectViwe.y, 0, Screen.height - height), width, height), 0,0,true);//Put pixels from screen into the Texture2D
 		// The PNG is encoded before Compress, so the bytes passed on come from the uncompressed
 		// texture.
 		byte[] imagebytes = tex.EncodeToPNG();
