@@ -250,11 +250,12 @@ public class PredictionPagePanel : MonoBehaviour {
         {
             GameAudioManager.PlaySound("Sound/SE/Slide");
             CheckObj = idolPicList[idolPicList.Count - 1];
+            float checkAlpha = CheckObj.GetComponent<CompetitorPic>().black.alpha;
             for (int i = idolPicList.Count - 1; i > 0; --i)
             {
                 idolPicList[i].GetComponent<CompetitorPic>().black.alpha = idolPicList[i - 1].GetComponent<CompetitorPic>().black.alpha;
             }
-            idolPicList[0].GetComponent<CompetitorPic>().black.alpha = CheckObj.GetComponent<CompetitorPic>().black.alpha;
+            idolPicList[0].GetComponent<CompetitorPic>().black.alpha = checkAlpha;
 
             temp.x = temp.x - IdolGrid.cellWidth;
             Vector4 clip = IdolPicPanel.GetComponent<UIPanel>().clipRange;
@@ -272,11 +273,12 @@ public class PredictionPagePanel : MonoBehaviour {
         {
             GameAudioManager.PlaySound("Sound/SE/Slide");
             CheckObj = idolPicList[0];
+            float checkAlpha = CheckObj.GetComponent<CompetitorPic>().black.alpha;
             for (int i = 0; i < idolPicList.Count - 1; ++i)
             {
                 idolPicList[i].GetComponent<CompetitorPic>().black.alpha = idolPicList[i + 1].GetComponent<CompetitorPic>().black.alpha;
             }
-            idolPicList[idolPicList.Count - 1].GetComponent<CompetitorPic>().black.alpha = CheckObj.GetComponent<CompetitorPic>().black.alpha;
+            idolPicList[idolPicList.Count - 1].GetComponent<CompetitorPic>().black.alpha = checkAlpha;
             
             temp.x = temp.x + IdolGrid.cellWidth;
             Vector4 clip = IdolPicPanel.GetComponent<UIPanel>().clipRange;
