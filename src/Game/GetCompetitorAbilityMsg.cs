@@ -40,7 +40,7 @@ namespace Game
 
                 // The list is rebuilt on every read, so no rows carry over between calls. An empty
                 // ranking array gives an empty m_CompetitorInfo.
-                ArrayList arr = ranking.list as ArrayList;
+                ArrayList arr = ranking != null ? ranking.list as ArrayList : new ArrayList();
                 m_CompetitorInfo = new List<CompetitorAvgInfo>();
 
                 for (int i = 0; i < arr.Count; i++)
@@ -163,7 +163,7 @@ namespace Game
 
                 serializer.Serialize("ranking", ref ranking);
 
-                ArrayList arr = ranking.list as ArrayList;
+                ArrayList arr = ranking != null ? ranking.list as ArrayList : new ArrayList();
                 m_CompetitorInfo = new List<CompetitorAbilityInfo>();
 
                 for (int i = 0; i < arr.Count; i++)
@@ -381,7 +381,7 @@ namespace Game
 
                 serializer.Serialize("ranking", ref ranking);
 
-                ArrayList arr = ranking.list as ArrayList;
+                ArrayList arr = ranking != null ? ranking.list as ArrayList : new ArrayList();
 
                 m_CompetitorInfo = new List<CompetitorAbilityInfo>();
 
