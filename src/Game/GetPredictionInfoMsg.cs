@@ -68,7 +68,7 @@ namespace Game
                 
                 // m_PredictionInfo is created once per instance and is only appended to here, so
                 // each request needs a fresh instance or rows repeat.
-                for (int i = 0; i < ranking.list.Count; i++)
+                for (int i = 0; ranking != null && i < ranking.list.Count; i++)
                 {
                     JSONObject obj = ranking.list[i] as JSONObject;
 
@@ -222,7 +222,7 @@ namespace Game
                 serializer.Serialize("rewardList", ref rewardList);
                 // Each reward row needs "id" and "amount" as numeric strings, and int.Parse throws
                 // otherwise. m_RewardList is append-only, so use one instance per request.
-                for (int i = 0; i < rewardList.list.Count; i++)
+                for (int i = 0; rewardList != null && i < rewardList.list.Count; i++)
                 {
                     RewardInfo info = new RewardInfo();
                     info.ID = int.Parse(rewardList[i].GetField("id").str);
