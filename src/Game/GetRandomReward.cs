@@ -33,7 +33,7 @@ namespace Game
                 serializer.Serialize("rewardList", ref rewardList);
                 // Reward rows need numeric-string "id" and "amount". The list is append-only, so
                 // use one instance per request.
-                for (int i = 0; i < rewardList.list.Count; i++)
+                for (int i = 0; rewardList != null && i < rewardList.list.Count; i++)
                 {
                     RewardInfo info = new RewardInfo();
                     info.ID = int.Parse(rewardList[i].GetField("id").str);
