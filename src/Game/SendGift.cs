@@ -44,7 +44,7 @@ namespace Game
                 serializer.Serialize("rewardList", ref rewardList);
                 // Reward rows need numeric-string "id" and "amount", or int.Parse throws. The list
                 // is append-only per instance.
-                for(int i = 0; i < rewardList.list.Count; i++)
+                for(int i = 0; rewardList != null && i < rewardList.list.Count; i++)
                 {
                     RewardInfo info = new RewardInfo();
                     info.ID = int.Parse(rewardList[i].GetField("id").str);
