@@ -69,7 +69,7 @@ namespace Game
 
                 serializer.Serialize("rewardList", ref rewardList);
                 // Reward rows parse as in SendGift.
-                for (int i = 0; i < rewardList.list.Count; i++)
+                for (int i = 0; rewardList != null && i < rewardList.list.Count; i++)
                 {
                     RewardInfo info = new RewardInfo();
                     info.ID = int.Parse(rewardList[i].GetField("id").str);
