@@ -41,7 +41,7 @@ namespace Game
                 serializer.Serialize("rewardList", ref rewardList);
                 // Reward rows use the id/amount string format of the other vote messages. An empty
                 // array leaves m_RewardList empty, and a non-numeric value makes int.Parse throw.
-                for (int i = 0; i < rewardList.list.Count; i++)
+                for (int i = 0; rewardList != null && i < rewardList.list.Count; i++)
                 {
                     RewardInfo info = new RewardInfo();
                     info.ID = int.Parse(rewardList[i].GetField("id").str);
