@@ -45,7 +45,7 @@ namespace Game
                 serializer.Serialize("rewardList", ref rewardList);
                 // Parses reward rows as the other vote messages do; "id" and "amount" must be
                 // numeric strings.
-                for (int i = 0; i < rewardList.list.Count; i++)
+                for (int i = 0; rewardList != null && i < rewardList.list.Count; i++)
                 {
                     RewardInfo info = new RewardInfo();
                     info.ID = int.Parse(rewardList[i].GetField("id").str);
