@@ -60,7 +60,7 @@ namespace Game
             {
                 serializer.Serialize("list", ref m_jUnlockIdolList);
 
-                for (int i = 0; i < m_jUnlockIdolList.list.Count; i++)
+                for (int i = 0; m_jUnlockIdolList != null && i < m_jUnlockIdolList.list.Count; i++)
                 {
                     JSONObject obj = m_jUnlockIdolList.list[i] as JSONObject;
                     // Ids are JSON numbers read through .n and truncated to int. The list is
