@@ -30,7 +30,7 @@ namespace Game
             {
                 rewardList = new JSONObject(JSONObject.Type.ARRAY);
                 serializer.Serialize("rewardList", ref rewardList);
-                for (int i = 0; i < rewardList.list.Count; i++)
+                for (int i = 0; rewardList != null && i < rewardList.list.Count; i++)
                 {
                     RewardInfo info = new RewardInfo();
                     info.ID = int.Parse(rewardList[i].GetField("id").str);
