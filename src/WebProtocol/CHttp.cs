@@ -135,11 +135,8 @@ public class CHttp : CDaemon<CHttp> {
 		var http = t.Key;
 		var www = t.Value;
 
-		// System.Threading.Timer fires on a thread-pool thread. On expiry, the request is only
-		// flagged, the coroutine stops waiting and DoRespond reports "Timeout".
-		http.StartTimer(state => {
-			http.setTimeout();
-		});
+		// The request is waited for on the main thread. At the deadline it is flagged, the
+		// coroutine stops waiting and DoRespond reports "Timeout".
 		float deadline = Time.realtimeSinceStartup + http.timeout / 1000f;
 		while (!www.isDone && Time.realtimeSinceStartup < deadline)
 			yield return null;
