@@ -27,17 +27,7 @@ public class DoubleClickPreventer : MonoBehaviour {
     {
         if (btn.activeSelf && btn != null)
         {
-            if (btn.GetComponent<BoxCollider> () != null)
-                btn.GetComponent<BoxCollider> ().enabled = false;
-
-            if (btn.GetComponent<UIButtonKeyBinding>() != null)
-                btn.GetComponent<UIButtonKeyBinding>().enabled = false;
-
-            if (btn.GetComponent<UIButtonMessage>() != null)
-                btn.GetComponent<UIButtonMessage>().enabled = false;
-
-            if (btn.GetComponent<UIButtonMessageEx>() != null)
-                btn.GetComponent<UIButtonMessageEx>().enabled = false;
+            SetBtnEnable(btn, false);
         }
 
         //等待秒数（可更改）
@@ -45,18 +35,23 @@ public class DoubleClickPreventer : MonoBehaviour {
 
         if (btn != null)
         {
-            if (btn.GetComponent<BoxCollider> () != null)
-                btn.GetComponent<BoxCollider> ().enabled = true;
-
-            if (btn.GetComponent<UIButtonKeyBinding>() != null)
-                btn.GetComponent<UIButtonKeyBinding>().enabled = true;
-
-            if (btn.GetComponent<UIButtonMessage>() != null)
-                btn.GetComponent<UIButtonMessage>().enabled = true;
-
-            if (btn.GetComponent<UIButtonMessageEx>() != null)
-                btn.GetComponent<UIButtonMessageEx>().enabled = true;
+            SetBtnEnable(btn, true);
         }
+    }
+
+    private void SetBtnEnable(GameObject btn, bool enable)
+    {
+        if (btn.GetComponent<BoxCollider> () != null)
+            btn.GetComponent<BoxCollider> ().enabled = enable;
+
+        if (btn.GetComponent<UIButtonKeyBinding>() != null)
+            btn.GetComponent<UIButtonKeyBinding>().enabled = enable;
+
+        if (btn.GetComponent<UIButtonMessage>() != null)
+            btn.GetComponent<UIButtonMessage>().enabled = enable;
+
+        if (btn.GetComponent<UIButtonMessageEx>() != null)
+            btn.GetComponent<UIButtonMessageEx>().enabled = enable;
     }
 
 	void OnDestroy()
