@@ -269,8 +269,7 @@ public class AssetModel : MonoBehaviour
         iatIdx = 0;
         inceptedAssetTask = desiredTask;
         inceptedCallback = callback;
-        if (!taskExists)
-            StartCoroutine(StartCaching(new List<string>(), new Dictionary<string, int>()));
+        StartCoroutine(StartCaching(new List<string>(), new Dictionary<string, int>()));
     }
     private IEnumerator _InceptWhenIdle(List<string> desiredTask, OnTaskFinished callback)
     {
