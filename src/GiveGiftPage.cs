@@ -1550,10 +1550,15 @@ public class GiveGiftPage : UIPageManager.UIPage
 		}
 		else
 		{
-			for(int i=0;i<4;i++)
-			{
-				costCount[i] += sentCount[i];
-			}
+			RestoreSentCount();
+		}
+	}
+	
+	private void RestoreSentCount()
+	{
+		for(int i=0;i<4;i++)
+		{
+			costCount[i] += sentCount[i];
 		}
 	}
 	
@@ -1605,10 +1610,7 @@ public class GiveGiftPage : UIPageManager.UIPage
 		}
 		else
 		{
-			for(int i=0;i<4;i++)
-			{
-				costCount[i] += sentCount[i];
-			}
+			RestoreSentCount();
 		}
 	}
 	
