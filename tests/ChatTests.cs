@@ -357,6 +357,43 @@ show");
         }
 
         /// <summary>
+        /// A reply that came due while the game was closed is added at login, also when an idol
+        /// before it in the list waits for a heart level: Kai, at level 1, is answered "Maybe
+        /// not.", whose event needs level 2; Ren, added with an idol card, is answered and the
+        /// game closed before he replies. His reply time is moved to a minute ago on the device.
+        /// </summary>
+        [Fact]
+        public void ReplyDueWhileAwayComesAtLoginPastAnIdolWaitingForALevel()
+        {
+            HostRun host = HostRun.PastTutorial();
+            JsonNode account = host.Account();
+            account["Cards"]["9"] = 1;
+            host.SetAccount(account);
+            host.Run(OpenTalkList + @"
+tap TalkObjectBlank/OnSelectNewIdol
+wait 2
+tap m_AreaIdolParentList0/Ele0/OnToggleClick
+tap IdolSelectPagePanel/OnConfirmButtonClick
+wait 2
+tap UIMessageBox(Clone)/OnOK
+wait 3
+tap TalkObject2/OnTalk
+wait 3" + Answer(2) + Answer(3) + @"
+tap TalkwindowPagePanel(Clone)/BackBtnClick
+wait 3
+tap TalkObject1/OnTalk
+wait 3" + Answer(1, 0));
+            string prefs = Path.Combine(host.PersistentPath, "PlayerPrefs.txt");
+            File.WriteAllText(prefs, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(prefs),
+                "(IdolData1\t[^\n]*\"DelayEnd\":\")[^\"]*", "${1}" + System.DateTime.Now.AddMinutes(-1)));
+
+            string list = host.Run(OpenTalkList + @"
+show");
+            Assert.Contains("TalkLabel  label=\"Maybe not.\"", list);
+            Assert.Contains("TalkLabel  label=\"Will you come and cheer for me?\"", list);
+        }
+
+        /// <summary>
         /// Online with the mail switch on, the official account joins the talk list when an idol
         /// card adds a new idol, and shows the welcome mail the server sent at creation: it is
         /// marked read, and its diamonds are taken once.

@@ -476,13 +476,12 @@ namespace Game
                 }
 
                 // A type 2 message needs a heart level of at least the table's minimum favour.
-                // This returns from the whole method, so the idols after this one in the list are
-                // not handled in this call.
+                // Below it this idol is skipped, and the idols after it are still handled.
                 if (m_IdolTalk[i].GetBestNewTalkEvent().GetNextChatId != -1
                     && CommonData.Instance.talkDataTable.Get_Type(m_IdolTalk[i].GetBestNewTalkEvent().GetNextChatId) == 2   // 这条信息的类型是2
                     && m_IdolTalk[i].GetHeartLv < CommonData.Instance.talkDataTable.Get_MinFavor(m_IdolTalk[i].GetBestNewTalkEvent().GetNextChatId))   // ハートlvが下回れば
                 {
-                    return;
+                    continue;
                 }
 
                 //点击完毕，Idol开始伦家。(一定时间无反应后，Idol会发送伦家专用气泡)
