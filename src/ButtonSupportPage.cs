@@ -269,7 +269,8 @@ public class ButtonSupportPage : UIPageManager.UIPage
     }
     
     IEnumerator StartAddScore(float time){
-        
+        // The press itself has supported once, so each round waits before it supports.
+        yield return new WaitForSeconds(time);
         if(manager.ChickActivityTime()){
             
             if(checkInfoBoxEable){
@@ -294,7 +295,6 @@ public class ButtonSupportPage : UIPageManager.UIPage
         }
         // Each round starts a fresh coroutine under the same name, so a single
         // StopCoroutine("StartAddScore") ends the whole chain.
-        yield return new WaitForSeconds(time);
         StartCoroutine("StartAddScore",0.25f);
     }
     

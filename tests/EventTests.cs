@@ -170,6 +170,24 @@ show");
             Assert.Equal(3, (int)account["Events"]["2"]["Idols"]["1"]["Support"]);
         }
 
+        /// <summary>
+        /// Holding the button supports at the press and again every quarter second until the
+        /// release, which supports once more: a hold of 0.65 s is four diamonds.
+        /// </summary>
+        [Fact]
+        public void HoldingSupportRepeatsEveryQuarterSecondAfterThePress()
+        {
+            HostRun host = HostRun.PastTutorial();
+            host.Run(HostRun.LoginScript + Versus + @"
+tap ButtonSupportPage(Clone)/SupportBtnPress
+wait 0.4
+tap ButtonSupportPage(Clone)/SupportBtnClick
+wait 1
+tap MainPagePanel(Clone)/BackBtn
+wait 3");
+            Assert.Equal(35, (int)host.Account()["GoldCoin"]);
+        }
+
         [Fact]
         public void VersusSupportIsRefusedWhenTheDiamondsRunOut()
         {
