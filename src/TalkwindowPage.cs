@@ -3876,7 +3876,13 @@ public class TalkwindowPage : UIPageManager.UIPage
     /// </summary>
     private void PauseBackCheck()
     {
-        ResetCoroutines();
+        // The waits from before the pause are stopped with the voice timers, and the voice
+        // timers are released, so CheckVoiceTime and each chat as it loads start them again.
+        PauseResetCoroutines();
+        foreach (Game.IdolTalkData idol in Game.GameApp.Instance.SelfData.GetIdolTalk)
+        {
+            talkwindowVoice.StartCotoutuneDone(idol.GetId);
+        }
         CheckVoiceTime();
     }
 

@@ -144,6 +144,21 @@ show");
             Assert.StartsWith("L,", Assert.Single(SavedChatGifts(player)));
         }
 
+        /// <summary>
+        /// The player leaves the game and comes back every quarter second while Kai types (a
+        /// pause takes a quarter second): his reply is posted once.
+        /// </summary>
+        [Fact]
+        public void ComingBackToTheGameWhileTheIdolTypesPostsHisReplyOnce()
+        {
+            HostRun host = HostRun.WithPlayer();
+            string output = host.Run(OpenChat + Answer(1, 0) + string.Concat(Enumerable.Repeat("\npause", 32)) + @"
+wait 12
+show");
+            string log = output.Substring(output.LastIndexOf("> show"));
+            Assert.Equal(2, log.Split("Text  label=\"Do you like the sea?\"").Length);
+        }
+
         [Fact]
         public void GivingAGiftRaisesFavorAndTheIdolSendsAStickerBack()
         {
