@@ -3502,7 +3502,8 @@ public class TalkwindowPage : UIPageManager.UIPage
     IEnumerator WaitIdolLine(float waitTime, int idolid)
     {
         // Registers the idol as having a pending reply so the load path and the queue rebuilds do
-        // not start a second wait for it. Every normal exit below removes it again.
+        // not start a second wait for it. Every exit below removes it again, the rebuild by
+        // clearing the whole list.
         InvokeList.Add(idolid);
         // This chat id is read from the idol on screen, not from idolid. The checks after each
         // wait compare against it, so the coroutine ends early once the player's current
@@ -3517,6 +3518,7 @@ public class TalkwindowPage : UIPageManager.UIPage
             yield return new WaitForSeconds(waitTime - 2.5f);
             if (NowChatID != IdolData.GetBestNewTalkEvent().GetChatId)
             {
+                InvokeList.Remove(idolid);
                 yield break;
             }
         }
@@ -3531,6 +3533,7 @@ public class TalkwindowPage : UIPageManager.UIPage
         // this coroutine slept.
         if (NowChatID != IdolData.GetBestNewTalkEvent().GetChatId)
         {
+            InvokeList.Remove(idolid);
             yield break;
         }
         // The stored delay end is still in the future, for example after a server time correction.
