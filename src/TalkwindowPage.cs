@@ -1294,7 +1294,7 @@ public class TalkwindowPage : UIPageManager.UIPage
         }
         else if (manager.GetTopPage().Name == "TalkListPage")
         {
-            Game.GameApp.Instance.SelfData.SelectIdol(Idolid).SaveTalk_Voice(Game.GameApp.Instance.SelfData.SelectIdol(Idolid).OutputTalkVoiceBuffer(), IdolId);
+            Game.GameApp.Instance.SelfData.SelectIdol(Idolid).SaveTalk_Voice(Game.GameApp.Instance.SelfData.SelectIdol(Idolid).OutputTalkVoiceBuffer(), Idolid);
         }
 
         talkwindowVoice.StartCotoutuneDone((int)idolidandwaittime[0]);
