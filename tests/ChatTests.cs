@@ -21,6 +21,16 @@ wait 3";
 tap TalkObject2/OnTalk
 wait 3";
 
+        /// <summary>Ren joins the talk list for the idol card that the test gives.</summary>
+        const string AddRen = @"
+tap TalkObjectBlank/OnSelectNewIdol
+wait 2
+tap m_AreaIdolParentList0/Ele0/OnToggleClick
+tap IdolSelectPagePanel/OnConfirmButtonClick
+wait 2
+tap UIMessageBox(Clone)/OnOK
+wait 3";
+
         /// <summary>Through the two pages of a story event to its options.</summary>
         const string ReadEvent = @"
 tap MeetEventPagePanel/OnNextContentButtonClick
@@ -384,14 +394,7 @@ show");
             JsonNode account = host.Account();
             account["Cards"]["9"] = 1;
             host.SetAccount(account);
-            host.Run(OpenTalkList + @"
-tap TalkObjectBlank/OnSelectNewIdol
-wait 2
-tap m_AreaIdolParentList0/Ele0/OnToggleClick
-tap IdolSelectPagePanel/OnConfirmButtonClick
-wait 2
-tap UIMessageBox(Clone)/OnOK
-wait 3
+            host.Run(OpenTalkList + AddRen + @"
 tap TalkObject2/OnTalk
 wait 3" + Answer(2) + Answer(3) + @"
 tap TalkwindowPagePanel(Clone)/BackBtnClick
@@ -406,6 +409,36 @@ wait 3" + Answer(1, 0));
 show");
             Assert.Contains("TalkLabel  label=\"Maybe not.\"", list);
             Assert.Contains("TalkLabel  label=\"Will you come and cheer for me?\"", list);
+        }
+
+        /// <summary>
+        /// Kai's voice timer, started when his chat opens, ends while the talk list is shown after
+        /// Ren's chat: the voice is saved on the device under Kai. His voice time is moved to half
+        /// a minute ahead on the device.
+        /// </summary>
+        [Fact]
+        public void VoiceThatComesOnTheTalkListIsSavedUnderItsIdol()
+        {
+            HostRun host = HostRun.PastTutorial();
+            JsonNode account = host.Account();
+            account["Cards"]["9"] = 1;
+            host.SetAccount(account);
+            host.Run(OpenTalkList + AddRen + @"
+tap TalkObject2/OnTalk
+wait 3" + Answer(1));
+            host.Run(OpenChat + Answer(1));
+            string prefs = Path.Combine(host.PersistentPath, "PlayerPrefs.txt");
+            File.WriteAllText(prefs, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(prefs),
+                "(IdolData2\t[^\n]*\"VoicePassTime\":\")[^\"]*", "${1}" + System.DateTime.Now.AddSeconds(30)));
+
+            host.Run(OpenChat + @"
+tap TalkwindowPagePanel(Clone)/BackBtnClick
+wait 2
+tap TalkObject1/OnTalk
+wait 3
+tap TalkwindowPagePanel(Clone)/BackBtnClick
+wait 40");
+            Assert.Contains("TalkGiftData2\t{\"10200030\":{\"Before\":[\"IV,2-a1\"]", File.ReadAllText(prefs));
         }
 
         /// <summary>
