@@ -1457,7 +1457,6 @@ public class TalkwindowPage : UIPageManager.UIPage
     private void REGetAttachment()
     {
         GetAttachment(MailID);
-        MailID = -1;
     }
 
     /// <summary>
