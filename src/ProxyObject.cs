@@ -60,7 +60,7 @@ public class ProxyObject : MonoBehaviour {
 	{
 		if(AssetBundleManager.ServerPath == string.Empty)
 		{
-			return AssetPath;
+			return AssetPath + AssetBundleName;
 		}
 		return (AssetBundleManager.ServerPath  + AssetPath + AssetBundleName);
 	}
