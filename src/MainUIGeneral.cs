@@ -159,7 +159,7 @@
 		{
 			get
 			{
-				Color	theColor = new Color( 253.0f/255.0f, 253.0f/255.0f, 2.75f );
+				Color	theColor = new Color( 253.0f/255.0f, 253.0f/255.0f, 2.75f/255.0f );
 				return theColor;
 			}	
 		}
