@@ -75,10 +75,11 @@ public class RaffleView : MonoBehaviour {
 			OnSetBackFuncDel();
 		}
 		Contents.SetActive(true);
-		OpenWebView (webURL);
 		RaffleBtn.SetActive(false);
-		// Back from the web view then runs _backClick, so the raffle button comes back.
+		// Back from the web view then runs _backClick, so the raffle button comes back. An empty
+		// URL runs it at once.
 		OkWorks = _backClick;
+		OpenWebView (webURL);
 	}
 
 	void _backClick()
