@@ -63,6 +63,25 @@ wait 2";
             return player["ChatGifts"].AsArray().Select(gift => (string)gift["Data"]).ToArray();
         }
 
+        /// <summary>A player past the tutorial with an idol card, for Ren.</summary>
+        static HostRun PastTutorialWithAnIdolCard()
+        {
+            HostRun host = HostRun.PastTutorial();
+            JsonNode account = host.Account();
+            account["Cards"]["9"] = 1;
+            host.SetAccount(account);
+            return host;
+        }
+
+        /// <summary>Sets one of an idol's times saved on the device; returns the file.</summary>
+        static string SetIdolTime(HostRun host, int idol, string field, System.DateTime time)
+        {
+            string prefs = Path.Combine(host.PersistentPath, "PlayerPrefs.txt");
+            File.WriteAllText(prefs, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(prefs),
+                "(IdolData" + idol + "\t[^\n]*\"" + field + "\":\")[^\"]*", "${1}" + time));
+            return prefs;
+        }
+
         [Fact]
         public void TalkListShowsTheIdolAndMarksHisReplyAsUnread()
         {
@@ -390,10 +409,7 @@ show");
         [Fact]
         public void ReplyDueWhileAwayComesAtLoginPastAnIdolWaitingForALevel()
         {
-            HostRun host = HostRun.PastTutorial();
-            JsonNode account = host.Account();
-            account["Cards"]["9"] = 1;
-            host.SetAccount(account);
+            HostRun host = PastTutorialWithAnIdolCard();
             host.Run(OpenTalkList + AddRen + @"
 tap TalkObject2/OnTalk
 wait 3" + Answer(2) + Answer(3) + @"
@@ -401,9 +417,7 @@ tap TalkwindowPagePanel(Clone)/BackBtnClick
 wait 3
 tap TalkObject1/OnTalk
 wait 3" + Answer(1, 0));
-            string prefs = Path.Combine(host.PersistentPath, "PlayerPrefs.txt");
-            File.WriteAllText(prefs, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(prefs),
-                "(IdolData1\t[^\n]*\"DelayEnd\":\")[^\"]*", "${1}" + System.DateTime.Now.AddMinutes(-1)));
+            SetIdolTime(host, 1, "DelayEnd", System.DateTime.Now.AddMinutes(-1));
 
             string list = host.Run(OpenTalkList + @"
 show");
@@ -419,17 +433,12 @@ show");
         [Fact]
         public void VoiceThatComesOnTheTalkListIsSavedUnderItsIdol()
         {
-            HostRun host = HostRun.PastTutorial();
-            JsonNode account = host.Account();
-            account["Cards"]["9"] = 1;
-            host.SetAccount(account);
+            HostRun host = PastTutorialWithAnIdolCard();
             host.Run(OpenTalkList + AddRen + @"
 tap TalkObject2/OnTalk
 wait 3" + Answer(1));
             host.Run(OpenChat + Answer(1));
-            string prefs = Path.Combine(host.PersistentPath, "PlayerPrefs.txt");
-            File.WriteAllText(prefs, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(prefs),
-                "(IdolData2\t[^\n]*\"VoicePassTime\":\")[^\"]*", "${1}" + System.DateTime.Now.AddSeconds(30)));
+            string prefs = SetIdolTime(host, 2, "VoicePassTime", System.DateTime.Now.AddSeconds(30));
 
             host.Run(OpenChat + @"
 tap TalkwindowPagePanel(Clone)/BackBtnClick
